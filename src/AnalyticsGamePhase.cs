@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class AnalyticsGamePhase : MonoBehaviour {
+
+	public enum GamePhase {
+		Main_Menu_Screens,
+		On_Mission,
+		End_Mission_Screens,
+		Pause_Screens,
+	}
+	
+	static GamePhase currentPhase;
+	static string currentPhaseString = "main screens";
+	
+	public static void SetNewPhaseStatic (GamePhase newPhase) {
+		currentPhase = newPhase;
+		
+		currentPhaseString = currentPhase.ToString().Replace('_', ' ');
+	}
+	
+	public void SetNewPhase (GamePhase newPhase) {
+	
+		SetNewPhaseStatic(newPhase);
+	}
+	
+	public static GamePhase GetCurrentPhase() {
+		return currentPhase;
+	}
+	
+	public static string GetGamePhaseAnalyticsString() {
+		return currentPhaseString;
+	}
+}

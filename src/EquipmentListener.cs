@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class EquipmentListener : MonoBehaviour
+{
+	public bool removeME = true;
+}

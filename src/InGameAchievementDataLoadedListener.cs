@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class InGameAchievementDataLoadedListener : MonoBehaviour {
+
+  public bool removeMe = true;
+
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using Windows.ApplicationModel.Core;
+using Windows.Storage;
+using Windows.UI.Core;
+
+public class MetroSettings : MonoBehaviour {
+}

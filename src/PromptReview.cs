@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PromptReview : MonoBehaviour {
+	
+	public void TriggerPromptReview()
+	{
+		ReviewApp.CheckShouldPromptStatic();
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class QuickGet : MonoBehaviour {
+	private static StatCounter bodyCounter;
+	
+}

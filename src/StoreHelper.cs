@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+public class StoreHelper : MonoBehaviour 
+{
+	public void RestoreCompletedTransactions()
+	{
+		Store.RestoreCompletedTransactions();
+	}
+}

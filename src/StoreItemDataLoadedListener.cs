@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class StoreItemDataLoadedListener : MonoBehaviour 
+{
+	public bool removeMe = true;
+}

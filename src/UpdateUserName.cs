@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+using LitJson;
+
+public class UpdateUserName : MonoBehaviour{
+
+    private void checkword()
+    {
+    }
+}

@@ -1,0 +1,40 @@
+/*
+ * Logs markers showing coroutine order: Start prints 111111 and 222222 immediately, and AAAA
+ * prints 333333 after one second.
+ */
+using UnityEngine;
+using System.Collections;
+public class tttttt : MonoBehaviour {
+	// Use this for initialization
+	void Start () {
+		Debug.LogError("111111");
+		StartCoroutine(AAAA());
+		
+		Debug.LogError("222222");
+	}
+	
+	IEnumerator AAAA()
+	{
+		yield return new WaitForSeconds(1f);
+		
+		Debug.LogError("333333");
+		
+		// Waiting on BBBB holds back 55555 until after 44444, two seconds in.
+		yield return StartCoroutine(BBBB());
+		
+		Debug.LogError("55555");
+	}
+	
+	IEnumerator BBBB()
+	{
+		yield return new WaitForSeconds(1f);
+		
+		Debug.LogError("44444");
+		
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}

@@ -1,6 +1,5 @@
 // Engine stand-in: audio as state. A source "plays" for its clip's length (or on while looping);
 // nothing is heard.
-using System;
 
 namespace UnityEngine
 {
@@ -19,15 +18,59 @@ namespace UnityEngine
         public bool playOnAwake = true;
         public bool ignoreListenerPause;
         public bool ignoreListenerVolume;
-        public float time { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
-        public bool isPlaying { get { throw new NotImplementedException(); } }
-        public void Play() { throw new NotImplementedException(); }
-        public void Stop() { throw new NotImplementedException(); }
-        public void Pause() { throw new NotImplementedException(); }
-        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { throw new NotImplementedException(); }
+        float position, oneShotLeft;
+        bool playing, paused;
 
-        internal static void StepAll(float dt) { }
+        public float time { get { return position; } set { position = Mathf.Max(0f, value); } }
+        public bool isPlaying { get { return !paused && (playing || oneShotLeft > 0f); } }
+
+        /// <summary>Starts the clip from its beginning; after Pause it goes on where it stopped, as in Unity 4.</summary>
+        public void Play()
+        {
+            if (!Playable()) return;
+            if (!paused) position = 0f;
+            paused = false;
+            playing = clip != null;
+        }
+
+        public void Stop() { playing = paused = false; position = oneShotLeft = 0f; }
+        public void Pause() { if (isPlaying) paused = true; }
+        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
+
+        /// <summary>A one-shot plays beside the source's own clip; isPlaying holds while it lasts.</summary>
+        public void PlayOneShot(AudioClip clip, float volumeScale)
+        {
+            if (clip != null && Playable()) oneShotLeft = Mathf.Max(oneShotLeft, clip.length / Mathf.Abs(pitch));
+        }
+
+        bool Playable()
+        {
+            if (enabledFlag && gameObjectRef.activeInHierarchy) return true;
+            Debug.LogWarning("Can not play a disabled audio source");
+            return false;
+        }
+
+        void Step(float dt)
+        {
+            if (paused || AudioListener.pause && !ignoreListenerPause) return;
+            oneShotLeft = Mathf.Max(0f, oneShotLeft - dt);
+            if (!playing) return;
+            position += dt * Mathf.Abs(pitch);
+            float length = clip != null ? clip.length : 0f;
+            if (position < length) return;
+            if (loop && length > 0f) position %= length;
+            else { playing = false; position = 0f; }
+        }
+
+        internal override void EngineAwake() { if (enabledFlag && playOnAwake && clip != null) Play(); }
+        internal override void EngineDisable() { Stop(); engineAwoken = false; }
+        internal override void EngineEnabledChanged() { if (!engineAwoken) return; if (enabledFlag) EngineAwake(); else Stop(); }
+
+        /// <summary>Sound runs in real time: the engine passes the unscaled frame time.</summary>
+        internal static void StepAll(float dt)
+        {
+            foreach (AudioSource s in FindObjectsOfType(typeof(AudioSource))) s.Step(dt);
+        }
     }
 
     public class AudioListener : Behaviour

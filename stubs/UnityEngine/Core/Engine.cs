@@ -209,7 +209,7 @@ namespace UnityEngine
             Invokes.Run();
             Coroutines.Resume(Coroutines.Phase.Update);
             Animation.StepAll(Time.deltaTime);
-            AudioSource.StepAll(Time.deltaTime);
+            AudioSource.StepAll(Settings.FrameDelta);
             Broadcast("LateUpdate");
             Renderer.UpdateVisibility();
             Coroutines.Resume(Coroutines.Phase.EndOfFrame);

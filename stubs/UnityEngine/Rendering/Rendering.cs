@@ -44,13 +44,23 @@ namespace UnityEngine
     public class Renderer : Component
     {
         internal bool enabledFlag = true;
-        Material[] materials = new Material[0];
-        bool instanced;
+        [SerializeField] Material[] materials = new Material[0];
+        [SerializeField] Vector3 size = Vector3.one;   // the mesh's extent in local units, when the scene gives one
+        bool instanced, visible;
 
         public bool enabled { get { return enabledFlag; } set { enabledFlag = value; } }
         public bool castShadows = true;
-        public bool isVisible { get { throw new NotImplementedException(); } }
-        public Bounds bounds { get { throw new NotImplementedException(); } }
+        public bool isVisible { get { return visible; } }
+
+        /// <summary>The box at the object's position, scaled by its world scale; a text's box is its text.</summary>
+        public Bounds bounds
+        {
+            get
+            {
+                TextMesh text = GetComponent<TextMesh>();
+                return text != null ? text.Area() : new Bounds(transform.position, Vector3.Scale(size, transform.lossyScale));
+            }
+        }
 
         public Material sharedMaterial
         {
@@ -72,7 +82,29 @@ namespace UnityEngine
             set { sharedMaterial = value; instanced = true; }
         }
 
-        internal static void UpdateVisibility() { }
+        /// <summary>Sends OnBecameVisible/OnBecameInvisible as an enabled renderer of an active object enters
+        /// or leaves every enabled camera's view (its bounds' centre inside the viewport, in front).</summary>
+        internal static void UpdateVisibility()
+        {
+            List<Camera> cameras = new List<Camera>();
+            foreach (Camera c in FindObjectsOfType(typeof(Camera))) if (c.enabled) cameras.Add(c);
+            foreach (GameObject go in Engine.AllObjects())
+                foreach (Component c in go.components.ToArray())
+                {
+                    if (!(c is Renderer r) || r.destroyed) continue;
+                    bool now = go.activeInHierarchy && r.enabledFlag && cameras.Exists(r.SeenBy);
+                    if (now == r.visible) continue;
+                    r.visible = now;
+                    go.SendMessage(now ? "OnBecameVisible" : "OnBecameInvisible", SendMessageOptions.DontRequireReceiver);
+                }
+        }
+
+        bool SeenBy(Camera camera)
+        {
+            if ((camera.cullingMask & 1 << gameObjectRef.layer) == 0) return false;
+            Vector3 p = camera.WorldToViewportPoint(bounds.center);
+            return p.x >= 0f && p.x <= 1f && p.y >= 0f && p.y <= 1f && p.z > 0f;
+        }
     }
 
     public class MeshRenderer : Renderer { }
@@ -121,11 +153,13 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        static int level;
+        /// <summary>The project's quality levels, lowest first (Unity's default list); the host may set its own.</summary>
+        public static string[] names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
+        static int level = 3;
         public static int antiAliasing { get; set; }
         public static int vSyncCount { get; set; } = 1;
         public static int GetQualityLevel() { return level; }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = Mathf.Clamp(index, 0, names.Length - 1); }
     }
 
     public static class StaticBatchingUtility
@@ -144,26 +178,48 @@ namespace UnityEngine
         public bool emit = true;
         public float minSize = 0.1f, maxSize = 0.1f, minEnergy = 3f, maxEnergy = 3f, minEmission = 50f, maxEmission = 50f;
         public Vector3 localVelocity, rndVelocity;
-        public void Emit(int count) { throw new NotImplementedException(); }
-        public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color) { throw new NotImplementedException(); }
-        public void Simulate(float deltaTime) { throw new NotImplementedException(); }
+        internal readonly List<float> particles = new List<float>();   // the energy each live particle has left
+        float owed;
+
+        public void Emit(int count) { for (int i = 0; i < count; i++) particles.Add((minEnergy + maxEnergy) * 0.5f); }
+        public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color) { particles.Add(energy); }
+
+        /// <summary>Ages the particles, drops the spent ones and, while emitting, adds the average emission rate's worth.</summary>
+        public void Simulate(float deltaTime)
+        {
+            for (int i = particles.Count - 1; i >= 0; i--)
+                if ((particles[i] -= deltaTime) <= 0f) particles.RemoveAt(i);
+            if (!emit) return;
+            owed += deltaTime * (minEmission + maxEmission) * 0.5f;
+            Emit((int)owed);
+            owed -= (int)owed;
+        }
     }
 
     public class ParticleSystem : Component
     {
         public float emissionRate = 10f;
         public bool enableEmission = true;
-        public void Play() { throw new NotImplementedException(); }
-        public void Stop() { throw new NotImplementedException(); }
+        public bool isPlaying { get; private set; }
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
     }
 
     public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
 
     public struct CharacterInfo { public float width; }
 
+    /// <summary>A font as a plain monospace one: every character advances by characterWidth (scene files may set it).</summary>
     public class Font : Object
     {
-        public bool GetCharacterInfo(char ch, out CharacterInfo info) { throw new NotImplementedException(); }
+        internal const float DefaultWidth = 10f;
+        public float characterWidth = DefaultWidth;
+
+        public bool GetCharacterInfo(char ch, out CharacterInfo info)
+        {
+            info = new CharacterInfo { width = characterWidth };
+            return true;
+        }
     }
 
     public class TextMesh : Component
@@ -172,6 +228,19 @@ namespace UnityEngine
         public TextAnchor anchor;
         public float characterSize = 1f;
         public Font font;
+
+        /// <summary>The text's box: its longest line by its lines, each character a font cell scaled as the
+        /// engine scales text (a tenth of the advance times characterSize and the world scale), placed by its anchor.</summary>
+        internal Bounds Area()
+        {
+            string[] lines = (text ?? "").Split('\n');
+            int longest = 0;
+            foreach (string line in lines) longest = Math.Max(longest, line.Length);
+            float cell = (font != null ? font.characterWidth : Font.DefaultWidth) * characterSize * 0.1f;
+            Vector3 s = Vector3.Scale(new Vector3(longest * cell, lines.Length * cell, 0f), transform.lossyScale);
+            int a = (int)anchor;
+            return new Bounds(transform.position + new Vector3((1 - a % 3) * s.x * 0.5f, (a / 3 - 1) * s.y * 0.5f, 0f), s);
+        }
     }
 }
 

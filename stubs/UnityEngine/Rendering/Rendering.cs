@@ -93,22 +93,6 @@ namespace UnityEngine
 
     public class TrailRenderer : Renderer { public float time = 5f; }
 
-    public class Camera : Behaviour
-    {
-        public float fieldOfView = 60f;
-        public bool orthographic;
-        public float orthographicSize = 5f;
-        public float nearClipPlane = 0.3f, farClipPlane = 1000f;
-        public int cullingMask = -1;
-        public float aspect { get { return (float)Screen.width / Screen.height; } }
-        public static Camera main { get { throw new NotImplementedException(); } }
-        public Ray ScreenPointToRay(Vector3 position) { throw new NotImplementedException(); }
-        public Vector3 ScreenToWorldPoint(Vector3 position) { throw new NotImplementedException(); }
-        public Vector3 ScreenToViewportPoint(Vector3 position) { throw new NotImplementedException(); }
-        public Vector3 ViewportToWorldPoint(Vector3 position) { throw new NotImplementedException(); }
-        public Vector3 WorldToViewportPoint(Vector3 position) { throw new NotImplementedException(); }
-    }
-
     public class Light : Behaviour { public int cullingMask = -1; }
 
     public class LensFlare : Behaviour { public Color color = Color.white; }

@@ -129,7 +129,8 @@ private Dictionary<string, LeaderboardScore> playerRankings = new Dictionary<str
 			return;
 		}
 		
-		leaderboards = null;
+		leaderboards = new PlatformServices(this);
+		achievements = (Achievements)leaderboards;
 		
 		LeaderboardManager.instance = this;
 	}

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.IO;
+using CloudSaveFile;
 
 public class ReviewApp : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UISystem;
 using System.Collections;
 using LitJson;
 

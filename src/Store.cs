@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.IO;
+using CloudSaveFile;
 using System.Collections.Generic;
 
 // Will manage the overall store.

@@ -1316,7 +1316,7 @@ public class StoreItem : MonoBehaviour
     public static void Read(StoreItem storeItem, ref System.IO.BinaryReader reader, bool mergeLoad)
     {
         bool whileLoop = false;
-        while (!whileLoop)
+        while (true)
         {
             string readString = reader.ReadString();
             switch (readString)

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-using GameModes = GameModeSettings.GameModes;
 
 public class ChopperDropOff : MonoBehaviour
 {

@@ -167,7 +167,7 @@ public class ChopperReached : MonoBehaviour
 		}
 		if (endOnTally) {
 			AnalyticsGamePhase.SetNewPhaseStatic(AnalyticsGamePhase.GamePhase.End_Mission_Screens);
-			if (GameModeManager.GetTallyScreenType() == GameModeSettings.TallyScreenType.ScoreTally) {
+			if (GameModeManager.GetTallyScreenType() == GameModeSettings.TallyScreenType.Medal) {
                 if (HudHandling.bIsTrying && HudHandling.iDemo > 0)
                 {
                     Debug.LogError("DemoScreen");
@@ -187,7 +187,7 @@ public class ChopperReached : MonoBehaviour
 		} else {
 			AnalyticsHelper.ReportMissionEvent(Application.loadedLevel, AnalyticsHelper.Condition.Accomplished);
 			persistantData.RetainData();
-			if (GameModeManager.GetLevelsType() == GameModeSettings.LevelsType.Campaign) {
+			if (GameModeManager.GetLevelsType() == GameModeSettings.LevelsType.Standard) {
 				int chapter = levelData.GetChapterIndex(Application.loadedLevel);
 				levelData.UnlockLevel(Application.loadedLevel);
 			}

@@ -84,7 +84,7 @@ public class EndScreenSceneTransition : MonoBehaviour
 			float timeForTransisionToClearAfterMissionLevelFinish = menuManager.TransitionToMenu (loadingMenu, transition, UIMenuManager.StackOptions.Clear, UIMenuManager.TransitionOptions.TransitionBoth);
 
 			int nextLevelIndex = -1;
-			if (GameModeManager.GetLevelsType () == GameModeManager.LevelsType.FullLevels) {
+			if (GameModeManager.GetLevelsType () == GameModeSettings.LevelsType.Standard) {
 				nextLevelIndex = missionControl.LaunchNextLevel (persist, timeForTransisionToClearAfterMissionLevelFinish);
 			} else {
 				nextLevelIndex = missionControl.LaunchRandomLevel (persist, timeForTransisionToClearAfterMissionLevelFinish);

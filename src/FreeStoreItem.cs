@@ -136,7 +136,7 @@ public class FreeStoreItem : PromotionReward {
 		if(freeItem == null){
 			freeItem = Store.GetStoreItem(storeItemID);
 		}
-		if(freeItem.purchaseType == StoreItem.PurchaseType.Permanent && freeItem.GetOwned()){
+		if(freeItem.purchaseType == StoreItem.PurchaseType.OnceOff && freeItem.GetOwned()){
 			return false; //shouldn't offer the same upgrade a second time
 		}
 		return true;

@@ -273,7 +273,7 @@ public class InGameAchievementManager : MonoBehaviour
                 InGameAchievement achievement = achievementsEventList[ i ];
                 if ( !achievement.IsComplete() )
                 {
-                    achievement.Reset( true );
+                    achievement.Reset( true, false );
                 }
             }
 
@@ -365,7 +365,7 @@ public class InGameAchievementManager : MonoBehaviour
         }
     }
 
-    public static void ReportAchievement( string id, int value )
+    public static void ReportAchievement( string id, int value = 1 )
     {
         ReportAchievement( id, (float)value );
     }
@@ -544,7 +544,7 @@ public class InGameAchievementManager : MonoBehaviour
         {
             for ( int i = 0; i < achievements.Length; i++ )
             {
-                achievements[i].Reset( true );
+                achievements[i].Reset( true, true );
             }
 
             PostLoad();

@@ -82,7 +82,7 @@ public class InGameAchievementMiniGoalManager : MonoBehaviour
 		// Create selection lists
 		for (int i=0; i<achievements.Length; i++)
 		{
-			if ( achievements[i].achievementType == InGameAchievement.AchievementType.MINI_GOAL && ! achievements[i].IsComplete() )
+			if ( achievements[i].achievementType == InGameAchievement.AchievementType.MiniGoal && ! achievements[i].IsComplete() )
 			{
 				miniGoalsByDifficulty.Add(achievements[i]);
 			}

@@ -26,7 +26,7 @@ public class InvokerComponent : MonoBehaviour
     } // End: Fire().
 
     //======================================================================
-    public void FireDebug(bool debugEvent)
+    public void FireDebug(bool debugEvent = true)
     {
         invoker.Fire(debugEvent);
     } // End: Fire().

@@ -87,7 +87,7 @@ public class KillHostageHandler : MonoBehaviour
 
 		AnalyticsGamePhase.SetNewPhaseStatic(AnalyticsGamePhase.GamePhase.End_Mission_Screens);
 		
-		if(GameModeManager.GetTallyScreenType() ==TallyScreenType.Default)
+		if(GameModeManager.GetTallyScreenType() ==GameModeSettings.TallyScreenType.Medal)
 		{
 			Umeng.GA.FailLevel("Level"+(ChopperDropOff.curChapter+1)+"-"+ChopperDropOff.curLevel);
 			continueMenu.TransitionToMenu(missionFailedScreen,  UIMenuManager.TransitionType.Forward, UIMenuManager.StackOptions.Clear, UIMenuManager.TransitionOptions.TransitionBoth);

@@ -345,7 +345,7 @@ private Dictionary<string, LeaderboardScore> playerRankings = new Dictionary<str
 	{
 		if(this.LeaderboardsAvailable())
 		{
-			if(GameModeManager.GetLevelsType() == LevelTypes.Game)
+			if(GameModeManager.GetLevelsType() == GameModeSettings.LevelsType.Standard)
 			{
 				leaderboards.RetrieveOnlineScores(levelData.GetChapterScoreLeaderboardID(levelIndex, gameMode));
 			}

@@ -40,7 +40,7 @@ public class NotificationManager : MonoBehaviour {
 	
 	public void ShowNotification(InGameAchievement achievement)
 	{
-		if(achievement.achievementType == InGameAchievement.AchievementType.OPTIONAL)
+		if(achievement.achievementType == InGameAchievement.AchievementType.MiniGoal)
 		{
 			completedMiniGoals.Enqueue(achievement);
 		}

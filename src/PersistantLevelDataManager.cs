@@ -575,7 +575,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 	{
 		int aggScore = 0;
 		
-		if (GameModeManager.GetLevelsType() == GameModeManager.LevelsType.Chapter)
+		if (GameModeManager.GetLevelsType() == GameModeSettings.LevelsType.Standard)
 			aggScore = GetChapterScoreForLevel(levelIndex, gameMode);
 		else
 			aggScore = GetModeScore(gameMode);
@@ -587,7 +587,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 	{
 		int aggRank = 0;
 
-		if (GameModeManager.GetLevelsType() == GameModeManager.LevelsType.Chapter)
+		if (GameModeManager.GetLevelsType() == GameModeSettings.LevelsType.Standard)
 			aggRank = LeaderboardManager.GetChapterRankForLevel(levelIndex, gameMode, out rankingText);
 		else
 			aggRank = LeaderboardManager.GetModeRank(gameMode, out rankingText);
@@ -984,7 +984,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 	
 	public string GetChapterNameByLevelIndex(int levelIndex)
 	{
-		if (GameModeManager.GetLevelsType() == GameModeManager.LevelsType.Chapter)
+		if (GameModeManager.GetLevelsType() == GameModeSettings.LevelsType.Standard)
 			return GetChapterName(GetChapterIndex(levelIndex));
 		else
 			return GameModeManager.GetModeName();

@@ -1,7 +1,7 @@
 /*
  * Grenade pickup that switches the player from shooting to holding a grenade. The player's
  * shooting, grenade and movement components are cached after load. PickedUp refuses the pickup
- * while the movement state is anything but None or a grenade is already held. Otherwise it hands
+ * while the movement state is anything but Cover or a grenade is already held. Otherwise it hands
  * off to the base flow, which calls PickedUpSpecific.
  */
 using UnityEngine;
@@ -35,7 +35,7 @@ public class PickupGrenade : PickupItem
 	public override void PickedUp()
 	{
 		// can only have one grenade at a time
-		if( playerMovement.State != PlayerMovement.MoveState.None )
+		if( playerMovement.State != PlayerMovement.MovementState.Cover )
 		{
 			// A refused pickup changes nothing, so the item stays collectable for later.
 			return;

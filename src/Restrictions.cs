@@ -21,16 +21,16 @@ public class Restrictions
     }
 
     /// <summary>
-    /// A dimension conflicts only when both sides are non-Default and differ. Default therefore
+    /// A dimension conflicts only when both sides are non-All and differ. All therefore
     /// acts as a wildcard on either side, the check is symmetric, and any single conflict
     /// restricts.
     /// </summary>
     public bool Restricted(Restrictions restrictions)
     {
-        if (restrictions.platform != Platform.Default && platform != Platform.Default && restrictions.platform != platform) return true;
-        if (restrictions.content != Content.Default && content != Content.Default && restrictions.content != content) return true;
-        if (restrictions.quality != Quality.Default && quality != Quality.Default && restrictions.quality != quality) return true;
-        if (restrictions.debugConfig != DebugConfig.Default && debugConfig != DebugConfig.Default && restrictions.debugConfig != debugConfig) return true;
+        if (restrictions.platform != Platform.All && platform != Platform.All && restrictions.platform != platform) return true;
+        if (restrictions.content != Content.All && content != Content.All && restrictions.content != content) return true;
+        if (restrictions.quality != Quality.All && quality != Quality.All && restrictions.quality != quality) return true;
+        if (restrictions.debugConfig != DebugConfig.All && debugConfig != DebugConfig.All && restrictions.debugConfig != debugConfig) return true;
         return false;
     }
 
@@ -41,15 +41,15 @@ public class Restrictions
 
     /// <summary>
     /// Compares against the current build from the static getters, where only the current side's
-    /// Default is a wildcard. For example, with a current platform of iOS, an instance whose
-    /// platform is Default is restricted. A current platform of Default accepts any instance value.
+    /// All is a wildcard. For example, with a current platform of iOS, an instance whose
+    /// platform is All is restricted. A current platform of All accepts any instance value.
     /// </summary>
     public bool Restricted()
     {
-        if (Platforms.platform != Platform.Default && Platforms.platform != platform) return true;
-        if (Contents.content != Content.Default && Contents.content != content) return true;
-        if (Qualities.quality != Quality.Default && Qualities.quality != quality) return true;
-        if (DebugConfigs.debugConfig != DebugConfig.Default && DebugConfigs.debugConfig != debugConfig) return true;
+        if (Platforms.platform != Platform.All && Platforms.platform != platform) return true;
+        if (Contents.content != Content.All && Contents.content != content) return true;
+        if (Qualities.quality != Quality.All && Qualities.quality != quality) return true;
+        if (DebugConfigs.debugConfig != DebugConfig.All && DebugConfigs.debugConfig != debugConfig) return true;
         return false;
     }
 

@@ -88,7 +88,7 @@ public class SaveGameManager : MonoBehaviour
 		}
 	}
 
-	public static void Trigger( System.Action< string, string, bool > action, bool writePlayerPrefs )
+	public static void Trigger( System.Action< string, string, bool > action, bool writePlayerPrefs = false )
 	{
 		if (instance == null)
 		{

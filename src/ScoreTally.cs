@@ -341,7 +341,7 @@ public class ScoreTally : MonoBehaviour
             }
         }
 
-        if (ActivityManager.GetActivityType() != ActivityType.Normal)
+        if (ActivityManager.GetActivityType() != ActivityType.None)
         {
             minMedals = 3;
             SetMadelsShow.GetInstance().SetMadelsCounts(minMedals);
@@ -372,7 +372,7 @@ public class ScoreTally : MonoBehaviour
             UpdateData.GetInstance().UpdateScoreAndKills(GetRankfromFW.killnums, totalScore);
 			levelData.SetHighscore(Application.loadedLevel, totalScore, gameMode);;
 		}
-		if(GameModeManager.GetLevelsType () == GameModeSettings.LevelsType.Normal)	{
+		if(GameModeManager.GetLevelsType () == GameModeSettings.LevelsType.Standard)	{
 			int oldChapter = levelData.GetChapterIndex(Application.loadedLevel);
             levelData.UnlockLevel(Application.loadedLevel);
 		}

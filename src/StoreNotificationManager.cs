@@ -107,7 +107,7 @@ public class StoreNotificationManager : MonoBehaviour
 		}
 		instance.gunItems.Remove(displayedItem);
 		
-		if (displayedItem.currencyType == StoreItem.CurrencyType.Coins)
+		if (displayedItem.currencyType == StoreItem.CurrencyType.InGame)
 		{
 			instance.storeItems.Remove(displayedItem);
 		}
@@ -143,7 +143,7 @@ public class StoreNotificationManager : MonoBehaviour
 				{
 					continue;
 				}
-				if (items[i].currencyType == StoreItem.CurrencyType.Coins && items[i].GetCost() < coins && 
+				if (items[i].currencyType == StoreItem.CurrencyType.InGame && items[i].GetCost() < coins && 
 					items[i].GetCost() >= minCoins && 
 					items[i].sharedQuantity == null)
 				{

@@ -148,7 +148,7 @@ public class TimebombTimer : MonoBehaviour
 			}
 		}
 		
-		if (uiElement.State == UIElement.UIElementState.DISABLED)
+		if (uiElement.State == UIElement.UIElementState.Disabled)
 		{
 			return;
 		}

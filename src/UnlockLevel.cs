@@ -1,6 +1,6 @@
 /*
- * Unlocks a level by scene index, but only in Homing mode, then asks the level data object to save
- * whatever it holds.
+ * Unlocks a level by scene index, but only in Standard (chapter) mode, then asks the level data object to save
+ * its unlocks.
  */
 using UnityEngine;
 
@@ -24,13 +24,13 @@ public class UnlockLevel : MonoBehaviour {
 	// unlock level by level index
 	public void UnlockLevelByIndex(int levelIndex)
 	{
-		// only unlock levels in homing mode
-		if(GameModeManager.GetLevelsType() == GameModeManager.LevelsType.Homing)
+		// only unlock levels in standard (chapter) mode
+		if(GameModeManager.GetLevelsType() == GameModeSettings.LevelsType.Standard)
 		{
 			levelData.UnlockLevel(levelIndex);
 		}
 		
 		// save data
-		levelData.SendMessage("SaveLevelData"); 
+		levelData.SendMessage("SaveUnlocked"); 
 	}
 }

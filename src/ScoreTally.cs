@@ -340,7 +340,7 @@ public class ScoreTally : MonoBehaviour
             }
         }
 
-        if (ActivityManager.GetActivityType() != ActivityType.Normal)
+        if (ActivityManager.GetActivityType() != ActivityType.None)
         {
             minMedals = 3;
             SetMadelsShow.GetInstance().SetMadelsCounts(minMedals);
@@ -371,7 +371,7 @@ public class ScoreTally : MonoBehaviour
             UpdateData.GetInstance().UpdateScoreAndKills(GetRankfromFW.killnums, totalScore);
 			levelData.SetHighscore(Application.loadedLevel, totalScore, gameMode);;
 		}
-		if(GameModeManager.GetLevelsType () == GameModeSettings.LevelsType.Normal)	{
+		if(GameModeManager.GetLevelsType () == GameModeSettings.LevelsType.Standard)	{
 			int oldChapter = levelData.GetChapterIndex(Application.loadedLevel);
             levelData.UnlockLevel(Application.loadedLevel);
 		}

@@ -16,7 +16,7 @@ public class MissingClassesTests : TestWorld
         void OnRetainPowerupsOnlyData() { messages.Add("OnRetainPowerupsOnlyData"); }
     }
 
-    readonly string settings;
+    readonly string settings, scenes = Settings.ScenesFolder;
 
     public MissingClassesTests()
     {
@@ -27,6 +27,7 @@ public class MissingClassesTests : TestWorld
     public override void Dispose()
     {
         Settings.ProjectSettingsFolder = null;
+        Settings.ScenesFolder = scenes;
         ProjectSettings.Reset();
         base.Dispose();
     }

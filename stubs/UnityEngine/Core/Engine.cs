@@ -14,6 +14,7 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<MonoBehaviour> pendingStart = new List<MonoBehaviour>();
         static readonly List<Object> pendingDestroy = new List<Object>();
+        static readonly List<Action> posted = new List<Action>();
         internal static int suspendActivation;
 
         /// <summary>Everything Debug wrote, in order; errors (LogError and exceptions) also in Errors.</summary>
@@ -189,10 +190,16 @@ namespace UnityEngine
                 if (!mb.destroyed && mb.gameObjectRef.activeInHierarchy) Messages.CallWith(mb, message, arg);
         }
 
+        /// <summary>Runs an action at the start of the next frame, as the engine does with messages from the platform's side.</summary>
+        public static void Post(Action action) { posted.Add(action); }
+
         /// <summary>Runs one frame of the player loop.</summary>
         public static void Frame()
         {
             Time.BeginFrame(Settings.FrameDelta);
+            Action[] due = posted.ToArray();
+            posted.Clear();
+            foreach (Action a in due) a();
             RunPendingStarts();
             while (Time.fixedTime + Time.fixedDeltaTime <= Time.time + 1e-5f)
             {
@@ -258,7 +265,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
-            objects.Clear(); behaviours.Clear(); pendingStart.Clear(); pendingDestroy.Clear();
+            objects.Clear(); behaviours.Clear(); pendingStart.Clear(); pendingDestroy.Clear(); posted.Clear();
             suspendActivation = 0;
             Log.Clear(); Errors.Clear();
             HasQuit = false;

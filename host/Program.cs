@@ -57,6 +57,7 @@ static class Program
                 break;
             case "screen": Console.Write(ScreenDump.Text()); break;
             case "prefs": foreach (var kv in PlayerPrefs.All()) Console.WriteLine(kv.Key + " = " + kv.Value); break;
+            case "gift": AndroidJava.UnityPlayerNativeActivity.Gift(line.Substring(5)); Engine.Frame(); break;
             case "quit": Application.Quit(); break;
             default: Console.WriteLine("? " + line); break;
         }

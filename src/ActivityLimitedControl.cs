@@ -21,7 +21,7 @@ public class ActivityLimitedControl : MonoBehaviour
 		System.DateTime currentTime = System.DateTime.Now;
 		System.TimeSpan serverTimeSpn = new System.TimeSpan (serverTime.Ticks);
 		System.TimeSpan currentTimeSpn = new System.TimeSpan (currentTime.Ticks);
-		disTimeSpn = serverTimeSpn.Subtract (currentTimeSpn).Duration ();
+		disTimeSpn = serverTimeSpn.Subtract (currentTimeSpn);
 	}
 	void OnEnable(){
 		ActivityManager.RestActivityData ();

@@ -20,7 +20,7 @@ public class LevelLock : MonoBehaviour {
 
     private void OnEnable()
     {
-        curIndex = levelData.GetChapterIndex (Application.loadedLevel );
+        curIndex = levelData.GetChapterIndex (SelectedLevel );
 
         if (curIndex == 0){
             CurrentChapterNeedMedal = NewDate.Chapter1NeedMedal;
@@ -34,11 +34,11 @@ public class LevelLock : MonoBehaviour {
         {
             int n = CurrentChapterNeedMedal[levelData.GetCurrentIndex(SelectedLevel)];
             string str = "关卡锁定!\r\n通过前一关卡\r\n并且"+ n + "颗奖章才能解锁该\r\n关卡!";
-            if(levelData.ChapterUnlocked(1)==false && SelectedLevel >=19 && SelectedLevel<34)
+            if(levelData.ChapterUnlocked(1)==false && SelectedLevel >=19 && SelectedLevel<35)
             {
                 str = "未通关上一章节";
             }
-            else if(levelData.ChapterUnlocked(2) == false &&SelectedLevel >= 34)
+            else if(levelData.ChapterUnlocked(2) == false &&SelectedLevel >= 35)
             {
                 str = "未通关上一章节";
             }

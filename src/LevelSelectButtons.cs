@@ -104,6 +104,7 @@ public class LevelSelectButtons : MonoBehaviour
 	{
 		GameObject levelButton = GOlevelButtons[index];
 		LevelLauncher levelLauncher = levelButton.GetComponent<LevelLauncher>();
+		levelLauncher.startScreenBackgroundMenu = startScreenBackgroundMenu;
 		levelLauncher.lockedMessage = lockedMessage;
 		levelLauncher.storeMainMenu = storeMainMenu;
 		levelLauncher.storeUnlockMenu = storeUnlockMenu;

@@ -139,11 +139,11 @@ namespace UnityEngine
     {
         /// <summary>The project's quality levels, lowest first (Unity's default list); the host may set its own.</summary>
         public static string[] names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
-        static int level = 3;
         public static int antiAliasing { get; set; }
         public static int vSyncCount { get; set; } = 1;
-        public static int GetQualityLevel() { return level; }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = Mathf.Clamp(index, 0, names.Length - 1); }
+        /// <summary>The level chosen is kept in PlayerPrefs, as the player does, so it holds over a restart.</summary>
+        public static int GetQualityLevel() { return Mathf.Clamp(PlayerPrefs.GetInt("UnityGraphicsQuality", 3), 0, names.Length - 1); }
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { PlayerPrefs.SetInt("UnityGraphicsQuality", Mathf.Clamp(index, 0, names.Length - 1)); }
     }
 
     public static class StaticBatchingUtility

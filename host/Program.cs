@@ -13,6 +13,7 @@ static class Program
     static int Main(string[] args)
     {
         Settings.Parse(args);
+        System.Reflection.Assembly.Load("Game");   // the game's scripts, which scene files name
         Engine.Boot();
         string line;
         while (!Engine.HasQuit && (line = Console.ReadLine()) != null)

@@ -31,7 +31,7 @@ public class SetVolumeTogglesState : MonoBehaviour
 			//See where in the lower scale it is, or leave it at the saved position.
 		    if(Qualities.quality == Quality.Deluxe)
 		    {
-				float Value = PlayerPrefs.GetFloat("MusicVolume");
+				float Value = PlayerPrefs.GetFloat("MusicVolume", 1f);
 				if (Value < 0.49f)
 				{
 					//If it is below the first tick, then switch the toggle to the first position.
@@ -69,7 +69,7 @@ public class SetVolumeTogglesState : MonoBehaviour
         {
             if(Qualities.quality == Quality.Deluxe)
 		    {
-                float Value = PlayerPrefs.GetFloat("Volume");
+                float Value = PlayerPrefs.GetFloat("Volume", 1f);
                 if(Value < 0.49f)
 	            {
                     muteSoundSetting = 2;

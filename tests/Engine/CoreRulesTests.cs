@@ -26,6 +26,7 @@ public class CoreRulesTests : TestWorld
         IEnumerator Wait() { yield return new WaitForSeconds(1f); resumedAt = Time.time; }
         void Ping() { invokedAt = Time.time; }
         void Hit(int amount) { received += amount; }
+        void Hit(string text) { received += text.Length * 10; }
         public IEnumerator Outer() { yield return StartCoroutine(Wait()); received = 100; }
     }
 
@@ -80,11 +81,12 @@ public class CoreRulesTests : TestWorld
     {
         Timed t = Make<Timed>();
         t.SendMessage("Hit", 3);
+        t.SendMessage("Hit", "ab");          // the overload that takes the argument's type
         t.gameObject.SendMessage("Nobody", SendMessageOptions.DontRequireReceiver);
         Assert.Empty(Engine.Errors);
         t.SendMessage("Nobody");
         Assert.Single(Engine.Errors);
-        Assert.Equal(3, t.received);
+        Assert.Equal(23, t.received);
     }
 
     [Fact]

@@ -19,8 +19,14 @@ namespace UnityEngine
             for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (MethodInfo m in t.GetMethods(Flags))
                     if (m.Name == name && m.GetParameters().Length <= 1 && !m.IsGenericMethodDefinition
-                        && !list.Exists(x => x.GetParameters().Length == m.GetParameters().Length)) list.Add(m);
+                        && !list.Exists(x => SameParameters(x, m))) list.Add(m);
             return cache[(type, name)] = list.ToArray();
+        }
+
+        static bool SameParameters(MethodInfo a, MethodInfo b)
+        {
+            ParameterInfo[] pa = a.GetParameters(), pb = b.GetParameters();
+            return pa.Length == pb.Length && (pa.Length == 0 || pa[0].ParameterType == pb[0].ParameterType);
         }
 
         static MethodInfo Pick(MethodInfo[] methods, object arg, bool withArg)

@@ -75,6 +75,13 @@ namespace UnityEngine
             else c.GetType().GetProperty("enabled")?.SetValue(c, value);
         }
 
+        /// <summary>A serialised class as Unity makes it: by its parameterless constructor, or with no constructor run when it has none.</summary>
+        internal static object New(Type t)
+        {
+            return t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+        }
+
         /// <summary>Gives null serialised strings, arrays, lists and [Serializable] classes their empty values.</summary>
         internal static void Normalise(Component c)
         {
@@ -131,7 +138,7 @@ namespace UnityEngine
                 return c == null ? new AnimationCurve() : new AnimationCurve(c.keys) { preWrapMode = c.preWrapMode, postWrapMode = c.postWrapMode };
             }
             if (!UserSerializable(t) || depth >= MaxDepth) return v;
-            object copy = Activator.CreateInstance(t, true), from2 = v ?? copy;
+            object copy = New(t), from2 = v ?? copy;
             foreach (FieldInfo f in Fields(t))
                 if (Serialisable(f.FieldType)) f.SetValue(copy, Copy(f.GetValue(from2), f.FieldType, map, depth + 1));
             return copy;

@@ -183,12 +183,10 @@ public class ProgressTests : TestWorld
         PersistantLevelDataManager.onLevelDataLoaded = null;
     }
 
-    /// <summary>A new start of the program over the same data folder.</summary>
+    /// <summary>A new start of the program over the same data folder, with these scenes.</summary>
     static void Restart(params string[] scenes)
     {
-        Engine.Reset();
-        MissingClassesTests.ForgetSaveListeners();
-        StoreTests.ForgetStatics();
+        StoreTests.NewStart();
         ForgetStatics();
         foreach (string scene in scenes) StoreTests.Load(scene);
         Engine.Frame();
@@ -231,32 +229,134 @@ public class ProgressTests : TestWorld
         Assert.Equal(500, Wallet.GetCoins());           // the award is not paid again
     }
 
-    [Fact]
-    public void ACompletedMiniGoalGivesXPPromotesAndTheRouletteSpinsAgainForCoins()
+    /// <summary>Completes a mini goal and shows the mini goals screen: the medal is stamped, the XP fills the bar to the
+    /// next rank, the promotion pops up and the roulette gives the first promotion's reward.</summary>
+    static RewardRoulette Promote(int coins)
     {
         StoreTests.Load(Scene);
         StoreTests.Load(MiniGoalScreen);
         Engine.Frame();
-        Wallet.AddCoins(1000, false);
+        Wallet.AddCoins(coins, false);
         InGameAchievementManager.ReportAchievement("kill_5", 5);
         Engine.Frame();
-        Assert.Equal(1050, Wallet.GetCoins());          // a mini goal's coins
-
         InGameMiniGoalMenu.GetInstance().ShowMiniGoalsMain();
         Engine.Seconds(15f);
+        return GameObject.Find("Roulette").GetComponent<RewardRoulette>();
+    }
+
+    [Fact]
+    public void ACompletedMiniGoalGivesXPPromotesAndTheRouletteSpinsAgainForCoins()
+    {
+        RewardRoulette roulette = Promote(1000);
         Assert.Equal(1, RankManager.GetCurrentRank());
         Assert.Equal("军衔等级 2: Corporal", Text("XPBar/Rank"));
         Assert.Equal("Corporal", Text("Promotion/Title"));
         Assert.Equal(1, Store.GetItemQuantity("shotgun"));   // the first promotion's reward
         Assert.Equal("再次旋转 r200", Text("Roulette/SpinAgainText"));
+        Assert.Equal(1050, Wallet.GetCoins());          // with the mini goal's coins
 
-        RewardRoulette roulette = GameObject.Find("Roulette").GetComponent<RewardRoulette>();
         roulette.SpinAgainPressed();
         Engine.Seconds(10f);
         int won = int.Parse(Text("Roulette/Reward").TrimStart('+'));
         Assert.Equal(1050 - 200 + won, Wallet.GetCoins());
         roulette.DonePressed();
         Engine.Seconds(5f);
-        Assert.Equal("Climb", GameObject.Find("Goal0").GetComponentInChildren<InGameMiniGoalMenuItem>().description.text);   // the next goal takes the completed one's place
+        Assert.Equal("Climb", GameObject.Find("Goal0").GetComponentInChildren<InGameMiniGoalMenuItem>().description.text);   // the next goal takes its place
+
+        Restart(Scene);                                 // the rank comes back from the saved goals
+        Assert.Equal(1, RankManager.GetCurrentRank());
+        Assert.Contains(InGameAchievementManager.GetAchievement("climb"), InGameAchievementManager.GetActiveMiniGoals());
+    }
+
+    [Fact]
+    public void ResettingAchievementsClearsThemTheSaveAndThePlatformButPaysNoAwardTwice()
+    {
+        StoreTests.Load(Scene);
+        Engine.Frame();
+        InGameAchievementManager.ReportAchievement("sharpshooter", 10);
+        Engine.Frame();
+        GameObject.Find("Launcher").GetComponent<LeaderboardLauncher>().ResetAchievements();
+        Assert.False(InGameAchievementManager.GetAchievement("sharpshooter").IsComplete());
+        Assert.False(File.Exists(Path.Combine(dataFolder, AchievementFile)));
+        Assert.Empty(PlatformServices.Progress);
+
+        InGameAchievementManager.ReportAchievement("sharpshooter", 10);
+        Engine.Frame();
+        Assert.True(InGameAchievementManager.GetAchievement("sharpshooter").IsComplete());
+        Assert.Equal(500, Wallet.GetCoins());
+    }
+
+    static PersistantLevelDataManager StartLevels()
+    {
+        Make<SaveGameManager>();                        // signs the player in
+        return MissingClassesTests.MakeLevelData(7, 2, 2);   // scenes 3-4 are chapter 0, 5-6 chapter 1
+    }
+
+    [Fact]
+    public void HighScoresMedalsAndChapterUnlocksAreSavedWithACrcAndLoadedBackOnSignIn()
+    {
+        PersistantLevelDataManager levels = StartLevels();
+        Assert.False(levels.LevelUnlocked(6));
+        levels.SetHighscore(4, 1200, GameModes.Story);
+        levels.SetHighscore(4, 800, GameModes.Story);   // a lower score is no high score
+        levels.SetHighscore(6, 300, GameModes.Story);
+        levels.UnlockChapter(1);                        // the chapter's first mission after its briefing
+        PlayerPrefs.SetInt("Level4Medals", 3);          // as the tally screen records them
+        SaveGameManager.Trigger(SaveGameManager.onLevelEndedEvent, true);
+        Assert.True(File.Exists(Path.Combine(dataFolder, "97c51e88scores.save")));
+
+        Engine.Reset();
+        MissingClassesTests.ForgetSaveListeners();
+        levels = StartLevels();
+        Assert.Equal(1200, levels.GetHighscore(4, GameModes.Story));
+        Assert.Equal(1500, levels.GetLocalModeScore(GameModes.Story));
+        Assert.True(levels.LevelUnlocked(6));
+        Assert.Equal(3, levels.GetModeMedalEarnedCount(GameModes.Story));
+    }
+
+    [Fact]
+    public void AScoresFileThatFailsItsCrcIsNotLoaded()
+    {
+        PersistantLevelDataManager levels = StartLevels();
+        levels.SetHighscore(4, 1200, GameModes.Story);
+        SaveGameManager.Trigger(SaveGameManager.onLevelEndedEvent);
+        string file = Path.Combine(dataFolder, "97c51e88scores.save");
+        byte[] bytes = File.ReadAllBytes(file);
+        bytes[bytes.Length - 20] ^= 1;
+        File.WriteAllBytes(file, bytes);
+
+        Engine.Reset();
+        MissingClassesTests.ForgetSaveListeners();
+        Assert.Equal(0, StartLevels().GetHighscore(4, GameModes.Story));
+    }
+
+    [Fact]
+    public void StatisticsAreSavedAtALevelsEndAndLoadedAtTheNextStart()
+    {
+        StatisticsManager StartStats()
+        {
+            Make<SaveGameManager>();
+            StatisticsManager manager = Make<StatisticsManager>();
+            manager.stats = new[] { StatisticsManager.StatID.BodyCount, StatisticsManager.StatID.TotalShots }.Select(id =>
+            {
+                StatCounter counter = Make<StatCounter>(id.ToString());
+                counter.statID = id;
+                counter.resetOnLevelLoad = false;
+                return counter;
+            }).ToArray();
+            Engine.Frame();
+            return manager;
+        }
+
+        StatisticsManager stats = StartStats();
+        stats.stats[0].AddCount(12);
+        stats.stats[1].AddCount(40);
+        SaveGameManager.Trigger(SaveGameManager.onLevelEndedEvent, true);
+
+        Engine.Reset();
+        MissingClassesTests.ForgetSaveListeners();
+        stats = StartStats();
+        Assert.Equal(12, stats.stats[0].Count);
+        Assert.Equal(40, stats.stats[1].Count);
     }
 }

@@ -18,6 +18,7 @@ public class StoreTests : TestWorld
             { "name": "BuildParameters", "components": [ { "type": "BuildParameters" } ] },
             { "name": "Analytics", "components": [ { "type": "AnalyticsManager" } ] },
             { "name": "MenuHelper", "components": [ { "type": "MenuHelper" } ] },
+            { "name": "nativeJNI", "components": [ { "type": "nativeJNI" } ] },
             { "id": "wallet", "name": "Wallet", "components": [ { "type": "AudioSource" }, { "type": "Wallet", "fields": { "audioSource": { "ref": "wallet" } } } ] },
             { "id": "store", "name": "Store", "components": [ { "type": "AudioSource" }, { "type": "Store" } ] },
             { "name": "pistol", "parent": "store", "components": [ { "type": "StoreItem", "fields": { "storeItemID": "pistol", "category": "Weapons", "displayTitle": "Pistol" } },
@@ -28,6 +29,11 @@ public class StoreTests : TestWorld
                                                                        { "type": "Equipment", "fields": { "equipementType": "Kevlar" } } ] },
             { "name": "standard_skin", "parent": "store", "components": [ { "type": "StoreItem", "fields": { "storeItemID": "standard_skin", "category": "Clothes", "purchaseType": "Owned", "weaponlevel": -2 } },
                                                                          { "type": "Equipment", "fields": { "equipementType": "Kevlar", "equippedByDefault": true } } ] },
+            { "name": "coins_2", "parent": "store", "components": [ { "type": "StoreItem", "fields": { "storeItemID": "coins_2", "currencyType": "RealWorld", "payID": 2, "cost": 6,
+                                                                                                      "purchaseType": "Consumable", "weaponlevel": -2 } },
+                                                                   { "type": "PurchaseCoins", "fields": { "coinNumber": 1000 } } ] },
+            { "name": "continues_1", "parent": "store", "components": [ { "type": "StoreItem", "fields": { "storeItemID": "continues_1", "category": "Supplies", "purchaseType": "Consumable",
+                                                                                                          "cost": 100, "weaponlevel": -2 } } ] },
             { "name": "Gun", "components": [ { "type": "PlayerGun", "enabled": false, "fields": { "weaponType": "Rifle",
                 "bonusAnimationOn": { "asset": "AnimationClip", "name": "BonusOn" }, "bonusAnimationOff": { "asset": "AnimationClip", "name": "BonusOff" } } } ] },
             { "id": "storeMenu", "name": "StoreMenu", "components": [ { "type": "UIMenu" }, { "type": "StoreMenu", "fields": {
@@ -95,11 +101,19 @@ public class StoreTests : TestWorld
         type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
     }
 
-    internal static List<GameObject> Load(string json)
+    /// <summary>Builds the objects of an inline scene file and wakes them, as a scene load does.</summary>
+    internal static void Load(string json)
     {
-        List<GameObject> roots = SceneFile.Build(JsonDocument.Parse(json).RootElement.Clone(), false);
-        foreach (GameObject go in roots) if (go.activeInHierarchy) Engine.ActivateObject(go);
-        return roots;
+        foreach (GameObject go in SceneFile.Build(JsonDocument.Parse(json).RootElement.Clone(), false))
+            if (go.activeInHierarchy) Engine.ActivateObject(go);
+    }
+
+    /// <summary>A new start of the program over the same data folder.</summary>
+    internal static void NewStart()
+    {
+        Engine.Reset();
+        MissingClassesTests.ForgetSaveListeners();
+        ForgetStatics();
     }
 
     static StoreMenuItem Row(string item)
@@ -138,9 +152,7 @@ public class StoreTests : TestWorld
 
         Wallet.SaveWallet();
         Assert.True(File.Exists(Path.Combine(dataFolder, "store.save")));
-        Engine.Reset();
-        ForgetStatics();
-        MissingClassesTests.ForgetSaveListeners();
+        NewStart();
         Load(Scene);
         Engine.Frame();                                 // the store loads its file when it starts
         Assert.Equal(80, Wallet.GetCoins());
@@ -156,7 +168,7 @@ public class StoreTests : TestWorld
         Wallet.AddCoins(2000, false);
         OpenStore();
         Assert.Equal("r2000", GameObject.Find("Coins").GetComponent<TextMesh>().text);
-        Assert.Equal(new[] { "camo_desert", "pistol", "rifle", "standard_skin" },
+        Assert.Equal(new[] { "camo_desert", "coins_2", "continues_1", "pistol", "rifle", "standard_skin" },
                      Object.FindObjectsOfType(typeof(StoreMenuItem)).Cast<StoreMenuItem>().Select(r => r.StoreItem.storeItemID).OrderBy(s => s));
 
         StoreMenuItem rifle = Row("rifle"), camo = Row("camo_desert");
@@ -176,9 +188,7 @@ public class StoreTests : TestWorld
         Assert.Equal("r700", GameObject.Find("Coins").GetComponent<TextMesh>().text);
         SaveGameManager.Trigger(SaveGameManager.onLevelEndedEvent, true);   // the next level's end saves
 
-        Engine.Reset();
-        ForgetStatics();
-        MissingClassesTests.ForgetSaveListeners();
+        NewStart();
         Load(Scene);
         Engine.Seconds(1f);                             // the store loads its file on starting; the outfit is put on again from PlayerPrefs
         Assert.Equal(2, Store.GetItemQuantity("rifle"));
@@ -198,5 +208,37 @@ public class StoreTests : TestWorld
         Assert.Equal("NotEnoughCoins", UIMenuManager.GetInstance().GetCurrentMenu().name);
         Assert.Equal(0, Store.GetItemQuantity("camo_desert"));
         Assert.Equal(100, Wallet.GetCoins());
+    }
+
+    [Fact]
+    public void ACoinPackBoughtInTheStoreIsRefusedByTheBillingServiceWithFailPay()
+    {
+        Load(Scene);
+        Engine.Frame();
+        OpenStore();
+        Row("coins_2").Pressed();
+        Engine.Frames(2);                               // the Java side answers on a later frame
+        Assert.Equal("FailPay", UIMenuManager.GetInstance().GetCurrentMenu().name);
+        Assert.Equal(0, Wallet.GetCoins());
+        Assert.Equal(0, Store.GetItemQuantity("coins_2"));
+    }
+
+    [Fact]
+    public void ARefusedGiftPackAndARestoreGrantNothing()
+    {
+        Load(Scene);
+        Load("""
+            { "objects": [ { "name": "GiftPack", "components": [ { "type": "DemoScreen", "fields": { "LibaoID": 13,
+                "BuyMaterial": { "asset": "Material", "name": "Buy" }, "DianJiBuy": { "asset": "Material", "name": "Tap" },
+                "Buyicon": [ { "asset": "Texture", "name": "Buy" }, { "asset": "Texture", "name": "Tap" }, { "asset": "Texture", "name": "Take" } ] } } ] },
+                           { "name": "StoreHelper", "components": [ { "type": "StoreHelper" } ] } ] }
+            """);
+        Engine.Frame();
+        GameObject.Find("GiftPack").GetComponent<DemoScreen>().buyItem();   // 3 continues and 1000 coins, if paid
+        Engine.Frames(2);
+        GameObject.Find("StoreHelper").GetComponent<StoreHelper>().RestoreCompletedTransactions();
+        Engine.Frames(2);
+        Assert.Equal(0, Store.GetItemQuantity("continues_1"));
+        Assert.Equal(0, Wallet.GetCoins());
     }
 }

@@ -53,6 +53,7 @@ public class AnalyticsEventTrigger : MonoBehaviour {
 	}
 	
 	void Start() { AutomaticTrigger(TriggerWhen.OnStart); }
+	void OnEnable() { AutomaticTrigger(TriggerWhen.OnEnable); }
 
 	void OnTransitionOn(UIMenuManager.TransitionType transitionType) { AutomaticTrigger(TriggerWhen.OnMenuTransitionOn); }
 	

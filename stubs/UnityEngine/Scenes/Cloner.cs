@@ -82,6 +82,13 @@ namespace UnityEngine
                 if (Serialisable(f.FieldType)) f.SetValue(c, Copy(f.GetValue(c), f.FieldType, null, 0));
         }
 
+        /// <summary>A new [Serializable] class value: by its parameterless constructor, or, as Unity does for a class without one, with no constructor run.</summary>
+        internal static object New(Type t)
+        {
+            return t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null
+                ? System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t) : Activator.CreateInstance(t, true);
+        }
+
         /// <summary>The fields Unity serialises: public or [SerializeField], not static, readonly or [NonSerialized].</summary>
         internal static FieldInfo[] Fields(Type type)
         {
@@ -131,7 +138,7 @@ namespace UnityEngine
                 return c == null ? new AnimationCurve() : new AnimationCurve(c.keys) { preWrapMode = c.preWrapMode, postWrapMode = c.postWrapMode };
             }
             if (!UserSerializable(t) || depth >= MaxDepth) return v;
-            object copy = Activator.CreateInstance(t, true), from2 = v ?? copy;
+            object copy = New(t), from2 = v ?? copy;
             foreach (FieldInfo f in Fields(t))
                 if (Serialisable(f.FieldType)) f.SetValue(copy, Copy(f.GetValue(from2), f.FieldType, map, depth + 1));
             return copy;

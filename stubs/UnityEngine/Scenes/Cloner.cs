@@ -89,13 +89,6 @@ namespace UnityEngine
                 if (Serialisable(f.FieldType)) f.SetValue(c, Copy(f.GetValue(c), f.FieldType, null, 0));
         }
 
-        /// <summary>A new [Serializable] class value: by its parameterless constructor, or, as Unity does for a class without one, with no constructor run.</summary>
-        internal static object New(Type t)
-        {
-            return t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null
-                ? System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t) : Activator.CreateInstance(t, true);
-        }
-
         /// <summary>The fields Unity serialises: public or [SerializeField], not static, readonly or [NonSerialized].</summary>
         internal static FieldInfo[] Fields(Type type)
         {

@@ -58,9 +58,17 @@ public class BootTests : TestWorld
     }
 
     /// <summary>The game's statics that outlive Engine.Reset: post-load listeners and flags, the tag cache, the pause count,
-    /// the build settings and their cached copies. Forgotten before and after each test of the jobs.</summary>
+    /// the build settings and their cached copies, the save events and the wallet. Forgotten before and after each test of the jobs.</summary>
     internal static void ForgetStatics()
     {
+        foreach (Type type in new[] { typeof(SaveGameManager), typeof(Store), typeof(Wallet), typeof(PersistantLevelDataManager), typeof(InGameAchievementManager) })
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public))
+                if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
+        SaveGameManager.onCloudSyncDocumentEvent.Clear();
+        Set(typeof(Wallet), "coins", 0);
+        Set(typeof(Wallet), "coinsSpent", 0);
+        Wallet.SetClaimedAwards(new List<string>());
+        iPodStateManager.listeners.Clear();
         Set(typeof(InitialisationController), "onPostLoad", null);
         Set(typeof(InitialisationController), "onPostLoad2", null);
         Set(typeof(InitialisationController), "postLoadingCalled", false);
@@ -84,7 +92,7 @@ public class BootTests : TestWorld
     }
 
     [Fact]
-    public void TheSplashLoadsTheSpawnAndStartScenesAndHandsOverToTheStartScreen()
+    public void TheSplashLoadsTheSpawnAndStartScenesAndHandsOverToTheStartScreenWithTheSavedProgress()
     {
         List<string> shown = new List<string>();
         UIMenuManager.onUIMenuChanged += (to, from) => { if (to != null) shown.Add(to.name); };
@@ -98,6 +106,31 @@ public class BootTests : TestWorld
         Assert.Null(GameObject.Find("SplashScreens"));                   // the splash removed itself
         Assert.True(GameObject.Find("Start").activeSelf);               // the start anchor is back on
         Assert.Contains("StartScreen/QuitButton \"QUIT\"", ScreenDump.Text());
+        // The persistent managers are live: the store, the levels of the build scenes, the modes, the achievements, the music.
+        Assert.Equal(3, Store.GetStoreItems().Length);
+        PersistantLevelDataManager levels = PersistantLevelDataManager.GetInstance();
+        Assert.Equal("Level01_IntroduceShooting", levels.GetLevelData(4).levelID);
+        Assert.Equal(new[] { 51, 52, 53 }, levels.GetTimebombLevels());
+        Assert.Equal("Timebomb", GameModeManager.GetModeName(GameModes.Timebomb));
+        Assert.Single(InGameAchievementManager.GetActiveMiniGoals());
+        Assert.NotNull(AudioVolumeControl.GetInstance().GetComponentInChildren<MusicController>());
+        // Progress as a level's end saves it (ScoreTally), then the game is quit and started again: the boot loads it back.
+        Wallet.AddCoins(100);
+        Wallet.SpendCoins(30);
+        Store.GetStoreItem("air_strike_1").SetQuantity(2);
+        levels.SetHighscore(4, 600, GameModes.Story);
+        Engine.Frame();                                                 // the achievement report is counted
+        SaveGameManager.Trigger(SaveGameManager.onLevelEndedEvent, true);
+        Assert.Empty(Engine.Errors);
+        Application.Quit();
+        Engine.Reset();
+        ForgetStatics();
+        Engine.Boot();
+        Engine.Frames(60);
+        Assert.Equal(70, Wallet.GetCoins());
+        Assert.Equal(2, Store.GetItemQuantity("air_strike_1"));
+        Assert.Equal(600, PersistantLevelDataManager.GetInstance().GetHighscore(4, GameModes.Story));
+        Assert.Equal(3f, InGameAchievementManager.GetAchievement("big_spender").GetCompletionPercentage());
         Assert.Empty(Engine.Errors);
     }
 

@@ -18,12 +18,12 @@ public class AutomaticInvoke : MonoBehaviour
 		if (onStart != null)
 			onStart.Fire();
 	}
-	void OnEnabled()
+	void OnEnable()
 	{
 		if (onEnabled != null)
 			onEnabled.Fire();
 	}
-	void OnDisabled()
+	void OnDisable()
 	{
 		if (onDisabled != null)
 			onDisabled.Fire();

@@ -73,6 +73,11 @@ public class CoinPickedUp : MonoBehaviour
                             InGameAchievementManager.ReportAchievement("gold_farmer", coinsValue * 2);
                             Wallet.AddCoins(coinsValue * 2, false);
                         }
+                        else
+                        {
+                            InGameAchievementManager.ReportAchievement("gold_farmer", coinsValue);
+                            Wallet.AddCoins(coinsValue, false);
+                        }
                         break;
                     case 2:
                         InGameAchievementManager.ReportAchievement("gold_farmer", coinsValue);

@@ -136,7 +136,7 @@ public class SpawnObject : MonoBehaviour
 			Spawn();
 	}
 	
-	void OnTiggerEnter()
+	void OnTriggerEnter()
 	{
 		if( spawnOn == SpawnOn.Trigger )
 			Spawn();

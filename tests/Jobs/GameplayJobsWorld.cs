@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text.Json;
 using UnityEngine;
@@ -12,7 +13,10 @@ public abstract class GameplayJobsWorld : TestWorld
 {
     readonly string scenes = Settings.ScenesFolder;
 
-    protected GameplayJobsWorld()
+    protected GameplayJobsWorld() { ForgetGameStatics(); }
+
+    /// <summary>Clears the game's statics that outlive objects, before a test and after it (for the other test classes).</summary>
+    static void ForgetGameStatics()
     {
         MissingClassesTests.ForgetSaveListeners();
         BuildParameters.platform = Platform.AndroidJalneTix;             // as the spawn scene's BuildParameters sets them
@@ -37,6 +41,8 @@ public abstract class GameplayJobsWorld : TestWorld
         Static(typeof(PauseGameControl), "pauseCounter", 0);
         Static(typeof(PauseGameControl), "timeScaleWhenPaused", 1f);
         Static(typeof(UIMenuManager), "onUIMenuChanged", null);
+        Static(typeof(Equipment), "equippedPrefab", new Dictionary<Equipment.EquipmentType, Equipment>());
+        Equipment.onEquippedPrefabChanged = null;
         Static(typeof(SlowTimeController), "originalFixedDeltaTime", 0.016f);
         Static(typeof(SlowTimeController), "defaultFixedDeltaTime", 0.016f);
     }
@@ -45,6 +51,7 @@ public abstract class GameplayJobsWorld : TestWorld
     {
         Settings.ScenesFolder = scenes;
         base.Dispose();
+        ForgetGameStatics();
     }
 
     /// <summary>Sets a game class's static field (a leftover of an earlier test).</summary>
@@ -77,12 +84,14 @@ public abstract class GameplayJobsWorld : TestWorld
         return roots;
     }
 
-    /// <summary>Loads a scene as the build list's level of that index (objects spawned persistent stay).</summary>
+    /// <summary>Loads a scene as the build list's level of that index, the other levels being empty (objects
+    /// spawned persistent stay).</summary>
     protected void EnterLevel(int index, string fixtureOrJson)
     {
         Settings.ScenesFolder = Path.Combine(dataFolder, "scenes");
         Directory.CreateDirectory(Settings.ScenesFolder);
-        File.WriteAllText(Path.Combine(Settings.ScenesFolder, ProjectSettings.Scenes[index] + ".json"), Json(fixtureOrJson));
+        for (int i = 0; i < ProjectSettings.Scenes.Count; i++)
+            File.WriteAllText(Path.Combine(Settings.ScenesFolder, ProjectSettings.Scenes[i] + ".json"), i == index ? Json(fixtureOrJson) : "{}");
         Application.LoadLevel(index);
         Engine.Frame();
     }
@@ -100,4 +109,6 @@ public abstract class GameplayJobsWorld : TestWorld
     protected static T Find<T>(string path) where T : Component { return GameObject.Find(path).GetComponent<T>(); }
 
     protected static string Text(string path) { return Find<TextMesh>(path).text; }
+
+    protected static int Count(string name) { return Object.FindObjectsOfType(typeof(Transform)).Count(t => t.name == name); }
 }

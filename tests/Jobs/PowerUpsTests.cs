@@ -31,7 +31,7 @@ public class PowerUpsTests : GameplayJobsWorld
         Assert.Equal(0, item.GetQuantity());
         Assert.True(Find<AudioSource>("AirStrikeButton").isPlaying);
         Engine.Seconds(0.5f);
-        Assert.Equal(3, Object.FindObjectsOfType(typeof(Rigidbody)).Length);
+        Assert.Equal(3, Count("Bomb(Clone)"));
         Assert.Equal("1", Text("AirStrikeButton/Timer"));
         Engine.Seconds(1f);
         Assert.False(Find<Renderer>("AirStrikeButton/Timer").enabled);
@@ -106,7 +106,7 @@ public class PowerUpsTests : GameplayJobsWorld
         Engine.Frame();
         Find<Shootable>("AirStrikeCrate").Shot(new Shootable.OnShotParameters());
         Engine.Seconds(0.5f);
-        Assert.Equal(3, Object.FindObjectsOfType(typeof(Rigidbody)).Length);
+        Assert.Equal(3, Count("Bomb(Clone)"));
         Assert.Equal(1, item.GetQuantity());
     }
 }

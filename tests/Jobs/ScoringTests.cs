@@ -23,6 +23,7 @@ public class ScoringTests : GameplayJobsWorld
                        { "id": "double", "name": "DoubleKill", "components": [ { "type": "MeshRenderer" }, { "type": "TextMesh" },
                            { "type": "ScoreOnStart", "fields": { "scoreAddition": 200, "comboMultiplierAddition": 2, "priority": 2, "additionText": { "ref": "double" } } } ] } ] }
         """;
+
     static Shootable Target(string name, Vector3 position)
     {
         Shootable target = Make<Shootable>(name);
@@ -57,7 +58,7 @@ public class ScoringTests : GameplayJobsWorld
         Make<Gunner>().targets = new[] { Find<Shootable>("CharlieA/Body/Head") };
         Engine.Frames(3);                                    // killed, called out at the next frame's end, scored on its start
         Assert.Equal("+50", Text("RapidKill(Clone)"));
-        Assert.Equal(new Vector3(0f, 0f, 0f), GameObject.Find("RapidKill(Clone)").transform.position);
+        Assert.Equal(Vector3.zero, GameObject.Find("RapidKill(Clone)").transform.position);   // over the body
         Assert.Equal(50, Find<ScoreCounter>("ScoreCounter").GetTotalScore());
         Assert.Equal("50", Text("ScoreCounter/HudScore"));
         Assert.Equal("1", Text("ComboCounter/Multiplier"));
@@ -76,5 +77,21 @@ public class ScoringTests : GameplayJobsWorld
         Assert.Equal(new Vector3(2f, 0f, 0f), GameObject.Find("DoubleKill(Clone)").transform.position);
         Assert.Equal(200, Find<ScoreCounter>("ScoreCounter").GetTotalScore());
         Assert.Equal("2", Text("ComboCounter/Multiplier"));
+    }
+
+    [Fact]
+    public void HitsOverShotsShowAsAccuracy_WhichIsTheHudScoreInPrecisionMode()
+    {
+        MissingClassesTests.MakeLevelData(8, 4);
+        GameModeManager.SetGameMode(GameModes.Precision);
+        Spawn("Hud/Counters.json", true);
+        EnterLevel(4, """{ "objects": [] }""");
+        Shootable target = Target("Bottle", Vector3.zero);
+        AccuracyCounter accuracy = Find<AccuracyCounter>("AccuracyCounter");
+        for (int i = 0; i < 4; i++) accuracy.AddShot();                 // as the hero's gun counts each shot
+        for (int i = 0; i < 3; i++) Shoot(target);
+        Assert.Equal("75", Text("AccuracyCounter/Accuracy"));
+        Engine.Seconds(3f);
+        Assert.Equal("75", Text("ScoreCounter/HudScore"));
     }
 }

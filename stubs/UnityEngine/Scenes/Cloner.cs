@@ -93,6 +93,13 @@ namespace UnityEngine
             return fields[type] = list.ToArray();
         }
 
+        /// <summary>A [Serializable] class as Unity's deserialiser makes it: by its parameterless constructor, or without one.</summary>
+        internal static object New(Type t)
+        {
+            return t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+        }
+
         internal static bool IsList(Type t) { return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
 
         static bool UserSerializable(Type t)
@@ -131,7 +138,7 @@ namespace UnityEngine
                 return c == null ? new AnimationCurve() : new AnimationCurve(c.keys) { preWrapMode = c.preWrapMode, postWrapMode = c.postWrapMode };
             }
             if (!UserSerializable(t) || depth >= MaxDepth) return v;
-            object copy = Activator.CreateInstance(t, true), from2 = v ?? copy;
+            object copy = New(t), from2 = v ?? copy;
             foreach (FieldInfo f in Fields(t))
                 if (Serialisable(f.FieldType)) f.SetValue(copy, Copy(f.GetValue(from2), f.FieldType, map, depth + 1));
             return copy;

@@ -172,7 +172,7 @@ namespace UnityEngine
                 foreach (JsonElement x in v.EnumerateArray()) list.Add(Read(x, t.GetGenericArguments()[0]));
                 return list;
             }
-            object o = Activator.CreateInstance(t, true);
+            object o = Cloner.New(t);
             Fill(o, v, false);
             return o;
         }

@@ -100,13 +100,6 @@ namespace UnityEngine
             return fields[type] = list.ToArray();
         }
 
-        /// <summary>A [Serializable] class as Unity's deserialiser makes it: by its parameterless constructor, or without one.</summary>
-        internal static object New(Type t)
-        {
-            return t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
-        }
-
         internal static bool IsList(Type t) { return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
 
         static bool UserSerializable(Type t)

@@ -7,6 +7,7 @@ public class ActionButtonText : MonoBehaviour
 	void Awake()
 	{
 		text = gameObject.GetComponent<TextMesh>();
+		CachedUniqueTagObjectMap.GetObject("Player").GetComponent<PlayerMovement>().stateChanged += OnPlayerMovementStateChange;
 	}
 	
 	void OnPlayerMovementStateChange(PlayerMovement.MovementState newState)

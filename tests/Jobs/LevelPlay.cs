@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+/// <summary>A level as the game's scenes make one: the managers, the camera, the HUD and the hero
+/// (tests/Scenes/LevelPlay/Level.json), loaded as build scene 3 with the objects a test adds.</summary>
+public abstract class LevelWorld : TestWorld
+{
+    static readonly string fixtures = Path.Combine(Folder(), "..", "Scenes", "LevelPlay");
+    readonly string scenes, settings;
+    protected GameObject hero;
+
+    static string Folder([CallerFilePath] string file = "") { return Path.GetDirectoryName(file); }
+
+    protected LevelWorld()
+    {
+        scenes = Path.Combine(dataFolder, "scenes");
+        settings = Path.Combine(dataFolder, "settings");
+        Directory.CreateDirectory(scenes);
+        Directory.CreateDirectory(settings);
+        string project = Settings.FindProjectSettings();
+        foreach (string f in new[] { "TagManager.json", "InputManager.json" })
+            File.Copy(Path.Combine(project, f), Path.Combine(settings, f));
+        File.WriteAllText(Path.Combine(settings, "EditorBuildSettings.json"), """{ "scenes": ["Splash", "Spawn", "Camp", "Level", "Level2"] }""");
+        Settings.ProjectSettingsFolder = settings;
+        Settings.ScenesFolder = scenes;
+        ProjectSettings.Reset();
+        ForgetGameStatics();
+        GameObject boot = Make<BuildParameters>().gameObject;             // as the first scenes leave them
+        boot.AddComponent<AnalyticsManager>();
+        Object.DontDestroyOnLoad(boot);
+    }
+
+    public override void Dispose()
+    {
+        base.Dispose();
+        ForgetGameStatics();
+        Settings.ProjectSettingsFolder = null;
+        Settings.ScenesFolder = "scenes";
+        ProjectSettings.Reset();
+    }
+
+    /// <summary>The game's statics outlive a level's objects; a new start of the program has none.</summary>
+    static void ForgetGameStatics()
+    {
+        MissingClassesTests.ForgetSaveListeners();
+        Set(typeof(InitialisationController), "onPostLoad", null);
+        Set(typeof(InitialisationController), "onPostLoad2", null);
+        Set(typeof(InitialisationController), "postLoadingCalled", false);
+        Equipment.onEquippedPrefabChanged = null;
+        ((Dictionary<Equipment.EquipmentType, Equipment>)Get(typeof(Equipment), "equippedPrefab")).Clear();
+        ((List<Health>)Get(typeof(Health), "activeHealth")).Clear();
+        ((List<CharlieSet>)Get(typeof(CharlieSet), "activeSets")).Clear();
+        HostageFree.killedCount = 0;
+        ScoreTally.minMedals = 3;
+        UIMenuManager.missionFailed = false;
+        ChopperReached.levelEnded = false;
+    }
+
+    static object Get(Type type, string name) { return type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null); }
+    static void Set(Type type, string name, object value) { type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value); }
+
+    /// <summary>Loads the level with more objects, prefabs and assets of the same file form, and runs its first frame.</summary>
+    protected void Load(string objects = "", string prefabs = "", string assets = "")
+    {
+        string level = File.ReadAllText(Path.Combine(fixtures, "Level.json"))
+            .Replace("/*objects*/", objects.Length > 0 ? "," + objects : "")
+            .Replace("/*prefabs*/", prefabs.Length > 0 ? "," + prefabs : "")
+            .Replace("/*assets*/", assets.Length > 0 ? "," + assets : "");
+        File.WriteAllText(Path.Combine(scenes, "Level.json"), level);
+        Application.LoadLevel("Level");
+        Engine.Frame();            // the load happens at the end of this frame
+        Engine.Frame();            // Start and post-load
+        hero = GameObject.FindWithTag("Player");
+    }
+
+    /// <summary>The persistent store the spawn scene makes: items by id, each with the quantity held.</summary>
+    protected static Store MakeStore(params (string id, int held)[] items)
+    {
+        GameObject root = new GameObject("Store");
+        foreach ((string id, int held) in items)
+        {
+            GameObject item = new GameObject(id);
+            item.transform.parent = root.transform;
+            item.AddComponent<StoreItem>().storeItemID = id;
+        }
+        Store store = root.AddComponent<Store>();
+        foreach ((string id, int held) in items) Store.GetStoreItem(id).SetQuantity(held);
+        Object.DontDestroyOnLoad(root);
+        return store;
+    }
+
+    /// <summary>The persistent level data (scenes 0 to 4, "Level 0" to "Level 4"; 3 and 4 are the levels, in one chapter), MissionControl and the leaderboards.</summary>
+    protected static PersistantLevelDataManager MakeLevelData()
+    {
+        PersistantLevelDataManager levels = MissingClassesTests.MakeLevelData(5, 2, 1);
+        Object.DontDestroyOnLoad(Make<MissionControl>().gameObject);
+        LeaderboardManager leaderboards = Make<LeaderboardManager>();
+        leaderboards.levelData = levels;
+        leaderboards.Initialise();
+        return levels;
+    }
+
+    protected PlayerMovement Movement { get { return hero.GetComponent<PlayerMovement>(); } }
+
+    /// <summary>A finger on the screen at a world point, as the main camera sees it.</summary>
+    protected static Vector2 OnScreen(Vector3 world)
+    {
+        Vector3 v = Camera.main.WorldToScreenPoint(world);
+        return new Vector2(v.x, v.y);
+    }
+
+    protected static void Tap(Vector2 at, int frames = 1)
+    {
+        Input.TouchDown(0, at);
+        Engine.Frames(frames);
+        Input.TouchUp(0);
+        Engine.Frame();
+    }
+
+    protected static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
+}

@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 public abstract class LevelWorld : TestWorld
 {
     static readonly string fixtures = Path.Combine(Folder(), "..", "Scenes", "LevelPlay");
-    readonly string scenes, settings;
+    readonly string scenes, settings, resources = Settings.ResourcesFolder;
     protected GameObject hero;
 
     static string Folder([CallerFilePath] string file = "") { return Path.GetDirectoryName(file); }
@@ -28,10 +28,12 @@ public abstract class LevelWorld : TestWorld
         File.WriteAllText(Path.Combine(settings, "EditorBuildSettings.json"), """{ "scenes": ["Splash", "Spawn", "Camp", "Level", "Level2"] }""");
         Settings.ProjectSettingsFolder = settings;
         Settings.ScenesFolder = scenes;
+        Settings.ResourcesFolder = Path.Combine(fixtures, "Resources");
         ProjectSettings.Reset();
         ForgetGameStatics();
         GameObject boot = Make<BuildParameters>().gameObject;             // as the first scenes leave them
         boot.AddComponent<AnalyticsManager>();
+        boot.AddComponent<UpdateData>();
         Object.DontDestroyOnLoad(boot);
     }
 
@@ -41,6 +43,7 @@ public abstract class LevelWorld : TestWorld
         ForgetGameStatics();
         Settings.ProjectSettingsFolder = null;
         Settings.ScenesFolder = "scenes";
+        Settings.ResourcesFolder = resources;
         ProjectSettings.Reset();
     }
 
@@ -78,20 +81,36 @@ public abstract class LevelWorld : TestWorld
         hero = GameObject.FindWithTag("Player");
     }
 
-    /// <summary>The persistent store the spawn scene makes: items by id, each with the quantity held.</summary>
+    /// <summary>The persistent store the spawn scene makes, with the pistol and the standard outfit on: items by id, each
+    /// with the quantity held.</summary>
     protected static Store MakeStore(params (string id, int held)[] items)
     {
         GameObject root = new GameObject("Store");
-        foreach ((string id, int held) in items)
-        {
-            GameObject item = new GameObject(id);
-            item.transform.parent = root.transform;
-            item.AddComponent<StoreItem>().storeItemID = id;
-        }
+        Equip(Item(root, "pistol"), Equipment.EquipmentType.Weapon, "Weapons/Pistol").equippedByDefault = true;
+        Equip(Item(root, "standard_skin"), Equipment.EquipmentType.Kevlar, "Outfits/Standard").equippedByDefault = true;
+        foreach ((string id, int held) in items) Item(root, id);
         Store store = root.AddComponent<Store>();
         foreach ((string id, int held) in items) Store.GetStoreItem(id).SetQuantity(held);
         Object.DontDestroyOnLoad(root);
         return store;
+    }
+
+    static StoreItem Item(GameObject store, string id)
+    {
+        GameObject item = new GameObject(id);
+        item.transform.parent = store.transform;
+        StoreItem storeItem = item.AddComponent<StoreItem>();
+        storeItem.storeItemID = id;
+        return storeItem;
+    }
+
+    protected static Equipment Equip(StoreItem item, Equipment.EquipmentType type, string prefabName)
+    {
+        item.category = type == Equipment.EquipmentType.Kevlar ? StoreItem.Category.Clothes : item.category;
+        Equipment equipment = item.gameObject.AddComponent<Equipment>();
+        equipment.equipementType = type;
+        equipment.prefabName = prefabName;
+        return equipment;
     }
 
     /// <summary>The persistent level data (scenes 0 to 4, "Level 0" to "Level 4"; 3 and 4 are the levels, in one chapter), MissionControl and the leaderboards.</summary>

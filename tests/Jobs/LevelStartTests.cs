@@ -20,12 +20,8 @@ public class LevelStartTests : LevelWorld
     public void TheChopperDropsTheHeroInHisSavedOutfitWithTheLevelNameShownAndTheHudUp()
     {
         PlayerPrefs.SetInt("TaoZhuangNumber", 2);
-        MakeStore(("camo_desert", 1), ("standard_skin", 1), ("air_strike_1", 0), ("bonus_bullets_1", 0), ("robo_mayhem_1", 0), ("hero_time_1", 0));
-        StoreItem outfit = Store.GetStoreItem("camo_desert");
-        outfit.category = StoreItem.Category.Clothes;
-        Equipment camo = outfit.gameObject.AddComponent<Equipment>();
-        camo.equipementType = Equipment.EquipmentType.Kevlar;
-        camo.prefabName = "Outfits/CamoDesert";
+        MakeStore(("camo_desert", 1), ("air_strike_1", 0), ("bonus_bullets_1", 0), ("robo_mayhem_1", 0), ("hero_time_1", 0));
+        Equipment camo = Equip(Store.GetStoreItem("camo_desert"), Equipment.EquipmentType.Kevlar, "Outfits/CamoDesert");
         MakeLevelData();
         Load(Chopper, assets: ChopperClips);
 

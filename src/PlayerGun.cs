@@ -424,7 +424,7 @@ public class PlayerGun : MonoBehaviour {
 		
 		if (reserveAmmoLeft.Count > 0)
 		{
-			int ammoToReload = Mathf.Min(roundsPerClip, clipAmmoLeft.Count + reserveAmmoLeft.Count);
+			int ammoToReload = Mathf.Min(roundsPerClip, TotalAmmoLeft);
 			int clipChange = ammoToReload - clipAmmoLeft.Count;
 			
 			clipAmmoLeft.Count = ammoToReload;

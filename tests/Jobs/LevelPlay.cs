@@ -31,6 +31,8 @@ public abstract class LevelWorld : TestWorld
         Settings.ResourcesFolder = Path.Combine(fixtures, "Resources");
         ProjectSettings.Reset();
         ForgetGameStatics();
+        for (int layer = 0; layer < 32; layer++)       // the project's collision matrix: enemy bullets meet only the hero
+            if (layer != 12) Physics.IgnoreLayerCollision(15, layer, true);
         GameObject boot = Make<BuildParameters>().gameObject;             // as the first scenes leave them
         boot.AddComponent<AnalyticsManager>();
         boot.AddComponent<UpdateData>();

@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 public abstract class LevelWorld : TestWorld
 {
     static readonly string fixtures = Path.Combine(Folder(), "..", "Scenes", "LevelPlay");
-    readonly string scenes, settings, resources = Settings.ResourcesFolder;
+    readonly string scenes, settings, scenesBefore = Settings.ScenesFolder, resourcesBefore = Settings.ResourcesFolder;
     protected GameObject hero;
 
     static string Folder([CallerFilePath] string file = "") { return Path.GetDirectoryName(file); }
@@ -44,8 +44,8 @@ public abstract class LevelWorld : TestWorld
         base.Dispose();
         ForgetGameStatics();
         Settings.ProjectSettingsFolder = null;
-        Settings.ScenesFolder = "scenes";
-        Settings.ResourcesFolder = resources;
+        Settings.ScenesFolder = scenesBefore;
+        Settings.ResourcesFolder = resourcesBefore;
         ProjectSettings.Reset();
     }
 
@@ -59,11 +59,9 @@ public abstract class LevelWorld : TestWorld
         Equipment.onEquippedPrefabChanged = null;
         ((Dictionary<Equipment.EquipmentType, Equipment>)Get(typeof(Equipment), "equippedPrefab")).Clear();
         ((List<Health>)Get(typeof(Health), "activeHealth")).Clear();
-        ((List<CharlieSet>)Get(typeof(CharlieSet), "activeSets")).Clear();
         HostageFree.killedCount = 0;
         ScoreTally.minMedals = 3;
         UIMenuManager.missionFailed = false;
-        ChopperReached.levelEnded = false;
     }
 
     static object Get(Type type, string name) { return type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null); }
@@ -85,16 +83,15 @@ public abstract class LevelWorld : TestWorld
 
     /// <summary>The persistent store the spawn scene makes, with the pistol and the standard outfit on: items by id, each
     /// with the quantity held.</summary>
-    protected static Store MakeStore(params (string id, int held)[] items)
+    protected static void MakeStore(params (string id, int held)[] items)
     {
         GameObject root = new GameObject("Store");
         Equip(Item(root, "pistol"), Equipment.EquipmentType.Weapon, "Weapons/Pistol").equippedByDefault = true;
         Equip(Item(root, "standard_skin"), Equipment.EquipmentType.Kevlar, "Outfits/Standard").equippedByDefault = true;
         foreach ((string id, int held) in items) Item(root, id);
-        Store store = root.AddComponent<Store>();
+        root.AddComponent<Store>();
         foreach ((string id, int held) in items) Store.GetStoreItem(id).SetQuantity(held);
         Object.DontDestroyOnLoad(root);
-        return store;
     }
 
     static StoreItem Item(GameObject store, string id)
@@ -108,7 +105,7 @@ public abstract class LevelWorld : TestWorld
 
     protected static Equipment Equip(StoreItem item, Equipment.EquipmentType type, string prefabName)
     {
-        item.category = type == Equipment.EquipmentType.Kevlar ? StoreItem.Category.Clothes : item.category;
+        if (type == Equipment.EquipmentType.Kevlar) item.category = StoreItem.Category.Clothes;
         Equipment equipment = item.gameObject.AddComponent<Equipment>();
         equipment.equipementType = type;
         equipment.prefabName = prefabName;
@@ -135,10 +132,10 @@ public abstract class LevelWorld : TestWorld
         return new Vector2(v.x, v.y);
     }
 
-    protected static void Tap(Vector2 at, int frames = 1)
+    protected static void Tap(Vector2 at)
     {
         Input.TouchDown(0, at);
-        Engine.Frames(frames);
+        Engine.Frame();
         Input.TouchUp(0);
         Engine.Frame();
     }

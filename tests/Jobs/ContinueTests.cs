@@ -42,7 +42,7 @@ public class ContinueTests : LevelWorld
         Engine.Seconds(1.5f);                                               // the respawn animation, then on
         Assert.Equal(PlayerMovement.MovementState.Run, Movement.State);
         Assert.True(hero.rigidbody.velocity.x > 3f);
-        Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]

@@ -15,7 +15,7 @@ public class MovementTests : LevelWorld
         Load(CoverAt6);
         TextMesh label = Find<TextMesh>("ActionButton");
         Engine.Seconds(0.5f);
-        Assert.True(Movement.State == PlayerMovement.MovementState.Run);
+        Assert.Equal(PlayerMovement.MovementState.Run, Movement.State);
         Assert.InRange(hero.rigidbody.velocity.x, 3.9f, 4.1f);
 
         Engine.Seconds(2.5f);
@@ -31,7 +31,7 @@ public class MovementTests : LevelWorld
         Assert.Equal(PlayerMovement.MovementState.Run, Movement.State);
         Assert.True(hero.transform.position.x > stoppedAt + 3f);
         Assert.Equal("Jump", label.text);
-        Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -76,7 +76,7 @@ public class MovementTests : LevelWorld
         Assert.False(Movement.IsClimbing());
         Assert.Equal(3f, hero.transform.position.y, 1);                // on top of the ledge
         Assert.True(hero.transform.position.x > 11f);
-        Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -102,6 +102,6 @@ public class MovementTests : LevelWorld
         Engine.Seconds(1.2f);                                          // the respawn animation, then on
         Assert.Equal(PlayerMovement.MovementState.Run, Movement.State);
         Assert.Equal(4f, hero.rigidbody.velocity.x, 1);
-        Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+        Assert.Empty(Engine.Errors);
     }
 }

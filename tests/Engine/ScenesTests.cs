@@ -78,8 +78,6 @@ public class ScenesTests : TestWorld
     public override void Dispose()
     {
         base.Dispose();
-        Settings.ProjectSettingsFolder = null;
-        ProjectSettings.Reset();
         try { Directory.Delete(root, true); } catch (IOException) { }
     }
 

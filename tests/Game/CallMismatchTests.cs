@@ -4,8 +4,6 @@ using Object = UnityEngine.Object;
 
 public class CallMismatchTests : TestWorld
 {
-    public CallMismatchTests() { MissingClassesTests.ForgetSaveListeners(); }
-
     [Fact]
     public void UnlockLevelSavesTheUnlockAndItLoadsBack()
     {

@@ -6,18 +6,6 @@ using Xunit;
 /// <summary>The game's jobs that go through the outside-library stand-ins: CloudFile, the platform service and Umeng.</summary>
 public class LibraryStandInTests : TestWorld
 {
-    public LibraryStandInTests()
-    {
-        PlatformServices.Boards.Clear();
-        Umeng.Analytics.OnlineConfig.Clear();
-    }
-
-    public override void Dispose()
-    {
-        Umeng.Analytics.OnlineConfig.Clear();
-        base.Dispose();
-    }
-
     static Store MakeStore(params string[] itemIds)
     {
         GameObject root = new GameObject("Store");
@@ -42,8 +30,7 @@ public class LibraryStandInTests : TestWorld
         Assert.True(File.Exists(Path.Combine(dataFolder, "store.save")));
 
         // A new start of the program: the objects are gone and the wallet is empty.
-        Engine.Reset();
-        Wallet.SetCoins(0);
+        NewStart();
         MakeStore("grenade", "medkit").Load(null, null, false);
 
         Assert.Equal(3, Store.GetItemQuantity("grenade"));

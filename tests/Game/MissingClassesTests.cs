@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -14,31 +13,6 @@ public class MissingClassesTests : TestWorld
         void OnRetainData() { messages.Add("OnRetainData"); }
         void OnDoNotRetainData() { messages.Add("OnDoNotRetainData"); }
         void OnRetainPowerupsOnlyData() { messages.Add("OnRetainPowerupsOnlyData"); }
-    }
-
-    readonly string settings, scenes = Settings.ScenesFolder;
-
-    public MissingClassesTests()
-    {
-        ForgetSaveListeners();
-        settings = Path.Combine(dataFolder, "settings");
-    }
-
-    public override void Dispose()
-    {
-        Settings.ProjectSettingsFolder = null;
-        Settings.ScenesFolder = scenes;
-        ProjectSettings.Reset();
-        base.Dispose();
-    }
-
-    /// <summary>The save events are static: listeners of earlier tests' objects are dropped.</summary>
-    internal static void ForgetSaveListeners()
-    {
-        SaveGameManager.onPlayerIDChangedEvent = null;
-        SaveGameManager.onAwakeEvent = SaveGameManager.onAuthenticationChangedEvent = SaveGameManager.onLevelEndedEvent = null;
-        SaveGameManager.onCloudSyncDocumentEvent.Clear();
-        SaveGameManager.onCloudSyncKeyValueEvent.Clear();
     }
 
     /// <summary>The persistent "SceneTransferData" object as the spawn scene makes it: levels, modes, level data, persistent data.</summary>
@@ -70,6 +44,7 @@ public class MissingClassesTests : TestWorld
     MissionControl StartInLevel(out RetainRecorder retained)
     {
         string[] names = { "Splash", "Spawn", "Camp", "Level0", "Level1" };
+        string settings = Path.Combine(dataFolder, "settings");
         Directory.CreateDirectory(settings);
         File.WriteAllText(Path.Combine(settings, "EditorBuildSettings.json"), "{ \"scenes\": [" + string.Join(",", names.Select(n => "\"" + n + "\"")) + "] }");
         foreach (string n in names) File.WriteAllText(Path.Combine(dataFolder, n + ".json"), "{ \"objects\": [] }");

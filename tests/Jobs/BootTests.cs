@@ -1,27 +1,10 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
-using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
 public class BootTests : TestWorld
 {
-    readonly string scenes = Settings.ScenesFolder;
-
-    public BootTests()
-    {
-        ForgetStatics();
-        Settings.ScenesFolder = Repo("host", "scenes");
-    }
-
-    public override void Dispose()
-    {
-        Settings.ScenesFolder = scenes;
-        base.Dispose();
-        ForgetStatics();
-    }
+    public BootTests() { Settings.ScenesFolder = Repo("host", "scenes"); }
 
     /// <summary>Scene objects for menu tests: the Android bridge, input, the UI raycaster and its camera (1280x720 screen,
     /// 72 pixels a unit, the world origin at the screen's centre), a MenuHelper ("helper") and PauseGameControl.</summary>
@@ -32,64 +15,6 @@ public class BootTests : TestWorld
             { "type": "MenuHelper", "id": "helper" }, { "type": "PauseGameControl" } ] },
         { "name": "UICamera", "parent": "ui", "position": [0, 0, -10], "components": [ { "type": "Camera", "id": "uiCamera", "fields": { "orthographic": true } } ] }
         """;
-
-    /// <summary>A path in the repository: the folder holding Game.slnx, above the test assembly.</summary>
-    internal static string Repo(params string[] parts)
-    {
-        DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory);
-        while (!File.Exists(Path.Combine(d.FullName, "Game.slnx"))) d = d.Parent;
-        return Path.Combine(d.FullName, Path.Combine(parts));
-    }
-
-    /// <summary>Adds a scene's objects (scene file JSON) to the running scene, as an additive load does.</summary>
-    internal static void Load(string json)
-    {
-        foreach (GameObject go in SceneFile.Build(JsonDocument.Parse(json).RootElement, false))
-            if (go.activeInHierarchy) Engine.ActivateObject(go);
-    }
-
-    /// <summary>A tap at a screen point: the finger down for a frame, then up.</summary>
-    internal static void Tap(float x, float y)
-    {
-        Input.TouchDown(0, new Vector2(x, y));
-        Engine.Frame();
-        Input.TouchUp(0);
-        Engine.Frame();
-    }
-
-    /// <summary>The game's statics that outlive Engine.Reset: post-load listeners and flags, the tag cache, the pause count,
-    /// the build settings and their cached copies, the save events and the wallet. Forgotten before and after each test of the jobs.</summary>
-    internal static void ForgetStatics()
-    {
-        foreach (Type type in new[] { typeof(SaveGameManager), typeof(Store), typeof(Wallet), typeof(PersistantLevelDataManager), typeof(InGameAchievementManager) })
-            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public))
-                if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
-        SaveGameManager.onCloudSyncDocumentEvent.Clear();
-        Set(typeof(Wallet), "coins", 0);
-        Set(typeof(Wallet), "coinsSpent", 0);
-        Wallet.SetClaimedAwards(new List<string>());
-        iPodStateManager.listeners.Clear();
-        Set(typeof(InitialisationController), "onPostLoad", null);
-        Set(typeof(InitialisationController), "onPostLoad2", null);
-        Set(typeof(InitialisationController), "postLoadingCalled", false);
-        Set(typeof(InitialisationController), "spawnSceneActive", false);
-        Set(typeof(CachedUniqueTagObjectMap), "preCached", false);
-        Set(typeof(CachedUniqueTagObjectMap), "cachedObjects", new Dictionary<string, GameObject>());
-        Set(typeof(PauseGameControl), "pauseCounter", 0);
-        Set(typeof(PauseGameControl), "audioPaused", false);
-        Set(typeof(PauseGameControl), "regainedFocus", false);
-        Set(typeof(UIMenuManager), "onUIMenuChanged", null);
-        Set(typeof(Qualities), "qualityCalculated", false);
-        Set(typeof(Platforms), "platformCalculated", false);
-        BuildParameters.platform = Platform.iOS;
-        BuildParameters.quality = Quality.Mobile;
-        BuildParameters.staticsSet = false;
-    }
-
-    static void Set(Type type, string field, object value)
-    {
-        type.GetField(field, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(null, value);
-    }
 
     [Fact]
     public void TheSplashLoadsTheSpawnAndStartScenesAndHandsOverToTheStartScreenWithTheSavedProgress()
@@ -123,8 +48,7 @@ public class BootTests : TestWorld
         SaveGameManager.Trigger(SaveGameManager.onLevelEndedEvent, true);
         Assert.Empty(Engine.Errors);
         Application.Quit();
-        Engine.Reset();
-        ForgetStatics();
+        NewStart();
         Engine.Boot();
         Engine.Frames(60);
         Assert.Equal(70, Wallet.GetCoins());
@@ -144,10 +68,10 @@ public class BootTests : TestWorld
             """;
         int fired = 0, late = 0;
         InitialisationController.RegisterPostLoadMessageObject(() => fired++);
-        Load(scene.Replace("{0}", "Spawn").Replace("{1}", "true"));
+        Spawn(scene.Replace("{0}", "Spawn").Replace("{1}", "true"));
         Engine.Frame();
         Assert.Equal(0, fired);
-        Load(scene.Replace("{0}", "Level").Replace("{1}", "false"));
+        Spawn(scene.Replace("{0}", "Level").Replace("{1}", "false"));
         Engine.Frame();
         Assert.Equal(1, fired);
         GameObject manager = Assert.Single(GameObject.FindGameObjectsWithTag("SceneTransferData"));

@@ -9,7 +9,7 @@ public class BuildFlavourTests : MetaJobWorld
     [Fact]
     public void TheBuildKeepsStripsAndAltersItsObjects()
     {
-        Load("{ \"objects\": [ " + GooglePlayBuild + """
+        Spawn("{ \"objects\": [ " + GooglePlayBuild + """
             , { "name": "GameCenterButton", "components": [ { "type": "TextMesh", "fields": { "text": "Game Center" } },
                   { "type": "BuildRestrictions", "fields": { "restrictions": [ { "platform": "iOS" } ] } } ] },
               { "name": "RateButton", "components": [ { "type": "TextMesh", "fields": { "text": "Rate" } },
@@ -28,7 +28,7 @@ public class BuildFlavourTests : MetaJobWorld
     [Fact]
     public void OnlySettingsForThisBuildApplyAllMatchesAnyAndTheFirstTextWins()
     {
-        Load("""
+        Spawn("""
             { "objects": [ { "name": "Build", "components": [ { "type": "BuildParameters", "fields": { "platformSetting": "Standalone", "qualitySetting": "Deluxe" } } ] },
                            { "name": "Title", "components": [ { "type": "TextMesh", "fields": { "text": "Title" } }, { "type": "MeshRenderer" },
                                { "type": "BuildRestrictions", "fields": {
@@ -47,7 +47,7 @@ public class BuildFlavourTests : MetaJobWorld
     [Fact]
     public void AMenuShowsItsLocalisedText()
     {
-        Load("""
+        Spawn("""
             { "objects": [ { "id": "menus", "name": "Menus", "components": [ { "type": "UIMenuManager", "fields": { "menus": [ { "ref": "select" } ] } } ] },
                            { "id": "select", "name": "LevelSelect", "active": false, "components": [ { "type": "UIMenu", "fields": { "OnActivate": { "ref": "select" } } },
                                { "type": "InvokerComponent", "fields": { "invoker": { "listeners": [ { "listener": { "ref": "label" }, "subListenerTypeName": "LocalisedTextMesh", "methodNameSimple": "Translate" } ] } } } ] },

@@ -23,7 +23,7 @@ public class ContinueTests : LevelWorld
         Assert.False(hero.GetComponent<Health>().Alive());
         Assert.Contains("InfoMessage/Text \"游戏结束\"", ScreenDump.Text());
         Engine.Seconds(1f);
-        Assert.Equal("ContinueScreen", UIMenuManager.GetInstance().GetCurrentMenu().name);
+        Assert.Equal("ContinueScreen", CurrentMenu());
         return Find<ContinueScreen>("ContinueScreen");
     }
 
@@ -34,7 +34,7 @@ public class ContinueTests : LevelWorld
         Assert.Contains("Menus/ContinueScreen/ContinuesLeft \"CONTINUES: 1\"", ScreenDump.Text());
 
         screen.ContinuePressed();                      // the continue button
-        Assert.Equal("HUD", UIMenuManager.GetInstance().GetCurrentMenu().name);
+        Assert.Equal("HUD", CurrentMenu());
         Assert.Equal(0, Store.GetItemQuantity("continues_1"));
         Assert.Equal(3f, hero.GetComponent<Health>().HealthPoints);
         Engine.Seconds(0.2f);
@@ -53,7 +53,7 @@ public class ContinueTests : LevelWorld
         Engine.Seconds(3.1f);
         Assert.Contains("Menus/ContinueScreen/Counter \"7\"", ScreenDump.Text());
         Engine.Seconds(7f);
-        Assert.Equal("MissionFailed", UIMenuManager.GetInstance().GetCurrentMenu().name);
+        Assert.Equal("MissionFailed", CurrentMenu());
         Assert.True(UIMenuManager.missionFailed);
         Assert.Contains("fail level Level1-0", Umeng.Analytics.Events);
     }
@@ -65,7 +65,7 @@ public class ContinueTests : LevelWorld
         ContinueScreen screen = KilledBySpikes(1, GameModes.Arcade);  // outside the story a continue is bought
         screen.ContinuePressed();
         Engine.Frames(2);                              // the billing service answers on the next frame
-        Assert.Equal("FailPay", UIMenuManager.GetInstance().GetCurrentMenu().name);
+        Assert.Equal("FailPay", CurrentMenu());
         Assert.Equal(1, Store.GetItemQuantity("continues_1"));
         Assert.False(hero.GetComponent<Health>().Alive());
         Assert.Empty(Engine.Errors);

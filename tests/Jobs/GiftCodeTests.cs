@@ -20,7 +20,6 @@ public class GiftCodeTests : TestWorld
         }
         store.AddComponent<Store>();
         store.AddComponent<Wallet>();
-        Wallet.SetCoins(0);
     }
 
     [Fact]

@@ -57,15 +57,15 @@ public class HostageTests : LevelWorld
         Load(Hostages, assets: Freed);
         Engine.Seconds(2.8f);
         Shoot("Hostage");
-        Assert.Equal("HUD", UIMenuManager.GetInstance().GetCurrentMenu().name);   // one killed hostage is forgiven
+        Assert.Equal("HUD", CurrentMenu());   // one killed hostage is forgiven
         Assert.Equal(2, ScoreTally.minMedals);
         Shoot("Hostage2");
-        Assert.Equal("HostageFailedContinue", UIMenuManager.GetInstance().GetCurrentMenu().name);
+        Assert.Equal("HostageFailedContinue", CurrentMenu());
         Assert.Equal(FailReasons.KilledHostage, UIMenuManager.failedReason);
         Engine.Seconds(2f);
         Assert.Contains("Menus/HostageFailedContinue/Counter \"8\"", ScreenDump.Text());
         Engine.Seconds(8.5f);
-        Assert.Equal("MissionFailed", UIMenuManager.GetInstance().GetCurrentMenu().name);
+        Assert.Equal("MissionFailed", CurrentMenu());
         Assert.True(UIMenuManager.missionFailed);
     }
 }

@@ -45,7 +45,7 @@ public class LevelEndTests : GameplayJobsWorld
         Assert.False(Find<PlayerShooting>("Hero").enabled);
         Assert.NotNull(GameObject.Find("Chopper/HeroAttatchPoint/HeroModel"));
         Engine.Seconds(2f);                                              // the take-off
-        Assert.Equal("ScoreTally", UIMenuManager.GetInstance().GetCurrentMenu().name);
+        Assert.Equal("ScoreTally", CurrentMenu());
         Engine.Seconds(5f);
         Assert.Equal(12345, Shown("Menus/ScoreTally/Total"));
         Assert.Equal("12345", Text("Menus/ScoreTally/Highscore"));
@@ -100,7 +100,7 @@ public class LevelEndTests : GameplayJobsWorld
         Engine.Frames(2);
         Assert.Equal(4, Application.loadedLevel);
         Assert.True(chopper == null);                                    // the level was loaded again
-        Assert.Equal("Loading", UIMenuManager.GetInstance().GetCurrentMenu().name);
+        Assert.Equal("Loading", CurrentMenu());
         Assert.Equal(new[] { "OnRetainPowerupsOnlyData" }, retained.messages);
 
         Find<EndScreenSceneTransition>("Menus").StartTransitionToBaseCamp();
@@ -121,7 +121,7 @@ public class LevelEndTests : GameplayJobsWorld
         Engine.Seconds(3.5f);
         Assert.Equal(5, Application.loadedLevel);
         Assert.Equal(new[] { "OnRetainData" }, retained.messages);
-        Assert.Equal("Loading", UIMenuManager.GetInstance().GetCurrentMenu().name);
+        Assert.Equal("Loading", CurrentMenu());
         Assert.Equal("", Text("Menus/ScoreTally/Highscore"));            // no tally on the way
         Assert.Empty(Engine.Errors);
     }

@@ -1,8 +1,4 @@
-using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -10,11 +6,9 @@ using Object = UnityEngine.Object;
 /// (tests/Scenes/LevelPlay/Level.json), loaded as build scene 3 with the objects a test adds.</summary>
 public abstract class LevelWorld : TestWorld
 {
-    static readonly string fixtures = Path.Combine(Folder(), "..", "Scenes", "LevelPlay");
-    readonly string scenes, settings, scenesBefore = Settings.ScenesFolder, resourcesBefore = Settings.ResourcesFolder;
+    static readonly string fixtures = Repo("tests", "Scenes", "LevelPlay");
+    readonly string scenes, settings;
     protected GameObject hero;
-
-    static string Folder([CallerFilePath] string file = "") { return Path.GetDirectoryName(file); }
 
     protected LevelWorld()
     {
@@ -30,7 +24,6 @@ public abstract class LevelWorld : TestWorld
         Settings.ScenesFolder = scenes;
         Settings.ResourcesFolder = Path.Combine(fixtures, "Resources");
         ProjectSettings.Reset();
-        ForgetGameStatics();
         for (int layer = 0; layer < 32; layer++)       // the project's collision matrix: enemy bullets meet only the hero
             if (layer != 12) Physics.IgnoreLayerCollision(15, layer, true);
         GameObject boot = Make<BuildParameters>().gameObject;             // as the first scenes leave them
@@ -38,34 +31,6 @@ public abstract class LevelWorld : TestWorld
         boot.AddComponent<UpdateData>();
         Object.DontDestroyOnLoad(boot);
     }
-
-    public override void Dispose()
-    {
-        base.Dispose();
-        ForgetGameStatics();
-        Settings.ProjectSettingsFolder = null;
-        Settings.ScenesFolder = scenesBefore;
-        Settings.ResourcesFolder = resourcesBefore;
-        ProjectSettings.Reset();
-    }
-
-    /// <summary>The game's statics outlive a level's objects; a new start of the program has none.</summary>
-    static void ForgetGameStatics()
-    {
-        MissingClassesTests.ForgetSaveListeners();
-        Set(typeof(InitialisationController), "onPostLoad", null);
-        Set(typeof(InitialisationController), "onPostLoad2", null);
-        Set(typeof(InitialisationController), "postLoadingCalled", false);
-        Equipment.onEquippedPrefabChanged = null;
-        ((Dictionary<Equipment.EquipmentType, Equipment>)Get(typeof(Equipment), "equippedPrefab")).Clear();
-        ((List<Health>)Get(typeof(Health), "activeHealth")).Clear();
-        HostageFree.killedCount = 0;
-        ScoreTally.minMedals = 3;
-        UIMenuManager.missionFailed = false;
-    }
-
-    static object Get(Type type, string name) { return type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null); }
-    static void Set(Type type, string name, object value) { type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value); }
 
     /// <summary>Loads the level with more objects, prefabs and assets of the same file form, and runs its first frame.</summary>
     protected void Load(string objects = "", string prefabs = "", string assets = "")
@@ -131,14 +96,4 @@ public abstract class LevelWorld : TestWorld
         Vector3 v = Camera.main.WorldToScreenPoint(world);
         return new Vector2(v.x, v.y);
     }
-
-    protected static void Tap(Vector2 at)
-    {
-        Input.TouchDown(0, at);
-        Engine.Frame();
-        Input.TouchUp(0);
-        Engine.Frame();
-    }
-
-    protected static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
 }

@@ -29,13 +29,13 @@ public class LevelStartTests : LevelWorld
         SlideOnOff message = Find<SlideOnOff>("InfoMessage");
         Assert.Contains("InfoMessage/Text \"LEVEL 3\"", ScreenDump.Text());
         Assert.True(message.OnScreen());
-        Assert.Equal("HUDPauseOnly", UIMenuManager.GetInstance().GetCurrentMenu().name);
+        Assert.Equal("HUDPauseOnly", CurrentMenu());
         Assert.Same(camo, Equipment.GetEquippedEquipment(Equipment.EquipmentType.Kevlar));
         Assert.False(Movement.enabled);
 
         Engine.Seconds(2f);                            // the drop-off event at 1.5 s, the HUD 0.5 s later
         Assert.False(message.OnScreen());              // slid off
-        Assert.Equal("HUD", UIMenuManager.GetInstance().GetCurrentMenu().name);
+        Assert.Equal("HUD", CurrentMenu());
         Assert.Equal(PlayerMovement.MovementState.Run, Movement.State);
         Assert.True(hero.rigidbody.velocity.x > 3f);
         Engine.Seconds(1.1f);

@@ -4,22 +4,7 @@ using Xunit;
 
 public class MenuTests : TestWorld
 {
-    readonly string scenes = Settings.ScenesFolder;
-
-    public MenuTests()
-    {
-        BootTests.ForgetStatics();
-        Settings.ScenesFolder = BootTests.Repo("host", "scenes");
-    }
-
-    public override void Dispose()
-    {
-        Settings.ScenesFolder = scenes;
-        base.Dispose();
-        BootTests.ForgetStatics();
-    }
-
-    static string Current { get { return UIMenuManager.GetInstance().GetCurrentMenu().name; } }
+    public MenuTests() { Settings.ScenesFolder = Repo("host", "scenes"); }
 
     static void StartScreen()
     {
@@ -31,16 +16,16 @@ public class MenuTests : TestWorld
     public void TapsOpenTheQuitQuestionGoBackDownTheStackAndQuit()
     {
         StartScreen();
-        BootTests.Tap(640, 216);                                     // QUIT
+        Tap(new Vector2(640, 216));                                  // QUIT
         Engine.Frame();
-        Assert.Equal("QuitMessage", Current);
+        Assert.Equal("QuitMessage", CurrentMenu());
         Assert.False(UIMenuManager.GetInstance().GetMenu("StartScreen").gameObject.activeSelf);
         Assert.Contains("QuitMessage/NoButton \"NO\"", ScreenDump.Text());
-        BootTests.Tap(784, 360);                                     // NO
-        Assert.Equal("StartScreen", Current);
+        Tap(new Vector2(784, 360));                                  // NO
+        Assert.Equal("StartScreen", CurrentMenu());
         Assert.True(UIMenuManager.GetInstance().GetMenu("StartScreen").gameObject.activeSelf);
-        BootTests.Tap(640, 216);
-        BootTests.Tap(496, 360);                                     // YES
+        Tap(new Vector2(640, 216));
+        Tap(new Vector2(496, 360));                                  // YES
         Assert.True(Engine.HasQuit);
     }
 
@@ -54,7 +39,7 @@ public class MenuTests : TestWorld
         Engine.Frame();
         Input.TouchUp(0);
         Engine.Frames(2);
-        Assert.Equal("StartScreen", Current);
+        Assert.Equal("StartScreen", CurrentMenu());
     }
 
     [Fact]
@@ -64,7 +49,7 @@ public class MenuTests : TestWorld
         try
         {
             StartScreen();
-            BootTests.Tap(640, 216);
+            Tap(new Vector2(640, 216));
             Engine.Frame();                                          // the activity answers on the next frame
             Assert.True(Engine.HasQuit);
             Assert.Contains("UnityQuitStart", Engine.Log);
@@ -75,7 +60,7 @@ public class MenuTests : TestWorld
     [Fact]
     public void SceneSpecificSetupOpensItsMenuAndShowMenuPushesAnother()
     {
-        BootTests.Load("""
+        Spawn("""
             { "objects": [
                 { "name": "UI", "components": [ { "type": "UIMenuManager", "id": "menus", "fields": { "hideAllOnStart": true, "menus": [ { "ref": "a" }, { "ref": "b" } ] } } ] },
                 { "id": "a", "name": "Levels", "components": [ { "type": "UIMenu" },
@@ -85,13 +70,13 @@ public class MenuTests : TestWorld
             """);
         Engine.Frame();
         GameObject levels = GameObject.Find("Levels");
-        Assert.Equal("Levels", Current);
+        Assert.Equal("Levels", CurrentMenu());
         Assert.Null(GameObject.Find("Store"));
         levels.GetComponent<ShowMenu>().Show();
-        Assert.Equal("Store", Current);
+        Assert.Equal("Store", CurrentMenu());
         Assert.False(levels.activeSelf);
         UIMenuManager.GetInstance().PopMenu();
-        Assert.Equal("Levels", Current);
+        Assert.Equal("Levels", CurrentMenu());
         Assert.True(levels.activeSelf);
     }
 }

@@ -1,61 +1,42 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 /// <summary>The menu jobs' world: scenes are written into the data folder under their build names and
-/// loaded as the game loads them; the game statics these menus keep are cleared as a new start would.</summary>
+/// loaded as the game loads them, on the device's native screen.</summary>
 public abstract class MenusWorld : TestWorld
 {
     const string Empty = "{ \"objects\": [] }";
-    readonly string scenes = Settings.ScenesFolder;
 
     protected MenusWorld()
     {
         Settings.ScenesFolder = dataFolder;
-        MissingClassesTests.ForgetSaveListeners();
-        NewStart();
+        NativeScreen();
     }
 
     public override void Dispose()
     {
-        NewStart();
-        Settings.ScenesFolder = scenes;
+        NativeScreen();
         base.Dispose();
     }
 
-    /// <summary>What a new run of the program starts with: the native screen, engine and game statics.</summary>
-    static void NewStart()
+    /// <summary>The engine's settings as a new run on the device has them: the platform, the native screen, the cursor and quality levels.</summary>
+    static void NativeScreen()
     {
         Settings.Platform = RuntimePlatform.Android;
         Settings.ScreenWidth = 1280; Settings.ScreenHeight = 720;
         Screen.showCursor = true;
         QualitySettings.antiAliasing = 0;
         QualitySettings.names = new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
-        BuildParameters.staticsSet = false;
-        SetStatic(typeof(Platforms), "platformCalculated", false);
-        SetStatic(typeof(QualitySettignsControl), "aaLevel", 0);
-        SetStatic(typeof(AndroidResolutionControl), "resolutionSet", false);
-        SetStatic(typeof(AndroidResolutionControl), "hasPromptedFrameRate", false);
-        LevelLock.SelectedLevel = 0;
-        ActivityManager.serverTime = new DateTime(2000, 1, 1, 1, 1, 1);
-        ActivityManager.SetActivityType(ActivityType.None);
-        Umeng.Analytics.Events.Clear();
-        PersistantLevelDataManager.onLevelDataLoaded = null;
-    }
-
-    protected static void SetStatic(Type type, string field, object value)
-    {
-        type.GetField(field, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(null, value);
     }
 
     /// <summary>The game is quit (PlayerPrefs saved) and started again on the same data folder.</summary>
     protected static void Restart()
     {
         Application.Quit();
-        Engine.Reset();
         NewStart();
+        NativeScreen();
     }
 
     /// <summary>Writes build scene files (an empty scene unless given).</summary>
@@ -145,8 +126,6 @@ public abstract class MenusWorld : TestWorld
             Obj("vest", "ui", Comp("Equipment", "\"equipementType\": \"Kevlar\", \"equippedByDefault\": true")),
             "{ \"name\": \"score\", \"tag\": \"ScoreCounter\", \"parent\": \"ui\" }");
     }
-
-    protected static string CurrentMenu() { return UIMenuManager.GetInstance().GetCurrentMenu().name; }
 
     protected static string SceneJson(params string[] objects)
     {

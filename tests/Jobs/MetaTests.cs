@@ -1,64 +1,11 @@
-using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
-/// <summary>A fresh engine with the game's statics of earlier tests (or an earlier run) forgotten; scenes built from inline JSON.</summary>
+/// <summary>Build scenes made from inline JSON and loaded as the engine loads them.</summary>
 public abstract class MetaJobWorld : TestWorld
 {
-    readonly string scenes = Settings.ScenesFolder;
-
-    protected MetaJobWorld() { ForgetStatics(); }
-
-    public override void Dispose()
-    {
-        Settings.ScenesFolder = scenes;
-        base.Dispose();
-    }
-
-    /// <summary>What a new start of the program forgets: save listeners, post-load listeners, the wallet, the build's cached flavour.</summary>
-    protected static void ForgetStatics()
-    {
-        MissingClassesTests.ForgetSaveListeners();
-        SaveGameManager.onSaveStoreEvent = SaveGameManager.onStoreItemPurchasedEvent = SaveGameManager.onAchievementCompletedEvent = null;
-        SetStatic(typeof(InitialisationController), "onPostLoad", null);
-        SetStatic(typeof(InitialisationController), "onPostLoad2", null);
-        SetStatic(typeof(InitialisationController), "postLoadingCalled", false);
-        SetStatic(typeof(InitialisationController), "spawnSceneActive", false);
-        Wallet.onCoinsAdded = Wallet.onCoinsSpent = Wallet.onCoinsSet = null;
-        SetStatic(typeof(Wallet), "coins", 0);
-        SetStatic(typeof(Wallet), "coinsSpent", 0);
-        Wallet.SetClaimedAwards(new List<string>());
-        Store.onStoreDataLoaded = null;
-        BuildParameters.staticsSet = false;
-        foreach ((Type t, string flag) in new[] { (typeof(Platforms), "platformCalculated"), (typeof(Contents), "contentCalculated"), (typeof(Qualities), "qualityCalculated"), (typeof(DebugConfigs), "debugConfigCalculated") })
-            SetStatic(t, flag, false);
-    }
-
-    protected static void SetStatic(Type type, string field, object value)
-    {
-        type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value);
-    }
-
-    /// <summary>A new start of the program: the objects and unsaved PlayerPrefs are gone, so are the game's statics.</summary>
-    protected static void Restart()
-    {
-        Engine.Reset();
-        ForgetStatics();
-    }
-
-    /// <summary>Builds a scene from JSON (the SceneFile form) and wakes its objects, as a scene load does.</summary>
-    protected static void Load(string json)
-    {
-        using (JsonDocument doc = JsonDocument.Parse(json))
-            foreach (GameObject go in SceneFile.Build(doc.RootElement, false))
-                if (go.activeInHierarchy) Engine.ActivateObject(go);
-    }
-
     /// <summary>Loads build scene <paramref name="index"/> as the engine does, its file made from JSON in a folder of this test.</summary>
     protected void LoadLevel(int index, string json = "{ \"objects\": [ { \"name\": \"Init\", \"components\": [ { \"type\": \"InitialisationController\" } ] } ] }")
     {
@@ -68,8 +15,6 @@ public abstract class MetaJobWorld : TestWorld
         Application.LoadLevel(index);
         Engine.Frames(2);
     }
-
-    protected static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
 }
 
 /// <summary>Jobs 28-31: show-once popups, the review prompt, the legacy award and the notifications.</summary>
@@ -91,13 +36,13 @@ public class MetaTests : MetaJobWorld
     [Fact]
     public void AShowOncePopupIsShownOnceAndRemembered()
     {
-        Load(CoverTipLevel);
+        Spawn(CoverTipLevel);
         Engine.Seconds(1f);
         Assert.Contains("CoverTip(Clone) \"Tap to take cover\"", ScreenDump.Text());
 
         SaveGameManager.Trigger(SaveGameManager.onLevelEndedEvent, true);
-        Restart();
-        Load(CoverTipLevel);
+        NewStart();
+        Spawn(CoverTipLevel);
         Engine.Seconds(1f);
         Assert.DoesNotContain("CoverTip", ScreenDump.Text());
     }
@@ -105,7 +50,7 @@ public class MetaTests : MetaJobWorld
     [Fact]
     public void AShotPopupWaitsForItsDamageType()
     {
-        Load("{ \"objects\": [ " + Persistent + """
+        Spawn("{ \"objects\": [ " + Persistent + """
             , { "id": "tank", "name": "Tank", "components": [ { "type": "Health", "fields": { "maxHealth": 5, "startingHealth": 5 } }, { "type": "SpawnObject", "fields": { "spawnOn": "CustomEvent" } },
                   { "type": "ShowOncePopupSpawner", "fields": { "popupPrefab": { "ref": "tip" }, "spawnObject": { "ref": "tank" }, "showWhen": "OnShot", "damageType": "Explosion" } } ] } ],
               "prefabs": [ { "id": "tip", "name": "GrenadeTip", "components": [ { "type": "TextMesh", "fields": { "text": "Use grenades on tanks" } } ] } ] }
@@ -123,7 +68,7 @@ public class MetaTests : MetaJobWorld
     [Fact]
     public void ResetTutorialsShowsTheSeenPopupsAgain()
     {
-        Load(CoverTipLevel);
+        Spawn(CoverTipLevel);
         Engine.Seconds(1f);
         SaveGameManager.Trigger(SaveGameManager.onLevelEndedEvent, true);
         ResetTutorials reset = Make<ResetTutorials>();
@@ -131,8 +76,8 @@ public class MetaTests : MetaJobWorld
 
         reset.ResetSaveData();
         Application.Quit();
-        Restart();
-        Load(CoverTipLevel);
+        NewStart();
+        Spawn(CoverTipLevel);
         Engine.Seconds(1f);
         Assert.Contains("CoverTip(Clone)", ScreenDump.Text());
     }
@@ -140,7 +85,7 @@ public class MetaTests : MetaJobWorld
     [Fact]
     public void APopupSequenceShowsTheNextPopupWhenOneIsDismissed()
     {
-        Load("{ \"objects\": [ " + Persistent + """
+        Spawn("{ \"objects\": [ " + Persistent + """
             , { "name": "Anchor", "tag": "UICamera" },
               { "id": "spawner", "name": "Tutorial", "components": [ { "type": "SpawnObject", "fields": { "spawnOn": "CustomEvent" } },
                   { "type": "ShowOncePopupSpawner", "fields": { "spawnObject": { "ref": "spawner" }, "showWhen": "PickedUp" } },
@@ -175,13 +120,11 @@ public class MetaTests : MetaJobWorld
          } }, { "type": "PromptReview" }, { "type": "MenuHelper" } ] } ] }
         """;
 
-    static string CurrentMenu() { return UIMenuManager.GetInstance().GetCurrentMenu().name; }
-
     [Fact]
     public void RatingNowOpensTheStorePageAndIsNotAskedAgain()
     {
         string scene = ReviewScene(", \"minRunsToPrompt\": 1, \"minHoursToPrompt\": 0");
-        Load(scene);
+        Spawn(scene);
         Engine.Frame();
         Find<PromptReview>("Review").TriggerPromptReview();
         Assert.Equal("RateIt", CurrentMenu());
@@ -190,8 +133,8 @@ public class MetaTests : MetaJobWorld
         Assert.Equal(new[] { "market://details?id=com.example.asmajormayhem" }, Application.OpenedUrls);
         Assert.Equal("Main", CurrentMenu());
 
-        Restart();
-        Load(scene);
+        NewStart();
+        Spawn(scene);
         Engine.Frame();
         Find<PromptReview>("Review").TriggerPromptReview();
         Assert.Equal("Main", CurrentMenu());
@@ -202,7 +145,7 @@ public class MetaTests : MetaJobWorld
     [Fact]
     public void ANewPlayerIsFirstAskedAfterThirtyLevels()
     {
-        Load(ReviewScene(""));
+        Spawn(ReviewScene(""));
         Engine.Frame();
         PromptReview prompt = Find<PromptReview>("Review");
         CompleteLevels(29);
@@ -216,7 +159,7 @@ public class MetaTests : MetaJobWorld
     [Fact]
     public void RemindMeLaterWaitsAndNeverStopsAsking()
     {
-        Load(ReviewScene(", \"minRunsToPrompt\": 1, \"minHoursToPrompt\": 0"));
+        Spawn(ReviewScene(", \"minRunsToPrompt\": 1, \"minHoursToPrompt\": 0"));
         Engine.Frame();
         PromptReview prompt = Find<PromptReview>("Review");
         MenuHelper buttons = Find<MenuHelper>("Review");
@@ -250,7 +193,7 @@ public class MetaTests : MetaJobWorld
     {
         PlayerPrefs.SetString("LEGACY", "123456789");
         PlayerPrefs.SetString("LEGACY_CRC", "3421780262");      // its CRC-32
-        Load(LegacyScene);
+        Spawn(LegacyScene);
         Engine.Frame();
         LegacyAwardPrompt legacy = Find<LegacyAwardPrompt>("Legacy");
         Assert.True(legacy.CheckShouldPrompt());
@@ -259,8 +202,8 @@ public class MetaTests : MetaJobWorld
         Assert.Equal(20000, Wallet.GetCoins());
         Application.Quit();
 
-        Restart();
-        Load(LegacyScene);
+        NewStart();
+        Spawn(LegacyScene);
         Engine.Frame();
         Assert.Equal(20000, Wallet.GetCoins());
         Assert.False(Find<LegacyAwardPrompt>("Legacy").CheckShouldPrompt());
@@ -272,7 +215,7 @@ public class MetaTests : MetaJobWorld
     {
         PlayerPrefs.SetString("LEGACY", "123456780");
         PlayerPrefs.SetString("LEGACY_CRC", "3421780262");
-        Load(LegacyScene);
+        Spawn(LegacyScene);
         Engine.Frame();
         Assert.False(Find<LegacyAwardPrompt>("Legacy").CheckShouldPrompt());
         Assert.Equal("Main", CurrentMenu());
@@ -334,7 +277,7 @@ public class MetaTests : MetaJobWorld
     [Fact]
     public void AnAffordableGunIsNotifiedAndATapOpensTheStoreAtIt()
     {
-        Load(NotificationScene);
+        Spawn(NotificationScene);
         Engine.Frame();
         Wallet.AddCoins(600, false);
         Engine.Frame();
@@ -352,7 +295,7 @@ public class MetaTests : MetaJobWorld
     [Fact]
     public void TheWalletsAffordableItemsAreNotifiedOnEveryThirdCheckOutsideOtherMenus()
     {
-        Load(NotificationScene);
+        Spawn(NotificationScene);
         Engine.Frame();
         Wallet.SetCoins(600);
         UIMenuManager.GetInstance().ShowMenu("Pause", UIMenuManager.StackOptions.Push);
@@ -384,7 +327,7 @@ public class MetaTests : MetaJobWorld
     [Fact]
     public void AchievementMiniGoalAndStorePopupsShowOneAtATime()
     {
-        Load(NotificationScene);
+        Spawn(NotificationScene);
         Engine.Frame();
         NotificationManager notes = NotificationManager.GetInstance();
         notes.ShowNotification(Achievement(InGameAchievement.AchievementType.BigAchievement, "Sharpshooter"));

@@ -29,7 +29,7 @@ public class MusicTests : MetaJobWorld
     [Fact]
     public void ALevelFadesTheMenuMusicIntoItsTheme()
     {
-        Load(Persistent);
+        Spawn(Persistent);
         Assert.Equal("MenuTheme", Source("Music").clip.name);
         LoadLevel(4);
         Engine.Seconds(2.5f);
@@ -45,7 +45,7 @@ public class MusicTests : MetaJobWorld
     [Fact]
     public void AMusicCuePlaysItsIntroThenItsLoop()
     {
-        Load(Persistent);
+        Spawn(Persistent);
         LoadLevel(4, """
             { "objects": [ { "name": "Init", "components": [ { "type": "InitialisationController" } ] },
                            { "name": "BossZone", "components": [ { "type": "MusicCue", "fields": { "musicIntro": { "ref": "intro" }, "musicLoop": { "ref": "loop" } } } ] } ],
@@ -64,7 +64,7 @@ public class MusicTests : MetaJobWorld
     [Fact]
     public void WithTheMusicOffTheLevelsAmbienceFadesIn()
     {
-        Load(Persistent);
+        Spawn(Persistent);
         Find<MusicController>("Audio/Music").Activated = false;            // as AudioVolumeControl.MuteMusic(true) does
         Find<AmbientSoundController>("Audio/Ambience").Activated = true;
         LoadLevel(4);

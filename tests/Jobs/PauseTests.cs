@@ -24,24 +24,15 @@ public class PauseTests : TestWorld
 
     public PauseTests()
     {
-        BootTests.ForgetStatics();
-        BootTests.Load("{ \"objects\": [" + BootTests.UI + "," + Hud + "] }");
+        Spawn("{ \"objects\": [" + BootTests.UI + "," + Hud + "] }");
         Engine.Frame();
     }
-
-    public override void Dispose()
-    {
-        base.Dispose();
-        BootTests.ForgetStatics();
-    }
-
-    static string Current { get { return UIMenuManager.GetInstance().GetCurrentMenu().name; } }
 
     [Fact]
     public void ThePauseButtonStopsTimeSoundAndGameInputUntilResumeIsTapped()
     {
-        BootTests.Tap(1072, 648);
-        Assert.Equal("Pause", Current);
+        Tap(new Vector2(1072, 648));
+        Assert.Equal("Pause", CurrentMenu());
         Assert.Equal(0f, Time.timeScale);
         Assert.True(AudioListener.pause);
         float time = Time.time;
@@ -51,8 +42,8 @@ public class PauseTests : TestWorld
         Assert.True(InputManager.inputData[0].processed);             // game input does not get it
         Input.TouchUp(0);
         Engine.Frames(2);
-        BootTests.Tap(640, 360);                                     // resume
-        Assert.Equal("HUD", Current);
+        Tap(new Vector2(640, 360));                                  // resume
+        Assert.Equal("HUD", CurrentMenu());
         Assert.Equal(1f, Time.timeScale);
         Assert.False(AudioListener.pause);
     }
@@ -61,13 +52,13 @@ public class PauseTests : TestWorld
     public void GoingToTheBackgroundOnTheHudOpensThePauseMenuOnce()
     {
         Engine.ApplicationPause(true);
-        Assert.Equal("Pause", Current);
+        Assert.Equal("Pause", CurrentMenu());
         Assert.True(PauseGameControl.Paused);
         Engine.ApplicationPause(false);
         Engine.ApplicationPause(true);                               // not on an action menu now: nothing more
         Engine.Frame();
-        BootTests.Tap(640, 360);
-        Assert.Equal("HUD", Current);
+        Tap(new Vector2(640, 360));
+        Assert.Equal("HUD", CurrentMenu());
         Assert.False(PauseGameControl.Paused);
     }
 

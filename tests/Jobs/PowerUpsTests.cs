@@ -47,7 +47,7 @@ public class PowerUpsTests : GameplayJobsWorld
         Engine.Frame();
         Find<ConsumableItemHUDButton>("Menus/HUD/HeroTimeButton").Pressed();
         Engine.Frame();
-        Assert.Equal("Store", UIMenuManager.GetInstance().GetCurrentMenu().name);
+        Assert.Equal("Store", CurrentMenu());
         Assert.Null(GameObject.Find("Menus/HUD"));
         Assert.True(PauseGameControl.Paused);
         Assert.Equal(0f, Time.timeScale);

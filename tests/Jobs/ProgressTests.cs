@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -149,46 +148,19 @@ public class ProgressTests : TestWorld
             { "id": "rankName", "name": "Rank", "parent": "xpBar", "components": [ { "type": "TextMesh" } ] } ] }
         """;
 
-    readonly string resources = Settings.ResourcesFolder;
-
     public ProgressTests()
     {
-        MissingClassesTests.ForgetSaveListeners();
-        StoreTests.ForgetStatics();
-        ForgetStatics();
         Settings.ResourcesFolder = Path.Combine(dataFolder, "resources");
         Directory.CreateDirectory(Settings.ResourcesFolder);
         foreach (string m in new[] { "GoldMaterial", "GreyMaterial" })
             File.WriteAllText(Path.Combine(Settings.ResourcesFolder, m + ".json"), "{ \"asset\": \"Material\", \"name\": \"" + m + "\" }");
-        PlatformServices.Progress.Clear();
-    }
-
-    public override void Dispose()
-    {
-        ForgetStatics();
-        Settings.ResourcesFolder = resources;
-        PlatformServices.Progress.Clear();
-        base.Dispose();
-    }
-
-    static void ForgetStatics()
-    {
-        InGameAchievementManager.onAchievementDataLoaded = InGameAchievementManager.onAchievementsReset = InGameAchievementManager.onAchievementCompleted = null;
-        RankManager.onXPLoaded = RankManager.onXPChanged = null;
-        RankXPBar.onRankedUp = null;
-        typeof(RankManager).GetField("cachedXP", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
-        foreach (string e in new[] { "onPostLoad", "onPostLoad2" })
-            typeof(InitialisationController).GetField(e, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        typeof(InitialisationController).GetField("postLoadingCalled", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-        PersistantLevelDataManager.onLevelDataLoaded = null;
     }
 
     /// <summary>A new start of the program over the same data folder, with these scenes.</summary>
     static void Restart(params string[] scenes)
     {
-        StoreTests.NewStart();
-        ForgetStatics();
-        foreach (string scene in scenes) StoreTests.Load(scene);
+        NewStart();
+        foreach (string scene in scenes) Spawn(scene);
         Engine.Frame();
     }
 
@@ -202,7 +174,7 @@ public class ProgressTests : TestWorld
     [Fact]
     public void ACompletedAchievementPaysCoinsPopsUpIsReportedListedSavedAndLoadedBack()
     {
-        StoreTests.Load(Scene);
+        Spawn(Scene);
         Engine.Frame();
         InGameAchievementManager.ReportAchievement("sharpshooter", 4);
         InGameAchievementManager.ReportAchievement("survivor", 2);
@@ -233,8 +205,8 @@ public class ProgressTests : TestWorld
     /// next rank, the promotion pops up and the roulette gives the first promotion's reward.</summary>
     static RewardRoulette Promote(int coins)
     {
-        StoreTests.Load(Scene);
-        StoreTests.Load(MiniGoalScreen);
+        Spawn(Scene);
+        Spawn(MiniGoalScreen);
         Engine.Frame();
         Wallet.AddCoins(coins, false);
         InGameAchievementManager.ReportAchievement("kill_5", 5);
@@ -271,7 +243,7 @@ public class ProgressTests : TestWorld
     [Fact]
     public void ResettingAchievementsClearsThemTheSaveAndThePlatformButPaysNoAwardTwice()
     {
-        StoreTests.Load(Scene);
+        Spawn(Scene);
         Engine.Frame();
         InGameAchievementManager.ReportAchievement("sharpshooter", 10);
         Engine.Frame();
@@ -305,8 +277,7 @@ public class ProgressTests : TestWorld
         SaveGameManager.Trigger(SaveGameManager.onLevelEndedEvent, true);
         Assert.True(File.Exists(Path.Combine(dataFolder, "97c51e88scores.save")));
 
-        Engine.Reset();
-        MissingClassesTests.ForgetSaveListeners();
+        NewStart();
         levels = StartLevels();
         Assert.Equal(1200, levels.GetHighscore(4, GameModes.Story));
         Assert.Equal(1500, levels.GetLocalModeScore(GameModes.Story));
@@ -325,8 +296,7 @@ public class ProgressTests : TestWorld
         bytes[bytes.Length - 20] ^= 1;
         File.WriteAllBytes(file, bytes);
 
-        Engine.Reset();
-        MissingClassesTests.ForgetSaveListeners();
+        NewStart();
         Assert.Equal(0, StartLevels().GetHighscore(4, GameModes.Story));
     }
 
@@ -353,8 +323,7 @@ public class ProgressTests : TestWorld
         stats.stats[1].AddCount(40);
         SaveGameManager.Trigger(SaveGameManager.onLevelEndedEvent, true);
 
-        Engine.Reset();
-        MissingClassesTests.ForgetSaveListeners();
+        NewStart();
         stats = StartStats();
         Assert.Equal(12, stats.stats[0].Count);
         Assert.Equal(40, stats.stats[1].Count);

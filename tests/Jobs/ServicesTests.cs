@@ -24,13 +24,7 @@ public class ServicesTests : MetaJobWorld
         public void OnStoreItemEvent(string eventName, string eventValue, string eventDetail, Dictionary<string, string> parameters) { OnEvent(eventName, eventValue, eventDetail, parameters); }
     }
 
-    public ServicesTests()
-    {
-        PlatformServices.Boards.Clear();
-        PlatformServices.Progress.Clear();
-        Umeng.Analytics.Events.Clear();
-        AnalyticsGamePhase.SetNewPhaseStatic(AnalyticsGamePhase.GamePhase.Main_Menu_Screens);
-    }
+    public ServicesTests() { AnalyticsGamePhase.SetNewPhaseStatic(AnalyticsGamePhase.GamePhase.Main_Menu_Screens); }
 
     // The persistent objects: level data (eight levels of a sixteen-level chapter) and the leaderboard manager.
     LeaderboardManager StartWithLeaderboards()
@@ -94,7 +88,7 @@ public class ServicesTests : MetaJobWorld
     [Fact]
     public void AMenusAnalyticsEventReachesTheBackEndWithTheGamePhase()
     {
-        Load("""
+        Spawn("""
             { "objects": [ { "name": "Analytics", "components": [ { "type": "AnalyticsManager" }, { "type": "MenuHelper" } ] },
                            { "id": "menus", "name": "Menus", "components": [ { "type": "UIMenuManager", "fields": { "menus": [ { "ref": "hud" }, { "ref": "pause" } ], "defaultMenu": { "ref": "hud" } } } ] },
                            { "id": "hud", "name": "Hud", "components": [ { "type": "UIMenu" } ] },
@@ -111,7 +105,7 @@ public class ServicesTests : MetaJobWorld
     [Fact]
     public void AnEnableTriggerReportsWhenItsObjectIsShown()
     {
-        Load("""
+        Spawn("""
             { "objects": [ { "name": "Analytics", "components": [ { "type": "AnalyticsManager" } ] },
                            { "id": "popups", "name": "Popups" },
                            { "name": "Offer", "parent": "popups", "active": false, "components": [ { "type": "AnalyticsEventTrigger", "fields": { "eventTriggerWhen": "OnEnable", "eventName": "Popup", "eventDetail": "Offer" } } ] } ] }
@@ -124,7 +118,7 @@ public class ServicesTests : MetaJobWorld
     [Fact]
     public void AButtonClickIsReportedInTheCurrentPhase()
     {
-        Load("""
+        Spawn("""
             { "objects": [ { "name": "Analytics", "components": [ { "type": "AnalyticsManager" } ] },
                            { "name": "Retry", "components": [ { "type": "AnalyticsButtonEventTrigger", "fields": { "eventDetail": "Retry Button" } } ] } ] }
             """);
@@ -140,7 +134,7 @@ public class ServicesTests : MetaJobWorld
     {
         PersistantLevelDataManager levels = MissingClassesTests.MakeLevelData(8, 16, 1);
         levels.chapterNames = new[] { "Tropics" };
-        Load("""
+        Spawn("""
             { "objects": [ { "name": "Analytics", "components": [ { "type": "AnalyticsManager" } ] },
                            { "id": "store", "name": "Store", "components": [ { "type": "Store" } ] },
                            { "name": "Rifle", "parent": "store", "components": [ { "type": "StoreItem", "fields": { "storeItemID": "rifle", "displayTitle": "Rifle", "category": "Weapons" } },

@@ -35,16 +35,9 @@ public class SoundTests : TestWorld
 
     public SoundTests() { Start("Mobile", Options); }
 
-    public override void Dispose()
-    {
-        base.Dispose();
-        BootTests.ForgetStatics();
-    }
-
     static void Start(string quality, string scene)
     {
-        BootTests.ForgetStatics();
-        BootTests.Load("{ \"objects\": [ { \"name\": \"Build\", \"components\": [ { \"type\": \"BuildParameters\", \"fields\": { \"qualitySetting\": \"" + quality + "\" } } ] },"
+        Spawn("{ \"objects\": [ { \"name\": \"Build\", \"components\": [ { \"type\": \"BuildParameters\", \"fields\": { \"qualitySetting\": \"" + quality + "\" } } ] },"
             + BootTests.UI + "," + scene + "] }");
         Engine.Frame();
     }
@@ -63,14 +56,14 @@ public class SoundTests : TestWorld
     public void MutingMusicAndSoundIsSavedAndTheNextStartRestoresAndShowsIt()
     {
         Assert.True(Track.isPlaying);
-        BootTests.Tap(496, 360);
-        BootTests.Tap(784, 360);
+        Tap(new Vector2(496, 360));
+        Tap(new Vector2(784, 360));
         Assert.False(Track.isPlaying);
         Assert.Equal(0f, AudioListener.volume);
         Assert.Equal("MusicOff", Shown("MusicToggle"));
         Application.Quit();                                          // prefs are written on quit
 
-        Engine.Reset();
+        NewStart();
         Start("Mobile", Options);
         Assert.Equal(1, PlayerPrefs.GetInt("MuteMusic"));
         Assert.False(Track.isPlaying);
@@ -93,14 +86,14 @@ public class SoundTests : TestWorld
               { "id": "s0", "name": "Full", "parent": "music" }, { "id": "s1", "name": "Muted", "parent": "music" }, { "id": "s2", "name": "Low", "parent": "music" },
               { "id": "s3", "name": "Half", "parent": "music" }, { "id": "s4", "name": "High", "parent": "music" }
             """;
-        Engine.Reset();
+        NewStart();
         Start("Deluxe", steps);
         UIToggle toggle = GameObject.Find("MusicToggle").GetComponent<UIToggle>();
         Assert.Equal(0, toggle.CurrentToggleStateIndex);
         PlayerPrefs.SetFloat("MusicVolume", 0.6f);
         Application.Quit();
 
-        Engine.Reset();
+        NewStart();
         Start("Deluxe", steps);
         Assert.Equal(3, GameObject.Find("MusicToggle").GetComponent<UIToggle>().CurrentToggleStateIndex);
     }

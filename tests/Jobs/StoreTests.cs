@@ -1,8 +1,5 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
@@ -70,52 +67,6 @@ public class StoreTests : TestWorld
             { "id": "equipText", "name": "Equip", "parent": "equip", "components": [ { "type": "TextMesh" } ] } ] }
         """;
 
-    public StoreTests()
-    {
-        MissingClassesTests.ForgetSaveListeners();
-        ForgetStatics();
-    }
-
-    public override void Dispose()
-    {
-        ForgetStatics();
-        base.Dispose();
-    }
-
-    /// <summary>The wallet, store and equipment keep static state: a new start of the program begins empty.</summary>
-    internal static void ForgetStatics()
-    {
-        foreach (string f in new[] { "coins", "coinsSpent" }) SetStatic(typeof(Wallet), f, 0);
-        Wallet.SetCoinMintValue(1);
-        Wallet.SetClaimedAwards(new List<string>());
-        Wallet.onCoinsAdded = Wallet.onCoinsSpent = Wallet.onCoinsSet = null;
-        Store.onStoreDataLoaded = Store.onVendorStoreItemDataReceived = Store.onUpgradeWeapon = null;
-        SetStatic(typeof(Store), "realWorldPurchaseMade", false);
-        Store.TaoZhuangNumber = 0;
-        ((System.Collections.IDictionary)typeof(Equipment).GetField("equippedPrefab", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-        Equipment.onEquippedPrefabChanged = null;
-    }
-
-    static void SetStatic(System.Type type, string field, object value)
-    {
-        type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
-    }
-
-    /// <summary>Builds the objects of an inline scene file and wakes them, as a scene load does.</summary>
-    internal static void Load(string json)
-    {
-        foreach (GameObject go in SceneFile.Build(JsonDocument.Parse(json).RootElement.Clone(), false))
-            if (go.activeInHierarchy) Engine.ActivateObject(go);
-    }
-
-    /// <summary>A new start of the program over the same data folder.</summary>
-    internal static void NewStart()
-    {
-        Engine.Reset();
-        MissingClassesTests.ForgetSaveListeners();
-        ForgetStatics();
-    }
-
     static StoreMenuItem Row(string item)
     {
         return GameObject.Find("StoreMenuItem " + item).GetComponent<StoreMenuItem>();
@@ -136,7 +87,7 @@ public class StoreTests : TestWorld
     [Fact]
     public void WalletAddsWithTheMintAwardsOnceShowsTheBalanceAndSavesItInTheStoreFile()
     {
-        Load(Scene);
+        Spawn(Scene);
         WalletDisplay display = Make<WalletDisplay>();
         display.text = display.gameObject.AddComponent<TextMesh>();
         Engine.Frame();
@@ -153,7 +104,7 @@ public class StoreTests : TestWorld
         Wallet.SaveWallet();
         Assert.True(File.Exists(Path.Combine(dataFolder, "store.save")));
         NewStart();
-        Load(Scene);
+        Spawn(Scene);
         Engine.Frame();                                 // the store loads its file when it starts
         Assert.Equal(80, Wallet.GetCoins());
         Assert.Equal(2, Wallet.GetCoinMintValue());
@@ -163,7 +114,7 @@ public class StoreTests : TestWorld
     [Fact]
     public void StoreMenuListsItemsBuysUpgradesAndEquipsAndTheStoreFileBringsThemBack()
     {
-        Load(Scene);
+        Spawn(Scene);
         Engine.Frame();
         Wallet.AddCoins(2000, false);
         OpenStore();
@@ -189,7 +140,7 @@ public class StoreTests : TestWorld
         SaveGameManager.Trigger(SaveGameManager.onLevelEndedEvent, true);   // the next level's end saves
 
         NewStart();
-        Load(Scene);
+        Spawn(Scene);
         Engine.Seconds(1f);                             // the store loads its file on starting; the outfit is put on again from PlayerPrefs
         Assert.Equal(2, Store.GetItemQuantity("rifle"));
         Assert.Same(Store.GetStoreItem("rifle").equipment, Equipment.GetEquippedEquipment(Equipment.EquipmentType.Weapon));
@@ -200,12 +151,12 @@ public class StoreTests : TestWorld
     [Fact]
     public void BuyingWithoutEnoughCoinsShowsNotEnoughCoinsAndGrantsNothing()
     {
-        Load(Scene);
+        Spawn(Scene);
         Engine.Frame();
         Wallet.AddCoins(100, false);
         OpenStore();
         Row("camo_desert").Pressed();
-        Assert.Equal("NotEnoughCoins", UIMenuManager.GetInstance().GetCurrentMenu().name);
+        Assert.Equal("NotEnoughCoins", CurrentMenu());
         Assert.Equal(0, Store.GetItemQuantity("camo_desert"));
         Assert.Equal(100, Wallet.GetCoins());
     }
@@ -213,12 +164,12 @@ public class StoreTests : TestWorld
     [Fact]
     public void ACoinPackBoughtInTheStoreIsRefusedByTheBillingServiceWithFailPay()
     {
-        Load(Scene);
+        Spawn(Scene);
         Engine.Frame();
         OpenStore();
         Row("coins_2").Pressed();
         Engine.Frames(2);                               // the Java side answers on a later frame
-        Assert.Equal("FailPay", UIMenuManager.GetInstance().GetCurrentMenu().name);
+        Assert.Equal("FailPay", CurrentMenu());
         Assert.Equal(0, Wallet.GetCoins());
         Assert.Equal(0, Store.GetItemQuantity("coins_2"));
     }
@@ -226,8 +177,8 @@ public class StoreTests : TestWorld
     [Fact]
     public void ARefusedGiftPackAndARestoreGrantNothing()
     {
-        Load(Scene);
-        Load("""
+        Spawn(Scene);
+        Spawn("""
             { "objects": [ { "name": "GiftPack", "components": [ { "type": "DemoScreen", "fields": { "LibaoID": 13,
                 "BuyMaterial": { "asset": "Material", "name": "Buy" }, "DianJiBuy": { "asset": "Material", "name": "Tap" },
                 "Buyicon": [ { "asset": "Texture", "name": "Buy" }, { "asset": "Texture", "name": "Tap" }, { "asset": "Texture", "name": "Take" } ] } } ] },

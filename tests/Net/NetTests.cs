@@ -99,7 +99,6 @@ public class NetTests : TestWorld
     [Fact]
     public void ActivityManagerGetsServerTimeAndActivityCountsDownFromIt()
     {
-        ActivityManager.serverTime = new DateTime(2000, 1, 1, 1, 1, 1);
         Make<ActivityManager>();
         RunUntil(() => ActivityManager.serverTime.Year > 2000);
         Assert.InRange((ActivityManager.serverTime - DateTime.Now).Duration().TotalSeconds, 0, 5);
@@ -189,7 +188,7 @@ public class NetTests : TestWorld
         StoreItem item = Shop();
         Assert.False(item.StartPurchase(null));
         Engine.Frame();
-        Assert.Equal("FailPay", UIMenuManager.GetInstance().GetCurrentMenu().name);
+        Assert.Equal("FailPay", CurrentMenu());
         Assert.Equal(0, item.GetQuantity());
     }
 

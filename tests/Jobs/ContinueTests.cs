@@ -46,10 +46,14 @@ public class ContinueTests : LevelWorld
     }
 
     [Fact]
-    public void WhenTheCountdownRunsOutTheMissionFails()
+    public void WithNoContinueHeldPressingContinueDoesNothingAndWhenTheCountdownRunsOutTheMissionFails()
     {
         ContinueScreen screen = KilledBySpikes(0);
         Umeng.Analytics.Events.Clear();
+        screen.ContinuePressed();
+        Assert.Equal("ContinueScreen", CurrentMenu());
+        Assert.False(hero.GetComponent<Health>().Alive());
+        Assert.Equal(0, Store.GetItemQuantity("continues_1"));
         Engine.Seconds(3.1f);
         Assert.Contains("Menus/ContinueScreen/Counter \"7\"", ScreenDump.Text());
         Engine.Seconds(7f);

@@ -112,6 +112,24 @@ public class StoreTests : TestWorld
     }
 
     [Fact]
+    public void AStoreFileThatFailsItsCrcIsNotLoaded()
+    {
+        Spawn(Scene);
+        Engine.Frame();
+        Wallet.AddCoins(80, false);
+        Wallet.SaveWallet();
+        string file = Path.Combine(dataFolder, "store.save");
+        byte[] bytes = File.ReadAllBytes(file);
+        bytes[bytes.Length - 20] ^= 1;
+        File.WriteAllBytes(file, bytes);
+
+        NewStart();
+        Spawn(Scene);
+        Engine.Frame();
+        Assert.Equal(0, Wallet.GetCoins());
+    }
+
+    [Fact]
     public void StoreMenuListsItemsBuysUpgradesAndEquipsAndTheStoreFileBringsThemBack()
     {
         Spawn(Scene);

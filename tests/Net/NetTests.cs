@@ -148,9 +148,14 @@ public class NetTests : TestWorld
     }
 
     [Fact]
-    public void TakenNameIsRefused()
+    public void AnEmptyOrTakenNameIsRefused()
     {
         GetRankfromFW r = RankScreen();
+        r.InputName.text = " ";
+        r.DecidetoUser();
+        Engine.Frames(5);
+        Assert.Equal("请登记你的名字！", r.warning.text);
+        Assert.False(PlayerPrefs.HasKey("userid"));
         r.InputName.text = "alpha";
         r.DecidetoUser();
         RunUntil(() => PlayerPrefs.HasKey("userid"));

@@ -110,5 +110,14 @@ public abstract class TestWorld : IDisposable
 
     protected static T Find<T>(string path) where T : Component { return GameObject.Find(path).GetComponent<T>(); }
 
+    /// <summary>Changes one bit inside a save file in the data folder, so its CRC no longer matches.</summary>
+    protected void SpoilSaveFile(string name)
+    {
+        string file = Path.Combine(dataFolder, name);
+        byte[] bytes = File.ReadAllBytes(file);
+        bytes[bytes.Length - 20] ^= 1;
+        File.WriteAllBytes(file, bytes);
+    }
+
     protected static string CurrentMenu() { return UIMenuManager.GetInstance().GetCurrentMenu().name; }
 }

@@ -291,10 +291,7 @@ public class ProgressTests : TestWorld
         PersistantLevelDataManager levels = StartLevels();
         levels.SetHighscore(4, 1200, GameModes.Story);
         SaveGameManager.Trigger(SaveGameManager.onLevelEndedEvent);
-        string file = Path.Combine(dataFolder, "97c51e88scores.save");
-        byte[] bytes = File.ReadAllBytes(file);
-        bytes[bytes.Length - 20] ^= 1;
-        File.WriteAllBytes(file, bytes);
+        SpoilSaveFile("97c51e88scores.save");
 
         NewStart();
         Assert.Equal(0, StartLevels().GetHighscore(4, GameModes.Story));

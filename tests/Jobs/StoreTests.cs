@@ -118,10 +118,7 @@ public class StoreTests : TestWorld
         Engine.Frame();
         Wallet.AddCoins(80, false);
         Wallet.SaveWallet();
-        string file = Path.Combine(dataFolder, "store.save");
-        byte[] bytes = File.ReadAllBytes(file);
-        bytes[bytes.Length - 20] ^= 1;
-        File.WriteAllBytes(file, bytes);
+        SpoilSaveFile("store.save");
 
         NewStart();
         Spawn(Scene);

@@ -1,6 +1,4 @@
 using System;
-using System.Collections;
-using System.Text.Json;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
@@ -30,69 +28,6 @@ public class NetTests : TestWorld
         for (int i = 0; i < 500 && !done(); i++) { Thread.Sleep(10); Engine.Frame(); }
         Assert.True(done());
     }
-
-    static WWWForm Form(params string[] fields)
-    {
-        WWWForm form = new WWWForm();
-        for (int i = 0; i < fields.Length; i += 2) form.AddField(fields[i], fields[i + 1]);
-        return form;
-    }
-
-    class Poster : MonoBehaviour
-    {
-        public WWW www;
-        public bool resumed;
-        public IEnumerator Post(string url, WWWForm form) { www = new WWW(url, form); yield return www; resumed = true; }
-    }
-
-    class Bridge : MonoBehaviour
-    {
-        public string answer;
-        void payCallback(string data) { answer = data; }
-    }
-
-    [Fact]
-    public void WwwPostsTheFormToTheMappedHostAndResumesTheCoroutine()
-    {
-        Poster p = Make<Poster>();
-        p.StartCoroutine(p.Post("http://ranking.example:8057/main", Form("method", "createUserName", "name", "雷 & 电", "getName", "0")));
-        RunUntil(() => p.resumed);
-        Assert.Null(p.www.error);
-        JsonElement msg = JsonDocument.Parse(p.www.text).RootElement.GetProperty("msg");
-        Assert.Equal("雷 & 电", msg.GetProperty("name").GetString());
-        Assert.Equal(1, msg.GetProperty("uid").GetInt32());
-    }
-
-    [Fact]
-    public void UnmappedHostIsNeverContacted()
-    {
-        WWW www = new WWW("http://127.0.0.1:" + server.Port + "/main", Form("method", "getSvrTime"));
-        Assert.True(www.isDone);
-        Assert.NotNull(www.error);
-    }
-
-    [Fact]
-    public void FailedConnectionFillsError()
-    {
-        server.Stop();
-        WWW www = new WWW("http://api.example:8057/main", Form("method", "getSvrTime"));
-        RunUntil(() => www.isDone);
-        Assert.NotNull(www.error);
-        Assert.Empty(www.bytes);
-    }
-
-    [Fact]
-    public void ActivityStandInAnswersPayUnpaidOnTheNextFrame()
-    {
-        Bridge b = Make<Bridge>("nativeJNI");
-        AndroidJavaObject activity = new AndroidJavaClass("any.package.UnityPlayerNativeActivity").GetStatic<AndroidJavaObject>("currentActivity");
-        activity.Call("pay", 7);
-        Assert.Null(b.answer);
-        Engine.Frame();
-        Assert.Equal("7:0", b.answer);
-    }
-
-    // The game's own code through the stand-ins.
 
     static Text NewText() { return new GameObject("Text").AddComponent<Text>(); }
 

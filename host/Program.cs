@@ -1,7 +1,7 @@
 // The start: plays the engine's part. It loads build scene 0 from the scene folder, runs the player
 // loop and reads typed commands, one a line, from standard input:
-//   frames N | tap X Y | touch down|move|up X Y | key NAME [up] | axis NAME VALUE | load NAME|INDEX
-//   screen | prefs | gift TEXT | quit
+//   frames N | tap X Y [X2 Y2] | touch down|move|up X Y | key NAME [up] | axis NAME VALUE | type PATH TEXT
+//   app pause|resume | load NAME|INDEX | screen | prefs | gift TEXT | quit
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -38,8 +38,10 @@ static class Program
             case "tap":
                 Vector2 p = new Vector2(F(w[1]), F(w[2]));
                 Input.SetMousePosition(p); Input.SetMouseButton(0, true); Input.TouchDown(0, p);
+                if (w.Length > 4) Input.TouchDown(1, new Vector2(F(w[3]), F(w[4])));   // a second finger in the same frame
                 Engine.Frame();
                 Input.SetMouseButton(0, false); Input.TouchUp(0);
+                if (w.Length > 4) Input.TouchUp(1);
                 Engine.Frame();
                 break;
             case "touch":
@@ -52,6 +54,12 @@ static class Program
                 break;
             case "key": Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true), !(w.Length > 2 && w[2] == "up")); break;
             case "axis": Input.SetAxis(w[1], F(w[2])); break;
+            case "type":
+                UnityEngine.UI.Text field = GameObject.Find(w[1])?.GetComponent<UnityEngine.UI.Text>();
+                if (field == null) throw new ArgumentException("no text at " + w[1]);
+                field.text = string.Join(" ", w, 2, w.Length - 2);
+                break;
+            case "app" when w[1] == "pause" || w[1] == "resume": Engine.ApplicationPause(w[1] == "pause"); break;
             case "load":
                 if (int.TryParse(w[1], out int index)) Application.LoadLevel(index); else Application.LoadLevel(w[1]);
                 Engine.Frame();

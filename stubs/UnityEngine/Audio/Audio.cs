@@ -20,9 +20,12 @@ namespace UnityEngine
         public bool ignoreListenerVolume;
         float position, oneShotLeft;
         bool playing, paused;
+        AudioClip oneShot;
 
         public float time { get { return position; } set { position = Mathf.Max(0f, value); } }
         public bool isPlaying { get { return !paused && (playing || oneShotLeft > 0f); } }
+        /// <summary>What is heard: the source's clip while it plays, else a one-shot while it lasts, else null.</summary>
+        internal AudioClip heard { get { return paused ? null : playing && clip != null ? clip : oneShotLeft > 0f ? oneShot : null; } }
 
         /// <summary>Starts the clip from its beginning; after Pause it goes on where it stopped, as in Unity 4.</summary>
         public void Play()
@@ -40,7 +43,7 @@ namespace UnityEngine
         /// <summary>A one-shot plays beside the source's own clip; isPlaying holds while it lasts.</summary>
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
-            if (clip != null && Playable()) oneShotLeft = Mathf.Max(oneShotLeft, clip.length / Mathf.Abs(pitch));
+            if (clip != null && Playable()) { oneShotLeft = Mathf.Max(oneShotLeft, clip.length / Mathf.Abs(pitch)); oneShot = clip; }
         }
 
         bool Playable()

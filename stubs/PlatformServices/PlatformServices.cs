@@ -1,8 +1,8 @@
 // Platform leaderboard and achievement service stand-in (what Game Center, GameCircle or Steam are
 // on a device): keeps each board's best score per player and the player's achievement progress in
 // memory, computes ranks from the scores and answers LeaderboardManager as the platform would.
-// Views are logged; nothing is shown. Built into the Game assembly, as it implements the game's
-// interfaces.
+// Reports, retrievals and views are logged with their values; nothing is shown. Built into the Game
+// assembly, as it implements the game's interfaces.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -28,6 +28,7 @@ public class PlatformServices : Leaderboards, Achievements
 
     public void ReportScore(long score, string gameLeaderboardId)
     {
+        Debug.Log("PlatformServices: report score " + gameLeaderboardId + " " + score);
         Dictionary<string, long> board;
         if (!Boards.TryGetValue(gameLeaderboardId, out board)) Boards[gameLeaderboardId] = board = new Dictionary<string, long>();
         long best;
@@ -38,12 +39,19 @@ public class PlatformServices : Leaderboards, Achievements
     {
         Dictionary<string, long> board;
         if (!Boards.TryGetValue(gameLeaderboardID, out board)) board = new Dictionary<string, long>();
-        manager.OnScoresForPlayerLoaded(board.Keys.Select(player => Score(gameLeaderboardID, player)).ToList());
+        Loaded(board.Keys.Select(player => Score(gameLeaderboardID, player)).ToList());
     }
 
     public void RetrieveOnlineScoresForPlayer()
     {
-        manager.OnScoresForPlayerLoaded(Boards.Where(b => b.Value.ContainsKey(Player)).Select(b => Score(b.Key, Player)).ToList());
+        Loaded(Boards.Where(b => b.Value.ContainsKey(Player)).Select(b => Score(b.Key, Player)).ToList());
+    }
+
+    /// <summary>Logs the scores retrieved, each with its board, player, value and rank, and hands them to the manager.</summary>
+    void Loaded(List<LeaderboardScore> scores)
+    {
+        Debug.Log("PlatformServices: scores " + string.Join(", ", scores.Select(s => s.leaderboardId + " " + (s.playerId == Player ? "local player" : s.playerId) + " " + s.value + " rank " + s.rank)));
+        manager.OnScoresForPlayerLoaded(scores);
     }
 
     static LeaderboardScore Score(string board, string player)
@@ -57,6 +65,7 @@ public class PlatformServices : Leaderboards, Achievements
 
     public void ReportAchievement(string achievementID, float percentage, bool notification)
     {
+        Debug.Log("PlatformServices: report achievement " + achievementID + " " + percentage + "%");
         float reported;
         if (!Progress.TryGetValue(achievementID, out reported) || percentage > reported) Progress[achievementID] = percentage;
     }

@@ -1,7 +1,8 @@
 // Engine stand-in: coroutines and Invoke timers. A coroutine runs at once up to its first yield and
 // is then resumed by the player loop when what it waits on is done: the next frame (null), scaled
 // time (WaitForSeconds), a fixed step, the end of the frame, another coroutine, an AsyncOperation or
-// a WWW. Invoke timers run on scaled time after Update.
+// a WWW (always the frame after its request, which waits for the answer). Invoke timers run on scaled
+// time after Update.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -101,7 +102,7 @@ namespace UnityEngine
         {
             if (co.done || co.waitingOn is Coroutine) return false;
             if (co.waitingOn is AsyncOperation op) return phase == Phase.Update && op.isDone;
-            if (co.waitingOn is WWW www) return phase == Phase.Update && www.isDone;
+            if (co.waitingOn is WWW www) return phase == Phase.Update && Time.frameCount >= co.resumeFrame && www.Wait();
             return co.phase == phase && Time.frameCount >= co.resumeFrame && Time.time >= co.resumeTime;
         }
 

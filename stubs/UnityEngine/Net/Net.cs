@@ -66,6 +66,8 @@ namespace UnityEngine
         }
 
         public bool isDone { get { return task.IsCompleted; } }
+        /// <summary>Waits for the answer, at most ten seconds, so that a coroutine resumes on the same frame on every machine.</summary>
+        internal bool Wait() { return task.Wait(10000); }
         public byte[] bytes { get { return data; } }
         public string text { get { return Encoding.UTF8.GetString(data); } }
         public string error { get { return fault; } }

@@ -32,7 +32,7 @@ public class BootTests : TestWorld
         Assert.True(GameObject.Find("Start").activeSelf);               // the start anchor is back on
         Assert.Contains("StartScreen/QuitButton \"QUIT\"", ScreenDump.Text());
         // The persistent managers are live: the store, the levels of the build scenes, the modes, the achievements, the music.
-        Assert.Equal(3, Store.GetStoreItems().Length);
+        Assert.Equal(7, Store.GetStoreItems().Length);
         PersistantLevelDataManager levels = PersistantLevelDataManager.GetInstance();
         Assert.Equal("Level01_IntroduceShooting", levels.GetLevelData(4).levelID);
         Assert.Equal(new[] { 51, 52, 53 }, levels.GetTimebombLevels());

@@ -17,15 +17,13 @@ public abstract class LevelWorld : TestWorld
         Directory.CreateDirectory(scenes);
         Directory.CreateDirectory(settings);
         string project = Settings.FindProjectSettings();
-        foreach (string f in new[] { "TagManager.json", "InputManager.json" })
+        foreach (string f in new[] { "TagManager.json", "InputManager.json", "DynamicsManager.json" })
             File.Copy(Path.Combine(project, f), Path.Combine(settings, f));
         File.WriteAllText(Path.Combine(settings, "EditorBuildSettings.json"), """{ "scenes": ["Splash", "Spawn", "Camp", "Level", "Level2"] }""");
         Settings.ProjectSettingsFolder = settings;
         Settings.ScenesFolder = scenes;
         Settings.ResourcesFolder = Path.Combine(fixtures, "Resources");
         ProjectSettings.Reset();
-        for (int layer = 0; layer < 32; layer++)       // the project's collision matrix: enemy bullets meet only the hero
-            if (layer != 12) Physics.IgnoreLayerCollision(15, layer, true);
         GameObject boot = Make<BuildParameters>().gameObject;             // as the first scenes leave them
         boot.AddComponent<AnalyticsManager>();
         boot.AddComponent<UpdateData>();

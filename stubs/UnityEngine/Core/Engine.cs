@@ -271,7 +271,7 @@ namespace UnityEngine
             HasQuit = false;
             Application.OpenedUrls.Clear();
             Coroutines.Reset(); Invokes.Reset(); Time.Reset(); Random.Reset(0);
-            PlayerPrefs.Unload(); Input.Reset(); Scenes.Reset(); Physics.Reset(); AudioListener.Reset();
+            PlayerPrefs.Unload(); Input.Reset(); Scenes.Reset(); Physics.Reset(); AudioListener.Reset(); ProjectSettings.Reset();
         }
     }
 }

@@ -1,8 +1,10 @@
 // Engine stand-in: the project's engine settings, read from the ProjectSettings folder (plain JSON):
 // TagManager.json (tags, layers by number), InputManager.json (axes), EditorBuildSettings.json (the
-// build scene list, in order).
+// build scene list, in order), DynamicsManager.json (the layer collision matrix: a layer listed meets
+// only the layers given, and no others; put into Physics when the settings load).
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -41,6 +43,11 @@ namespace UnityEngine
             JsonElement? build = Read(dir, "EditorBuildSettings.json");
             if (build.HasValue)
                 foreach (JsonElement s in build.Value.GetProperty("scenes").EnumerateArray()) scenes.Add(s.GetString());
+            JsonElement? dynamics = Read(dir, "DynamicsManager.json");
+            if (dynamics.HasValue)
+                foreach (JsonProperty l in dynamics.Value.GetProperty("layerCollisionMatrix").EnumerateObject())
+                    for (int other = 0; other < 32; other++)
+                        if (!l.Value.EnumerateArray().Any(m => m.GetInt32() == other)) Physics.IgnoreLayerCollision(int.Parse(l.Name), other, true);
         }
 
         static JsonElement? Read(string dir, string file)

@@ -10,7 +10,7 @@ public class AnalyticsGamePhase : MonoBehaviour {
 	}
 	
 	static GamePhase currentPhase;
-	static string currentPhaseString = "main screens";
+	static string currentPhaseString = GamePhase.Main_Menu_Screens.ToString().Replace('_', ' ');
 	
 	public static void SetNewPhaseStatic (GamePhase newPhase) {
 		currentPhase = newPhase;

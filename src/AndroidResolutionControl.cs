@@ -74,12 +74,13 @@ public class AndroidResolutionControl : MonoBehaviour {
 
 		if (focus && focusChangedRes) {
 			focusChangedRes = false;
-			SetLowRes();
+			SetResolutionToCurrentSetting(true);
 		}
 
 		if (!focus && GetIsLowRes()) {
 			focusChangedRes = true;
 			SetHighRes();
+			PlayerPrefs.SetInt("HALF_RES", 1);
 		}
 
 	}

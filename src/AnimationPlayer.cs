@@ -48,7 +48,7 @@ public class AnimationPlayer : MonoBehaviour
 		
 		string clipName = clip.name;
 		
-		if (animationNode[clipName].enabled) animationNode[clipName].normalizedTime = normalizedTime;
+		if (animationNode[clipName] != null && animationNode[clipName].enabled) animationNode[clipName].normalizedTime = normalizedTime;
 	}
 	
 	public void CrossFadeAnimation(AnimationClip clip, float fadeLength) {

@@ -161,7 +161,7 @@ public class AnimationSetup : MonoBehaviour
 		/// Keeps the stored seconds and recomputes the normalized time against the new state's
 		/// length.
 		/// </summary>
-		public AnimationState State {set {state = value; if (state != null) {normalizedTime = time/state.length;}}}
+		public AnimationState State {set {state = value; if (state != null) {normalizedTime = state.length > 0.0f ? time/state.length : 0.0f;}}}
 		public AnimationClip Clip {get{return clip;}}
 		
 		/// <summary>

@@ -45,6 +45,8 @@ public class BambooFlex : MonoBehaviour
 
   void OnCollisionExit(Collision collision)
   {
+    if (collision.gameObject.tag != "Player" || !flexing || IsInvoking("StopFlex"))
+      return;
     Invoke("StopFlex", collisionEnterAnimation.length);
   }
 

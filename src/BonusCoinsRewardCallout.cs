@@ -49,6 +49,7 @@ public class BonusCoinsRewardCallout : SpawnObject
 		{
 			count = leftOverCoins;
 			valuePerSpawnedCoin = 1;
+			leftOverCoins = 0;
 		}
 		
 		coinValueText.text = "r" + usedCoinValue.ToString();

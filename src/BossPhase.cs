@@ -22,6 +22,8 @@ public class BossPhase : MonoBehaviour
 		for (int i = 0; i < phaseKillGoals.Length; ++i)
 		{
 			Health phaseKillGoal = phaseKillGoals[i];
+			if (phaseKillGoal == null)
+				continue;
 			
 			killListeners.Clear();
 			if (phaseKillGoal.killListeners != null)

@@ -9,7 +9,7 @@ using UnityEngine;
 public class CachedTag : MonoBehaviour {
 
 	private void Awake() {
-		if (gameObject.tag != string.Empty) {
+		if (gameObject.tag != string.Empty && !gameObject.CompareTag("Untagged")) {
 			CachedUniqueTagObjectMap.SetCachedObject(gameObject.tag, gameObject);
 		} else {
 			Debug.LogWarning("CachedTag.Awake(): No tag on cachedTag.gameObject " + gameObject.name + ".");

@@ -34,7 +34,7 @@ namespace UnityEngine
             set { ProjectSettings.CheckTag(value); tagName = value; }
         }
 
-        internal bool CompareTag(string tag) { return tagName == tag; }
+        public bool CompareTag(string tag) { return tagName == tag; }
 
         public int layer { get { return layerIndex; } set { layerIndex = value; } }
 

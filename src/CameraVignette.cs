@@ -42,8 +42,8 @@ public class CameraVignette : MonoBehaviour
 			// The vertical distance sets the z scale and the horizontal distance sets the x scale,
 			// each divided by half of vignetteSize: with vignetteSize (2,2), a 3-unit distance
 			// gives a scale of 3.
-			endScale.z = ySize * vignetteSizeHalfInverse.x;
-			endScale.x = xSize * vignetteSizeHalfInverse.y;
+			endScale.z = ySize * vignetteSizeHalfInverse.y;
+			endScale.x = xSize * vignetteSizeHalfInverse.x;
 			
 			transform.localScale = endScale;
 		}

@@ -25,7 +25,7 @@ public class Changecamera : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if(notEnoughCoins!=null || failPay!=null ||gmainmenu!=null || storeWeaponMenu!=null || storeCoinMenu!=null || storeSupplyMenu!=null || storeClothMenu!=null || storeMainMenu!=null){
-			if(notEnoughCoins.active || failPay.active || gmainmenu.active || storeWeaponMenu.active || storeCoinMenu.active || storeSupplyMenu.active || storeClothMenu.active || storeMainMenu.active){
+			if((notEnoughCoins!=null && notEnoughCoins.active) || (failPay!=null && failPay.active) || (gmainmenu!=null && gmainmenu.active) || (storeWeaponMenu!=null && storeWeaponMenu.active) || (storeCoinMenu!=null && storeCoinMenu.active) || (storeSupplyMenu!=null && storeSupplyMenu.active) || (storeClothMenu!=null && storeClothMenu.active) || (storeMainMenu!=null && storeMainMenu.active)){
 				camera.orthographic = true;
 				camera.orthographicSize = 0.12f;
 			}else{

@@ -27,6 +27,7 @@ public class CharlieAwards : MonoBehaviour
     const int firstChainKillThreshold = 2;
     private static int lastKillSprayId = -1;
     private static int chainedKills = 0;
+    private static bool doubleDownReported = false;
     public GameObject headShotStreak;
     private bool headShotCounted = false;
     private UnityEngine.GameObject bestAward;
@@ -168,7 +169,7 @@ public class CharlieAwards : MonoBehaviour
             if (chainedKills >= firstChainKillThreshold)
             {
                 {
-                    int chainKills = chainedKills - 1;
+                    int chainKills = chainedKills - firstChainKillThreshold;
                     chainKills = Mathf.Clamp(chainKills, 0, chainKillMessages.Length - 1);
                     SetBestAward(chainKillMessages[chainKills]);
                 }
@@ -176,7 +177,7 @@ public class CharlieAwards : MonoBehaviour
         }
         else
         {
-            chainedKills = 0;
+            chainedKills = 1;
         }
         lastKillSprayId = sprayId;
     }
@@ -230,8 +231,9 @@ public class CharlieAwards : MonoBehaviour
 
     void LateUpdate()
     {
-        if (multiKillShotgunCount == 2)
+        if (multiKillShotgunCount == 2 && !doubleDownReported)
         {
+            doubleDownReported = true;
             InGameAchievementManager.ReportAchievement("double_down", 1);
         }
         if (multiKillCount > 1 && multiKillMessages != null && multiKillMessages.Length > 0 && (multiKillOwner == null || (multiKillOwner != null && multiKillOwner == this)))
@@ -309,6 +311,7 @@ public class CharlieAwards : MonoBehaviour
 
         multiKillCount = 0;
         multiKillShotgunCount = 0;
+        doubleDownReported = false;
         positionTally = Vector3.zero;
     }
 

@@ -77,7 +77,7 @@ public class CharlieDeath : MonoBehaviour
 
         if (dramaticDeath)
         {
-            Vector3 deathPosition = cam.WorldToViewportPoint(rigidbodyNode.position);
+            Vector3 deathPosition = cam.WorldToViewportPoint(deathBodyTransform.position);
             float screenBorderPercent = 0;
             if (deathPosition.x > screenBorderPercent && deathPosition.x < 1 - screenBorderPercent && deathPosition.y > screenBorderPercent && deathPosition.y < 1 - screenBorderPercent)
             {
@@ -89,7 +89,7 @@ public class CharlieDeath : MonoBehaviour
                 }
                 else
                 {
-                    cameraTempFocus.StartTempFocus(2, 0.4f, new GameObject[] { rigidbodyNode.gameObject });
+                    cameraTempFocus.StartTempFocus(2, 0.4f, new GameObject[] { deathBodyTransform.gameObject });
                 }
             }
         }
@@ -106,6 +106,8 @@ public class CharlieDeath : MonoBehaviour
         {
             int distanceTravelled = (int)Vector3.Distance(lastDeathLocation, deathBodyTransform.position);
             distanceTravedSinceDeath += distanceTravelled;
+            if (distanceTravelled > 0)
+                lastDeathLocation = deathBodyTransform.position;
         }
     }
 

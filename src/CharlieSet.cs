@@ -49,6 +49,10 @@ public class CharlieSet : MonoBehaviour {
 		this.bosses = this.GetComponentsInChildren<MultiPhaseBossController>(true);
 	}
 
+	private void OnDestroy(){
+		activeSets.Remove(this);
+	}
+
 	public void DisableCharlies( bool fireEvent ){
 		EnableCharlies(false);
 		activeSets.Remove(this);
@@ -76,7 +80,9 @@ public class CharlieSet : MonoBehaviour {
 	}
 
 	public void EnableCharlies(){
-		activeSets.Add(this);
+		if (!activeSets.Contains(this)) {
+			activeSets.Add(this);
+		}
 
 		EnableCharlies(true);
 		if (this.onEnabledInvoker != null) {

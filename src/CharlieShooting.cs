@@ -97,7 +97,7 @@ public class CharlieShooting : MonoBehaviour {
 			dynamicBin = DynamicBin.GetInstance().transform;
 		}
 		
-		this.bulletsLeftInSpray = Random.Range( minBulletsPerSpray, maxBulletsPerSpray );
+		this.bulletsLeftInSpray = Random.Range( minBulletsPerSpray, maxBulletsPerSpray + 1 );
 		if (bulletsPerSecond <= 0f) {
 			Debug.LogError("CharlieShooting.Start() bulletsPerSecond must be > 0.");
 			bulletsPerSecond = 1f;
@@ -136,7 +136,7 @@ public class CharlieShooting : MonoBehaviour {
 			Invoke("PrepareShotInternal", shotDelay + 1f/bulletsPerSecond);	
 			shotDelay = 0f;
 		}else{
-			bulletsLeftInSpray = Random.Range( minBulletsPerSpray, maxBulletsPerSpray );
+			bulletsLeftInSpray = Random.Range( minBulletsPerSpray, maxBulletsPerSpray + 1 );
 			this.canDangerShoot = true;
 			this.shotDelay = GetShotDelay();
 		}	
@@ -217,6 +217,7 @@ public class CharlieShooting : MonoBehaviour {
 			// Remove danger effect if no bullet is spawned.
 			dangerEffectInstance.transform.parent = null;
 			ObjectPoolManager.DestroyPooled(dangerEffectInstance);
+			dangerEffectInstance = null;
 		}
 	}
 
@@ -284,6 +285,6 @@ public class CharlieShooting : MonoBehaviour {
 	}
 
 	public bool IsShooting(){
-		return this.IsInvoking("PrepareShot");
+		return this.IsInvoking("PrepareShotInternal");
 	}
 }

@@ -47,13 +47,17 @@ public class ChickenAwards : MonoBehaviour
 		}
 	}
 	
+	static public void OnLevelStarted()
+	{
+		chickensDead = 0;
+	}
+	
 	private void Awake()
 	{
 		// cache the rigidbody node
 		rigidbodyNode = GetComponentInChildren<Rigidbody>().transform;
 		health = GetComponent<Health>();
 		
-		chickensDead = 0;
 		lastChickenMission = Application.loadedLevel;
 	}
 	

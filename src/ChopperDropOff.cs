@@ -188,6 +188,7 @@ public class ChopperDropOff : MonoBehaviour
 
 		InGameAchievementManager.ResetType(InGameAchievement.CompletionType.LevelCounter);
 		InGameAchievementManager.ResetType(InGameAchievement.CompletionType.LevelCollectionUnique);
+		ChickenAwards.OnLevelStarted();
 		
 		if (instantDropOff)
 		{

@@ -151,7 +151,7 @@ public class ChopperReached : MonoBehaviour
 			InGameAchievementManager.ReportAchievement(survivalID, 1);
 		}
         slowTimeController.ReturnToDefaultTimeScale(0.2f,true);
-		Invoke("EndLevel",animation[chopperTakeOffAnimation.name].length);//End the level when the take off animation is over
+		Invoke("EndLevel",chopperTakeOffAnimation!=null ? animation[chopperTakeOffAnimation.name].length : 0f);//End the level when the take off animation is over
 		DisplayStoreNotification();
 	}
 	void DisplayStoreNotification()

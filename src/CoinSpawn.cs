@@ -7,7 +7,10 @@ public class CoinSpawn : MonoBehaviour
 	
 	void Update()
 	{
-		rigidbody.velocity = Vector3.Max(rigidbody.velocity, velocity);	//Keep the coin moving at least at the spawn speed
+		if (velocity != Vector3.zero)
+		{
+			rigidbody.velocity = Vector3.Max(rigidbody.velocity, velocity);	//Keep the coin moving at least at the spawn speed
+		}
 	}
 	
 	void AutoPickup(int index)

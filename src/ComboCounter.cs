@@ -283,6 +283,10 @@ public class ComboCounter : MonoBehaviour
 			
 			SendListenerMessage("OnFinishCombo", comboCounter.Count);
 		}
+		else
+		{
+			KillCombo();
+		}
 	}
 	
 	public void Update()

@@ -141,6 +141,12 @@ public class ConsumableItemHUDButton : MonoBehaviour
 		usedThisLevel = false;
 	}
 
+	private void OnDestroy()
+	{
+		if (storeItem != null)
+			storeItem.onQuantityChanged -= OnQuantityChanged;
+	}
+
 	public void ResetButton()
 	{
 		state = ConsumableState.NotSet;

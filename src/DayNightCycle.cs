@@ -281,6 +281,7 @@ public class DayNightCycle : MonoBehaviour
 
 		SetColourOnMaterials(ambientLightColor, ambientMaterials, ambientVariableName);
 		SetColourOnMaterials(colour1, colour1Materials, colour1VariableName);
+		SetFloatOnMaterials(float1, float1Materials, float1VariableName);
 		SetColourOnMaterials(colour2, colour2Materials, colour2VariableName);
 		SetColourOnMaterials(colour3, colour3Materials, colour3VariableName);
 	}

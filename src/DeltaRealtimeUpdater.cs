@@ -25,7 +25,7 @@ public class DeltaRealtimeUpdater : MonoBehaviour
 	
     void Start()
     {
-		wasLongFrame = false;
+		wasLongFrame = true;
 		lastTime = 0.0f;
 		DeltaRealtime.deltaRealtime = 0.0f;
     }

@@ -121,6 +121,7 @@ public class Explosion : MonoBehaviour
 			bool flag = false;
 			Vector3 vector = collider.bounds.center - base.transform.position;
 			RaycastHit[] array2 = Physics.RaycastAll(base.transform.position + vector.normalized * definateExplosionRadius, vector.normalized, vector.magnitude, hitLayers);
+			System.Array.Sort(array2, (RaycastHit a, RaycastHit b) => a.distance.CompareTo(b.distance));
 			foreach (RaycastHit raycastHit in array2)
 			{
 				if (raycastHit.collider == collider)

@@ -115,10 +115,7 @@ public class FastDigits : MonoBehaviour
 		int j = 0;
 		for (int count2 = places.Count; j < count2; j++)
 		{
-			if (!displayLeadingZeros)
-			{
-				digits[j].Hide();
-			}
+			digits[j].Hide();
 		}
 		bool flag2 = true;
 		int num3 = places.Count - 1;

@@ -56,7 +56,7 @@ public class FollowXYZs : MonoBehaviour
 		y = sety;
 		z = setz;
 		smoothFollow = false;
-		FixedUpdate();
+		Follow();
 		smoothFollow = sFollow;
 		x = fx;
 		y = fy;
@@ -117,7 +117,7 @@ public class FollowXYZs : MonoBehaviour
 			target = transform;	
 		}
 		
-		if((followObjectTag != string.Empty && followObjects == null) || followObjects.Length == 0)
+		if(followObjectTag != string.Empty && (followObjects == null || followObjects.Length == 0))
 		{
 			try
 			{
@@ -144,7 +144,7 @@ public class FollowXYZs : MonoBehaviour
 	
 	void Start()
 	{
-		if(!executeInGameMode)
+		if(!executeInGameMode && Application.isPlaying)
 		{
 			enabled = false;
 		}
@@ -165,16 +165,21 @@ public class FollowXYZs : MonoBehaviour
 		}
 		
 		Vector3 averagePosition = Vector3.zero;
+		int count = 0;
 		for(int i = 0; i<followObjects.Length; i++)
 		{
 			GameObject obj = followObjects[i];
 			if(obj != null)
 			{
 				averagePosition += obj.transform.position;
+				count++;
 			}
 		}
 		
-		averagePosition /= (float)followObjects.Length;
+		if(count > 0)
+		{
+			averagePosition /= (float)count;
+		}
 		
 		return averagePosition;
 	}
@@ -267,7 +272,7 @@ public class FollowXYZs : MonoBehaviour
 				target = transform;	
 			}
 			
-			if((followObjectTag != string.Empty && followObjects == null) || followObjects.Length == 0)
+			if(followObjectTag != string.Empty && (followObjects == null || followObjects.Length == 0))
 			{
 				try
 				{
@@ -297,7 +302,7 @@ public class FollowXYZs : MonoBehaviour
 	
 	void LateUpdate()
 	{
-		if(!executeInGameMode || followWhen != FollowWhen.LateUpdate)
+		if(!executeInGameMode || !Application.isPlaying || followWhen != FollowWhen.LateUpdate)
 		{
 			return;
 		}

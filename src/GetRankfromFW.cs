@@ -199,6 +199,7 @@ public class GetRankfromFW : MonoBehaviour {
 		WWW download = new WWW(Loadurl,scscore);
 		yield return download;
 		if(download.error!=null){
+			rankwarning.text = "网络异常,请检查联网情况";
 		}else{
 			string isExit = System.Text.Encoding.GetEncoding("UTF-8").GetString(download.bytes);
 			JsonData jd1 = JsonMapper.ToObject(isExit);

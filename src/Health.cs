@@ -336,6 +336,8 @@ public class Health : MonoBehaviour
 		if ( Alive() && regenerateHealth )
 		{
 			StopRegeneration();
+			CancelInvoke("StartRegeneration");
+			Invoke("StartRegeneration", regenerationDelay);
 		}
 	}
 
@@ -394,6 +396,9 @@ public class Health : MonoBehaviour
 	public void Kill( AnimationClip deathAnim )
 	{
 		float length = 0;
+
+		StopRegeneration();
+		CancelInvoke("StartRegeneration");
 
 		//disable physics on death
 		if ( rigidbodyNode != null )

@@ -21,6 +21,8 @@ public class HelpTapMe : MonoBehaviour
 	public bool restartTimerOnHide = true;
 	public bool activated = true;
 	private GameObject helpInstance;
+	private bool defaultActivated;
+	private bool defaultRestartTimerOnHide;
 
 	public DisplayEvents showWhen , hideWhen;
 
@@ -51,8 +53,16 @@ public class HelpTapMe : MonoBehaviour
 		}
 	}
 
+	private void Awake()
+	{
+		defaultActivated = activated;
+		defaultRestartTimerOnHide = restartTimerOnHide;
+	}
+
 	private void OnSpawn()
 	{
+		activated = defaultActivated;
+		restartTimerOnHide = defaultRestartTimerOnHide;
 		if (showWhen == DisplayEvents.OnSpawnTimeout)
 		{
 			Invoke("DisplayHelp", showTimeout);

@@ -361,7 +361,7 @@ public class HudHandling : MonoBehaviour
         if (index < 0)
         {
             int rand = (int)(UnityEngine.Random.value * 100);
-			index = rand / 25;
+			index = Mathf.Min(rand / 25, supplyButtons.Length - 1);
         }
         else
         {

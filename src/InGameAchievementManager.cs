@@ -224,6 +224,7 @@ public class InGameAchievementManager : MonoBehaviour
     void OnDestroy()
     {
         Store.onStoreDataLoaded -= OnStoreDataLoaded;
+        SaveGameManager.onPlayerIDChangedEvent -= PlayerIDChanged;
         SaveGameManager.onAuthenticationChangedEvent -= Load;
 
         if ( authenticatedFileName != string.Empty )
@@ -802,11 +803,14 @@ public class InGameAchievementManager : MonoBehaviour
             if (achievements[i].IsComplete())
             {
                 // award xp for completion
-                if ((xpCounter != null) && (achievements[i].achievementType == InGameAchievement.AchievementType.MiniGoal))
+                if (achievements[i].achievementType == InGameAchievement.AchievementType.MiniGoal)
                 {
                     miniCompleted++;
                     ReportAchievement("accomplished", ((float)miniCompleted));
-                    xpCounter.Count = xpCounter.Count + achievements[i].XPGain;
+                    if (xpCounter != null)
+                    {
+                        xpCounter.Count = xpCounter.Count + achievements[i].XPGain;
+                    }
                 }
                 else
                 {

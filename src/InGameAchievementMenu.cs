@@ -42,6 +42,16 @@ public class InGameAchievementMenu : MonoBehaviour
 		instance = this;
 	}
 	
+	private void OnDestroy()
+	{
+		if (initialised)
+		{
+			InGameAchievementManager.onAchievementDataLoaded -= UpdateAchievementItemsIfInitialised;
+			InGameAchievementManager.onAchievementsReset -= UpdateAchievementItemsIfInitialised;
+			InGameAchievementManager.onAchievementCompleted -= UpdateAchievementItemsIfInitialised;
+		}
+	}
+	
 	private void Initialise()
 	{
 		if (initialised)
@@ -157,6 +167,11 @@ public class InGameAchievementMenu : MonoBehaviour
 		}
 		
 		initialised = false;
+		
+		if (achievementItems == null)
+		{
+			return;
+		}
 		
 		for (int i = 0; i < achievementItems.Count; ++i)
 		{

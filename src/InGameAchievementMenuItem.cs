@@ -22,6 +22,8 @@ public class InGameAchievementMenuItem : MonoBehaviour
 	
 	private bool iconComplete;
 	
+	private Texture defaultBackgroundTexture;
+	
 	public InGameAchievement Achievement
 	{
 		get
@@ -37,6 +39,7 @@ public class InGameAchievementMenuItem : MonoBehaviour
 	private void Awake()
 	{
 		maxTextWidth = TextBoundsHelper.GetTextMeshWidth(description);
+		defaultBackgroundTexture = background.sharedMaterial.GetTexture("_MainTex");
 	}
 	
 	public void Initialise(InGameAchievement _achievement, Vector3 localPosition)
@@ -61,6 +64,12 @@ public class InGameAchievementMenuItem : MonoBehaviour
 		if (achievement.IsComplete())
 		{
 			SetIconComplete();
+		}
+		else if (iconComplete)
+		{
+			iconComplete = false;
+			medal.sharedMaterial = achievement.GreyIconMaterial;
+			background.material.SetTexture("_MainTex", defaultBackgroundTexture);
 		}
 		
 		//Only set percentage if achievement is in progress

@@ -26,14 +26,14 @@ public class InitialVelocity : MonoBehaviour
 			rigidbodyNode = rigidbody;
 		}
 		
-		if ( setVelocityWhen == SetVelocityWhen.Start )
-		{
-			SetVelocity();
-		}
-		
 		if (skewRandomAxisIntoCenter)
 		{
 			cam = CachedUniqueTagObjectMap.GetObject("MainCamera").GetComponent<Camera>();
+		}
+		
+		if ( setVelocityWhen == SetVelocityWhen.Start )
+		{
+			SetVelocity();
 		}
 	}
 	
@@ -109,7 +109,7 @@ public class InitialVelocity : MonoBehaviour
 		{
 			Quaternion newQuaternion = Quaternion.identity;
 			newQuaternion.eulerAngles = initialAngle;
-			rigidbody.MoveRotation(newQuaternion);
+			rigidbodyNode.MoveRotation(newQuaternion);
 		}
 	}
 

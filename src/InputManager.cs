@@ -181,8 +181,11 @@ public class InputManager : MonoBehaviour
         newHoverData.tapCount = 0;
         newHoverData.valid = (inputType == InputType.MouseInput);
 
-        hoverData.valid = false;
-        inputDataPool.Add(hoverData);
+        if (hoverData != null)
+        {
+            hoverData.valid = false;
+            inputDataPool.Add(hoverData);
+        }
         hoverData = newHoverData;
     } // End HoverDataUpdate().
 
@@ -285,6 +288,15 @@ public class InputManager : MonoBehaviour
                 mouseData.totalTime = lastFakeMouseTouch.totalTime +
                                       Time.deltaTime;
 
+                if (mouseData.deltaPosition.magnitude > movedThreshold)
+                {
+                    mouseData.phase = TouchPhase.Moved;
+                }
+                else
+                {
+                    mouseData.phase = TouchPhase.Stationary;
+                } // End: if (deltaPosition.magnitude > movedThreshold).
+
                 if (mouseData.phase == lastFakeMouseTouch.phase)
                 {
                     mouseData.phaseTime = lastFakeMouseTouch.phaseTime +
@@ -296,15 +308,6 @@ public class InputManager : MonoBehaviour
                 }
 
                 mouseData.frameCount = lastFakeMouseTouch.frameCount + 1;
-
-                if (mouseData.deltaPosition.magnitude > movedThreshold)
-                {
-                    mouseData.phase = TouchPhase.Moved;
-                }
-                else
-                {
-                    mouseData.phase = TouchPhase.Stationary;
-                } // End: if (deltaPosition.magnitude > movedThreshold).
             } // End: if ((lastFakeMouseTouch != null) && ...
         }
         else if (!mouseData.valid && (lastFakeMouseTouch != null) &&
@@ -320,9 +323,8 @@ public class InputManager : MonoBehaviour
 
             if (mouseData.totalTime < tapTime)
             {
-                mouseData.tapCount++;
                 mouseData.wasTap = true;
-                lastTapCount = mouseData.tapCount;
+                lastTapCount = mouseData.tapCount + 1;
                 lastTapTimer = multiTapTimeout;
             } // End: if (mouseData.totalTime < tapTime).
         } // End: else if (!mouseData.valid && (lastFakeMouseTouch != null) &&.

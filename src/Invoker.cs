@@ -161,6 +161,7 @@ public class Invoker
             {
                 parameterType = ParameterType.Vector2;
                 vector2Param = value;
+                vector4Param = new Vector4(value.x, value.y, 0.0f, 0.0f);
             } // End: set.
         } // End: vector2Parameter.
 
@@ -231,6 +232,11 @@ public class Invoker
             if ((enumTypeName != null) && (enumTypeName != string.Empty))
             {
                 type = Type.GetType(enumTypeName);
+
+                if (type == null)
+                {
+                    type = FindTypeInLoadedAssemblies(enumTypeName);
+                } // End: if (type == null).
             }
             else
             {
@@ -259,6 +265,21 @@ public class Invoker
 
             return foundEnum;
         } // End: GetEnumParameter().
+
+        private static Type FindTypeInLoadedAssemblies(string typeName)
+        {
+            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type found = assembly.GetType(typeName);
+
+                if (found != null)
+                {
+                    return found;
+                } // End: if (found != null).
+            } // End: For each assembly.
+
+            return null;
+        } // End: FindTypeInLoadedAssemblies().
 
         public void SetEnumParameter(Enum enumValue)
         {

@@ -146,6 +146,8 @@ public class KillPlayerOnContact : MonoBehaviour
 			yield return null;
 		}
 		
+		yield return new WaitForSeconds(collisionResetAdditionalDelay);
+		
 		Physics.IgnoreCollision(heroCollider, ownCollider, false);
 		for (int i = 0; i < otherOwnColliders.Length; i++)
 		{

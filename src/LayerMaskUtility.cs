@@ -54,7 +54,15 @@ public static class LayerMaskUtility
         for (int i = 0; i < layerNames.Length; i++)
         {
             // Ensure layer index is less than max layer for bitmask.
-            mask |= 1 << (LayerMask.NameToLayer(layerNames[i]) & (MaxLayers - 1));
+            int layer = LayerMask.NameToLayer(layerNames[i]);
+
+            // Undefined layer names yield -1 and are skipped.
+            if (layer < 0)
+            {
+                continue;
+            }
+
+            mask |= 1 << (layer & (MaxLayers - 1));
         } // End: for each layer.
 
         return mask;

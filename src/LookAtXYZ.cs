@@ -38,7 +38,11 @@ public class LookAtXYZ : MonoBehaviour
 		{
 			try
 			{
-				followObject = CachedUniqueTagObjectMap.GetObject(followObjectTag).transform;
+				GameObject followGameObject = CachedUniqueTagObjectMap.GetObject(followObjectTag);
+				if(followGameObject != null)
+					followObject = followGameObject.transform;
+				else
+					Debug.LogError(GetType().Name + ".Awake(): " + "followObjectTag " + followObjectTag + " does not exist.");
 			}
 			catch (UnityException)
 			{
@@ -71,7 +75,11 @@ public class LookAtXYZ : MonoBehaviour
 			{
 				try
 				{
-					followObject = GameObject.FindGameObjectWithTag(followObjectTag).transform;
+					GameObject followGameObject = GameObject.FindGameObjectWithTag(followObjectTag);
+					if(followGameObject != null)
+						followObject = followGameObject.transform;
+					else
+						Debug.LogError(GetType().Name + ".Awake(): " + "followObjectTag " + followObjectTag + " does not exist.");
 				}
 				catch (UnityException)
 				{

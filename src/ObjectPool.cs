@@ -297,7 +297,7 @@ public class ObjectPool : MonoBehaviour
 
 		Transform thisT = this.gameObject.transform;
 
-		if (obj.transform.parent == thisT)
+		if (obj.transform.parent == thisT && this.pool.Contains(obj))
 		{
 			Debug.LogWarning("This object is already recycled. Game object name: " + obj.name + ".");
 			return;

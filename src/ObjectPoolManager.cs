@@ -442,6 +442,7 @@ public class ObjectPoolManager : MonoBehaviour
 			}
 			obj.transform.parent = null;
 			obj.SetActive(false);
+			Destroy(obj);
 		}
 	}
 	

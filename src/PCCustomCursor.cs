@@ -51,7 +51,10 @@ public class PCCustomCursor : MonoBehaviour
 		{
 			this.crosshairRenderers = crosshair.GetComponentsInChildren<Renderer>();
 		}
-        shootAnomationName = shootAnimation.name;
+        if (shootAnimation != null)
+        {
+            shootAnomationName = shootAnimation.name;
+        }
 	}
     public void  Shoot()
     {

@@ -30,6 +30,8 @@ public class PauseGameControl : MonoBehaviour
 	// on awake unpause in case we came from an unclean state
 	public void Awake() {
 		Time.timeScale = 1.0f;
+		pauseCounter = 0;
+		AudioListener.pause = audioPaused = false;
 	}
 
     public static bool Paused {

@@ -563,7 +563,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 		if (onlineScore > localScore)
 		{
 			if (gameMode == GameModes.Timebomb || gameMode == GameModes.Arcade)
-				SetHighscore(0, onlineScore, gameMode);
+				SetHighscore(firstLevelSceneIndex, onlineScore, gameMode);
 
 			return onlineScore;
 		}
@@ -639,6 +639,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 	
 	void OnDestroy()
 	{
+		SaveGameManager.onPlayerIDChangedEvent -= PlayerIDChanged;
 		SaveGameManager.onAuthenticationChangedEvent -= LoadScores;
 		SaveGameManager.onAwakeEvent -= LoadUnlocked;
 		SaveGameManager.onLevelEndedEvent -= Save;

@@ -211,6 +211,7 @@ public class PickupItem : MonoBehaviour {
 		if( IsInvoking("PickedUp") ){
 			CancelInvoke( "PickedUp" );
 		}
+		autoPickupActive = false;
 		
 		GameObject fx1 = null;
 		GameObject fx2 = null;

@@ -47,7 +47,7 @@ public class PlaySoundOnEnter : MonoBehaviour {
 		}
 		
 		// With playIfIsPlaying off, entering while the target is already playing does nothing.
-		if( !playIfIsPlaying && targetAudio.isPlaying ){
+		if( !playIfIsPlaying && targetAudio != null && targetAudio.isPlaying ){
 			return;
 		}
 		
@@ -70,7 +70,7 @@ public class PlaySoundOnEnter : MonoBehaviour {
 			return;
 		}
 
-		if( !playIfIsPlaying && targetAudio.isPlaying ){
+		if( !playIfIsPlaying && targetAudio != null && targetAudio.isPlaying ){
 			return;
 		}
 		

@@ -13,8 +13,8 @@ public class PlayerArmourController : MonoBehaviour
 	public string kevlarWrapVariable = "_MainTex";
 
 	public Transform searchTransform;
-	string kevlarParticlesNodeName = "Head";
-	string helmetParticlesNodeName = "Chest";
+	string kevlarParticlesNodeName = "Chest";
+	string helmetParticlesNodeName = "Head";
 	Transform kevlarParticlesSpawn;
 	Transform helmetParticlesSpawn;
 	public Transform KevlarParticlesSpawn{ get { return kevlarParticlesSpawn; } }
@@ -269,7 +269,7 @@ public class PlayerArmourController : MonoBehaviour
 		{
 			RemoveHelmet(false);
 		}
-		else
+		else if(currentHelmetPrefab == null)
 		{
 			playerHealth.Heal(1);
 		}

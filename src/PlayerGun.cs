@@ -385,9 +385,12 @@ public class PlayerGun : MonoBehaviour {
 
 	public void Start()
 	{
-		currentMuzzleFlash.animation.Play(currentMuzzleFlash.animation.clip.name);
-		currentMuzzleFlash.animation[currentMuzzleFlash.animation.clip.name].normalizedTime = 1.0f;
-		currentMuzzleFlash.animation.Sample();
+		if (currentMuzzleFlash != null)
+		{
+			currentMuzzleFlash.animation.Play(currentMuzzleFlash.animation.clip.name);
+			currentMuzzleFlash.animation[currentMuzzleFlash.animation.clip.name].normalizedTime = 1.0f;
+			currentMuzzleFlash.animation.Sample();
+		}
 		if (rateOfFire == 0.0f)
 		{
 			// This is a bit of a hack, but there are some levels where, for some reason,
@@ -567,7 +570,7 @@ public class PlayerGun : MonoBehaviour {
 			bulletCasingEffect.Emit();
 		}
 		
-		if (animation[cachedMuzzleFlashAnimationName].enabled)
+		if (MuzzleFlashAnimationPlaying())
 		{
 			animation.Stop(cachedMuzzleFlashAnimationName);
 		}
@@ -577,7 +580,10 @@ public class PlayerGun : MonoBehaviour {
 			originalTexture = (Texture)flashMaterial.GetTexture(flashTextureVariableName);
 			flashMaterial.SetTexture(flashTextureVariableName, muzzleFlashTextureRuntime);
 		}
-		animation.Play(cachedMuzzleFlashAnimationName);
+		if (animation != null && animation[cachedMuzzleFlashAnimationName] != null)
+		{
+			animation.Play(cachedMuzzleFlashAnimationName);
+		}
 		
 		InGameAchievementManager.ReportAchievement ("multi_weaponry", (int)weaponType);
 		
@@ -603,13 +609,13 @@ public class PlayerGun : MonoBehaviour {
 	void LateUpdate()
 	{
 		// do muzzle flash in late update so animations override it
-		if (!animation[cachedMuzzleFlashAnimationName].enabled && originalTexture != null)
+		if (!MuzzleFlashAnimationPlaying() && originalTexture != null)
 		{
 			flashMaterial.SetTexture(flashTextureVariableName, originalTexture);
 			originalTexture = null;
 		}
 		
-		if (animation[cachedMuzzleFlashAnimationName].enabled && flashMaterial != null)
+		if (MuzzleFlashAnimationPlaying() && flashMaterial != null)
 		{
 			flashMaterial.SetColor(muzzleFlashColourVariableName, muzzleFlashLightColour);
 		}
@@ -628,6 +634,11 @@ public class PlayerGun : MonoBehaviour {
 	private bool WarmingUp()
 	{
 		return Time.frameCount - warmingUp <= 1;
+	}
+	
+	private bool MuzzleFlashAnimationPlaying()
+	{
+		return animation != null && animation[cachedMuzzleFlashAnimationName] != null && animation[cachedMuzzleFlashAnimationName].enabled;
 	}
 	
 	void OnDisable()

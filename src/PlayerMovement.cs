@@ -388,11 +388,13 @@ public class PlayerMovement : MonoBehaviour
 				}
 			}
 			else
-			if(showingUIEnablerHelp)
 			{
 				uiEnablerZoneTime = 0;
-				showingUIEnablerHelp = false;
-				uiEnablerZone.HideHelp();
+				if(showingUIEnablerHelp)
+				{
+					showingUIEnablerHelp = false;
+					uiEnablerZone.HideHelp();
+				}
 			}
 		}
 	}

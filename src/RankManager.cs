@@ -31,7 +31,7 @@ public class RankManager : MonoBehaviour {
 		for(int i = 0; i < instance.rankXPThresholds.Length; ++i){
 			if(instance.rankXPThresholds[i] > currentXP){
 				currentRankUpperBound = instance.rankXPThresholds[i];
-				if(i > 1){ 
+				if(i > 0){ 
 					currentRankLowerBound = instance.rankXPThresholds[i-1];
 				}
 				break;

@@ -112,7 +112,7 @@ public class RankXPBar : MonoBehaviour {
 	public IEnumerator FillBar(){
 		animation[shakeAnimationName].weight = 0;
 
-		bool triggerRankedUp = true;
+		bool triggerRankedUp = false;
 
 
 

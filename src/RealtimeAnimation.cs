@@ -69,8 +69,10 @@ public class RealtimeAnimation : MonoBehaviour
 				}
 			}
 		} else {
-			if (!usingRealTime) {
+			if (realTimeAnimation) {
 				UseRealTime();
+			} else {
+				UseGameTime();
 			}
 		}
 	}
@@ -131,7 +133,7 @@ public class RealtimeAnimation : MonoBehaviour
 		
 		for (int i=0; i<animationStates.Length; ++i) {
 			AnimationState state = animationStates[i];
-			if (!state.enabled) {
+			if (state == null || !state.enabled) {
 				continue;
 			}
 			

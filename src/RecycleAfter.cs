@@ -84,7 +84,7 @@ public class RecycleAfter : MonoBehaviour {
 			audioSource = GetComponentInChildren<AudioSource>();
 		}
 
-		if(onSoundEnd && audioSource != null){
+		if(onSoundEnd && audioSource != null && audioSource.clip != null){
 			maxDelay = Mathf.Max (maxDelay, audioSource.clip.length);
 			minDelay = Mathf.Min (minDelay, audioSource.clip.length);
 			success = true;

@@ -196,7 +196,7 @@ public class RecycleObject : MonoBehaviour
 			this.audioSource = this.GetComponentInChildren<AudioSource>();
 		}
 
-		if (onSoundEnd && this.audioSource != null)
+		if (onSoundEnd && this.audioSource != null && this.audioSource.clip != null)
 		{
 			longest = Mathf.Max(longest, this.audioSource.clip.length);
 			shortest = Mathf.Min(shortest, this.audioSource.clip.length);

@@ -146,7 +146,7 @@ public class RewardRoulette : MonoBehaviour {
 				cycleCount++;
 			}
 			
-			rewardtime ++;
+			rewardtime = PlayerPrefs.GetInt("RewardTimes", 0) + 1;
 			PlayerPrefs.SetInt("RewardTimes", rewardtime);
 			
 			
@@ -188,7 +188,7 @@ public class RewardRoulette : MonoBehaviour {
 			}else{
 				
 				yield return new WaitForSeconds(rewardAnimation.length + 0.3f);
-				chosen = true;
+				chosen = false;
 				playing = false;
 			
 			}

@@ -81,7 +81,7 @@ public class SceneDefinitions : MonoBehaviour
                 "Assets/Levels/Tropical/Level10_IntroduceTank.unity",
                 "Assets/Levels/City/Level00_CityBriefing.unity",
                 "Assets/Levels/City/Level01_Agents.unity",
-                "Assets/Levels/City/Level04_NinjaCity.unity",
+                "Assets/Levels/City/Level09_NinjaCity.unity",
                 "Assets/Levels/City/Level12_CitiesEnd.unity",
                 "Assets/Levels/Desert/Level00_DesertBriefing.unity",
                 "Assets/Levels/Desert/Level08_CliffBikes.unity",

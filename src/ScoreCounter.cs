@@ -41,6 +41,8 @@ public class ScoreCounter : MonoBehaviour
 			break;
 			case GameModes.Story:
 			case GameModes.Arcade:
+			case GameModes.Timebomb:
+			case GameModes.Survival:
 			case GameModes.None:
      			activeCounter = scoreCounter;					
 			break;			
@@ -51,6 +53,7 @@ public class ScoreCounter : MonoBehaviour
     {
         scoreCounter.Count = 0;
 		hudDisplayScoreCounter.Count = 0;
+		delayedScores.Clear();
     }
 
     void Update()

@@ -597,7 +597,7 @@ public class ScoreTally : MonoBehaviour
 
 	private void Update()
 	{
-        if (InputManager.inputData.Count >= 1 && !tallyGoing)
+        if (InputManager.inputData.Count >= 1 && tallyGoing)
         {
 			hurryTally = true;
 		}

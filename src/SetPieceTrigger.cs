@@ -6,6 +6,7 @@ public class SetPieceTrigger : MonoBehaviour
     public GameObject[] setPieces;
     public bool activeInEditMode;
 	public bool disableOnTrigger = true;
+	private bool triggered;
 	
     void Awake()
     {
@@ -24,11 +25,15 @@ public class SetPieceTrigger : MonoBehaviour
 	        {
 				GameObject setPiece = setPieces[ i ];
 	
+				bool wasActive = setPiece.activeInHierarchy;
+	
 				setPiece.SetActiveRecursivelyNoAlloc( true );
 		
-	            setPiece.SendMessage("Start", SendMessageOptions.DontRequireReceiver);
+				if( wasActive || triggered )
+	            	setPiece.SendMessage("Start", SendMessageOptions.DontRequireReceiver);
 	        }
 	
+			triggered = true;
         	enabled = !disableOnTrigger;
 		}
 	}

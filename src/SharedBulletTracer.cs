@@ -302,7 +302,7 @@ public class SharedBulletTracer : MonoBehaviour
         int segIndex = lineIndex * tracerSegments * 4 + segmentIndex * 4;
 
         Color c = white;
-        c.a = fadeCurve.Evaluate(t * fadeCurve.length);
+        c.a = fadeCurve.Evaluate(t);
 
         vectorLine.lineColors[segIndex] = c;
         ++segIndex;

@@ -179,11 +179,11 @@ public class SharedParticleEmitter : MonoBehaviour
 						
 						if (spawnVelocity.sqrMagnitude > 0)
 						{
-							if (spawnVelocity.sqrMagnitude < this.minSpawnVelocity)
+							if (spawnVelocity.magnitude < this.minSpawnVelocity)
 							{
 								spawnVelocity = spawnVelocity.normalized * this.minSpawnVelocity;
 							}
-							else if (spawnVelocity.sqrMagnitude > this.maxSpawnVelocity)
+							else if (spawnVelocity.magnitude > this.maxSpawnVelocity)
 							{
 								spawnVelocity = spawnVelocity.normalized * this.maxSpawnVelocity;
 							}

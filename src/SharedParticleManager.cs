@@ -77,7 +77,7 @@ public class SharedParticleManager : MonoBehaviour
 				childEffect.transform.localPosition 	= Vector3.zero;
 
 				// Ensure map contains object
-				if ( childMap.ContainsKey( childEffect.name ) == false )
+				if ( childMap.ContainsKey( particlesList[ p ].name ) == false )
 					childMap.Add( particlesList[ p ].name, childEffect );
 				else
 					Debug.LogError( "SharedParticleManager.GetSharedEffect() two children have the same name. They must be unique." );

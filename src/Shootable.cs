@@ -287,6 +287,7 @@ public class Shootable : MonoBehaviour
 		if(parameters.damageType==Health.DamageType.Explosion && parameters.weaponType==PlayerGun.WeaponType.Barrel && explosionDamageDelay>0f)
 		{
 			StartCoroutine(DelaySendDamageMessage(damageParameters, parameters));
+			damageParameters = new Health.OnDamagedParameters();
 		}
 		else
 		{

@@ -40,7 +40,7 @@ public class ShowOncePopupSpawner : MonoBehaviour
 	
 	public void Start()
 	{
-		if((spawnObject.spawnTransform == null && parentTransformName!=null || parentTransformName!=string.Empty))
+		if(!string.IsNullOrEmpty(parentTransformName))
 		{
 			SetSpawnTransform(parentTransformName);
 		}

@@ -56,6 +56,7 @@ public class SlideOnOff : MonoBehaviour
         {
             if (slideOff == null || animation[slideOffName].normalizedTime >= 1)
             {
+                disabling = false;
                 if (objectPooled)
                 {
                     ObjectPoolManager.DestroyPooled(gameObject);
@@ -116,7 +117,7 @@ public class SlideOnOff : MonoBehaviour
 
     public bool OnScreen()
     {
-        return animation[slideOnName].enabled || (animation[slideOffName].enabled && animation[slideOffName].normalizedTime < 1);
+        return animation[slideOnName].enabled || (slideOff != null && animation[slideOffName].enabled && animation[slideOffName].normalizedTime < 1);
     }
 
     public float SlideOn()

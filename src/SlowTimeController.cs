@@ -48,7 +48,7 @@ public class SlowTimeController : MonoBehaviour
 	{
 		// The new step is applied at once only when no blend is running; otherwise it is stored
 		// and becomes the base for the next fixedDeltaTime update.
-		set { if( instance != null && instance.phase == SlowTimeController.Phase.None ) Time.fixedDeltaTime = value; defaultFixedDeltaTime = value; }
+		set { if( instance != null && instance.phase == SlowTimeController.Phase.None ) Time.fixedDeltaTime = instance.updateFixedDelta ? value * instance.timeScale : value; defaultFixedDeltaTime = value; }
 	}
 	
 	public static SlowTimeController GetInstance()
@@ -65,6 +65,7 @@ public class SlowTimeController : MonoBehaviour
 	void Start ()
 	{
 		defaultTimeScale = Time.timeScale;
+		timeScale = defaultTimeScale;
 		phase = Phase.None;
 		// Both the remembered step and the default step start from whatever fixedDeltaTime is
 		// after Awake.
@@ -141,6 +142,8 @@ public class SlowTimeController : MonoBehaviour
 			timeScale = target;
 			SetTimeScale(target);
 			phase = Phase.None;
+			if( updateFixedDelta )
+				Time.fixedDeltaTime = defaultFixedDeltaTime * timeScale;
 		}
 		else
 		{
@@ -169,6 +172,8 @@ public class SlowTimeController : MonoBehaviour
 			timeScale = target;
 			SetTimeScale(target);
 			phase = Phase.None;
+			if( updateFixedDelta )
+				Time.fixedDeltaTime = defaultFixedDeltaTime * timeScale;
 		}
 		else
 		{

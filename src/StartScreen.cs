@@ -187,7 +187,7 @@ public class StartScreen : MonoBehaviour {
 	/// </summary>
 	void Awake()
 	{
-		if(nativeJNI.GetInstance().getOperation() == 2)
+		if(nativeJNI.GetInstance().getOperation() == 2 && aboutButton != null)
 			aboutButton.SetActive(true);
 	}
 

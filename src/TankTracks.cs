@@ -36,7 +36,13 @@ public class TankTracks : MonoBehaviour
 	
 	void OnKill(bool gameOver)
 	{		
-		animation[tracksAnimation.name].speed = 0;
+		for(int i = 0; i < animationNodes.Length; ++i)
+		{
+			if (animationNodes[i] != null)
+			{
+				animationNodes[i][tracksAnimation.name].speed = 0;
+			}
+		}
 		
 		enabled = false;
 	}

@@ -95,7 +95,7 @@ public class TextBoundsHelper : MonoBehaviour {
                     }
 
                     theString.Insert(i + 1, "...");
-                    i += 3;
+                    i += 4;
                 }
 
                 //end this whole analysion, terminate at this point
@@ -158,7 +158,10 @@ public class TextBoundsHelper : MonoBehaviour {
                             {
                                 //hypen width
                                 float hypenWidth = 0;
-                                font.GetCharacterInfo('-', out charInfo);
+                                if (font.GetCharacterInfo('-', out charInfo))
+                                {
+                                    hypenWidth = charInfo.width * textMesh.characterSize * scaleAdjustFactorX;
+                                }
                                 //overshoot
                                 float overshoot = lineWidth + hypenWidth - maxWidth;
                                 //backtrack until the line fits
@@ -196,7 +199,8 @@ public class TextBoundsHelper : MonoBehaviour {
                                 return theString.ToString();
                             }
                             i++;
-                            theString.Insert(i, '\n');
+                            theString.Insert(i, "-\n");
+                            i++;
                             lineWidth = 0;
                             charactersOnLine = 0;
                         }

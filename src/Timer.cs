@@ -38,8 +38,8 @@ public class Timer : MonoBehaviour
 	private bool stopped;
 	public bool Pause
 	{
-		get{return enabled;}
-		set{enabled = value;}
+		get{return !enabled;}
+		set{enabled = !value;}
 	}
 	
 	public float startDelay;
@@ -66,7 +66,7 @@ public class Timer : MonoBehaviour
 	
 	public float timeTillElapesedTotal
 	{
-		get{ return elapseTime + timeLimit * repeatCount; }	
+		get{ return elapseTime + timeLimit * runningRepeatCount; }	
 	}
 	
 	public float time
@@ -146,7 +146,7 @@ public class Timer : MonoBehaviour
 					}
 					else
 					{
-						if( repeatCount == 0 )
+						if( repeatCount >= 0 )
 							StopTimer();
 						else
 						{

@@ -256,7 +256,7 @@ public class UIButton : MonoBehaviour
         }
         if(enableKeyAxes)
         {
-            if(Input.GetAxis(accessName) > 0)
+            if(!accessWasOn && Input.GetAxis(accessName) > 0)
             {
                 accessWasOn = true;
                 OnInputDownInternal();

@@ -105,9 +105,9 @@ public class UIDragScroll : MonoBehaviour
                 visibleLow = Vector3.Min(visibleLow, localPos);
                 
                 //test to see if there are any limits imposed
-                visibleHigh.x *= upperScrollLimit.x;
-                visibleHigh.y *= upperScrollLimit.y;
-                visibleHigh.z *= upperScrollLimit.z;
+                visibleHigh.x *= upperVisibleArea.x;
+                visibleHigh.y *= upperVisibleArea.y;
+                visibleHigh.z *= upperVisibleArea.z;
                 
                 visibleLow.x *= lowerVisibleArea.x;
                 visibleLow.y *= lowerVisibleArea.y;

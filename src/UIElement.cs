@@ -53,7 +53,7 @@ public class UIElement : MonoBehaviour
 								Debug.Log(this.GetType().Name+".Trigger(): playing state transition animation "+anim.name+".");
 							}
 
-							target[anim.name].normalizedTime = 1;
+							target[anim.name].normalizedTime = 0;
 							target.Sample();
 							target.Play(anim.name);
 							if ( instantTrasition == true )

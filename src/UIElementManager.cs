@@ -120,7 +120,11 @@ public class UIElementManager : MonoBehaviour
 			manager.ignoreInputElements.Add(element);
 		}
 		
-		element.IgnoreInput( LayerMaskUtility.MaskToIndcies( manager.disabledUILayer )[0] );
+		int[] indicies = LayerMaskUtility.MaskToIndcies( manager.disabledUILayer );
+		if ( indicies != null && indicies.Length > 0 )
+		{
+			element.IgnoreInput( indicies[0] );
+		}
 		
 		if ( input != null && input.valid == true )
 		{
@@ -416,9 +420,9 @@ public class UIElementManager : MonoBehaviour
 			float boxPointDist = element.ActivationDistance;
 			Vector3 boxPointA = cam.ViewportToWorldPoint(new Vector3(0,inputRadius,boxPointDist));
 			Vector3 boxPointB = cam.ViewportToWorldPoint(new Vector3(0,0,boxPointDist));
-			inputRadius = Vector3.Distance(boxPointA, boxPointB);
+			float castRadius = Vector3.Distance(boxPointA, boxPointB);
 			
-			RaycastHit[] hits = Physics.SphereCastAll( mouseRay, inputRadius, Mathf.Infinity, inputCameras[i].layers.value );
+			RaycastHit[] hits = Physics.SphereCastAll( mouseRay, castRadius, Mathf.Infinity, inputCameras[i].layers.value );
 			
 			foreach( RaycastHit h in hits )
 			{
@@ -535,7 +539,10 @@ public class UIElementManager : MonoBehaviour
 				switch ( phase )
 				{
 				case TouchPhase.Began:
-					hoverElements.Add( element );
+					if ( hoverElements.Contains( element ) == false )
+					{
+						hoverElements.Add( element );
+					}
 					activeElements.Add( element );
 					element.InputDown( uiData );
 					

@@ -47,7 +47,7 @@ public class UpdateData : MonoBehaviour{
 
         if (download.error != null)
         {
-           
+            Debug.LogError("updateUserData failed: " + download.error);
         }
         else
         {

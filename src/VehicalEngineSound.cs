@@ -38,7 +38,9 @@ public class VehicalEngineSound : MonoBehaviour {
 			audioNode = audio;
 		}
 		// Stays silent until OnSpawn starts playback.
-		audioNode.Stop();
+		if (audioNode != null) {
+			audioNode.Stop();
+		}
 		
 		if (searchTansform == null) {
 			searchTansform = transform;
@@ -83,7 +85,7 @@ public class VehicalEngineSound : MonoBehaviour {
 		}
 		
 		if(volumeHack!=null) {
-			audioNode.volume = volumeHack.localPosition.x;
+			volume = volumeHack.localPosition.x;
 		}
 		
 		float speedMagnitude = 0.0f;

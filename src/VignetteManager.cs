@@ -159,7 +159,7 @@ public class VignetteManager : MonoBehaviour {
 				animation.Sample();
 			}
 			
-			yield return new WaitForSeconds(animation[damageAnimation.name].length);
+			yield return new WaitForSeconds(animation != null ? animation[damageAnimation.name].length : damageAnimation.length);
 			
 			vignetteDamage.SetActive(false);
 			vignetteDamage.renderer.enabled = false;

@@ -62,8 +62,9 @@ public class Wallet : MonoBehaviour
 	{
 		// Replaces the contents in place, so lists already obtained from `GetClaimedAwards` see
 		// the new awards.
+		List<string> copy = new List<string>(newAwards);
 		awards.Clear();
-		awards.AddRange(newAwards);
+		awards.AddRange(copy);
 	}
 	
 	// Sets the internal coin Mint value to a particular value

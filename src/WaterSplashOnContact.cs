@@ -104,7 +104,7 @@ public class WaterSplashOnContact : MonoBehaviour
 				Vector3 dir = otherCollider.transform.position;
 				// The effect is placed under the collider at the water's surface height.
 				dir.y = transform.position.y;
-				ObjectPoolManager.InstantiatePooled(effectToSpawn, dir, new Quaternion(0, 0, 0, 0));
+				ObjectPoolManager.InstantiatePooled(effectToSpawn, dir, Quaternion.identity);
 				
 				//Then update the time
 				canSpawnListTimer[otherCollider] = Time.time;

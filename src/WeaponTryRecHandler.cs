@@ -32,6 +32,10 @@ public class WeaponTryRecHandler : MonoBehaviour {
 	}
 	public void OnYesBtnClickNew()
 	{
+		if (hudHandler)
+		 	hudHandler.EnableOtherUI(true);	
+		
+		UIMenuManager.GetInstance().PopTransitionMenu(UIMenuManager.TransitionType.Back);
 		
 		// Positions in this list match positions in `NewDate.ActivityRandomWeaponProbability`, so
 		// that array must not have more than nine entries.

@@ -65,7 +65,10 @@ public class FollowRotationXYZ : MonoBehaviour
 		// The tag lookup comes first; the name lookup below runs only if it found nothing.
 		if (followObjectTag != string.Empty && followObject == null) {
 			try {
-				followObject = CachedUniqueTagObjectMap.GetObject(followObjectTag).transform;
+				GameObject followGameObject = CachedUniqueTagObjectMap.GetObject(followObjectTag);
+				if (followGameObject != null) {
+					followObject = followGameObject.transform;
+				}
 			}
 			catch (UnityException e) {
 				Debug.LogError(gameObject.name+" "+GetType().Name+".Start(): followObjectTag "+followObjectTag+" does not exist.");
@@ -164,7 +167,10 @@ public class FollowRotationXYZ : MonoBehaviour
 			
 			if (followObjectTag != string.Empty && followObject == null) {
 				try {
-					followObject = CachedUniqueTagObjectMap.GetObject(followObjectTag).transform;
+					GameObject followGameObject = CachedUniqueTagObjectMap.GetObject(followObjectTag);
+					if (followGameObject != null) {
+						followObject = followGameObject.transform;
+					}
 				}
 				catch (UnityException e) {
 					Debug.LogError(GetType().Name+".Update(): followObjectTag "+followObjectTag+" does not exist.");

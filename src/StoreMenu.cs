@@ -317,6 +317,10 @@ public class StoreMenu : MonoBehaviour {
 	{
 		uiManager.StopAllCoroutines();
 		initialised = false;
+		if(storeItemsList == null)
+		{
+			return;
+		}
 		for(int i = 0; i < storeItemsList.Count; i++)
 		{
 			storeItemsList[i].gameObject.transform.parent = null;

@@ -422,7 +422,7 @@ public class PlayerShooting : MonoBehaviour
         {
             rayHitsList.AddRange(dangerBulletHits);
             rayHitsList.Sort((RaycastHit hit1, RaycastHit hit2) => hit1.distance.CompareTo(hit2.distance));
-            bestGuessDistance = dangerBulletHits[0].distance;
+            bestGuessDistance = rayHitsList[0].distance;
             if (!powerWeapon)
             {
                 return; // Stop any further shots on danger bullets.

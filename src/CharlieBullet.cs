@@ -238,6 +238,6 @@ public class CharlieBullet : Bullet
     void SpawnCallout(GameObject callout)
     {
         if (callout != null)
-            ObjectPoolManager.InstantiatePooled(callout, effectSpawn.position, new Quaternion());
+            ObjectPoolManager.InstantiatePooled(callout, effectSpawn.position, Quaternion.identity);
     }
 }

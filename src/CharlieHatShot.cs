@@ -50,7 +50,7 @@ public class CharlieHatShot : Shootable
                 {
                     hatCounter.Increment();
                 }
-                ObjectPoolManager.InstantiatePooled(hatShotAwardMessage, transform.position, new Quaternion());
+                ObjectPoolManager.InstantiatePooled(hatShotAwardMessage, transform.position, Quaternion.identity);
             }
 
             SendMessage("OnBlinkEvent", SendMessageOptions.DontRequireReceiver);

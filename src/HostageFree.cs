@@ -95,7 +95,7 @@ public class HostageFree : MonoBehaviour {
 		
 			if(rescuedAwardMessage != null) {
 				ObjectPoolManager.InstantiatePooled(rescuedAwardMessage, transform.position + resucedAwardMessageOffset, 
-						new Quaternion());
+						Quaternion.identity);
 			}
 		
 		//some rescues have deactivate, add flag
@@ -116,7 +116,7 @@ public class HostageFree : MonoBehaviour {
 		
 		if(killedMessage != null) {
 			ObjectPoolManager.InstantiatePooled(killedMessage, transform.position + resucedAwardMessageOffset, 
-					new Quaternion());
+					Quaternion.identity);
 		}
 	}	
 	

@@ -49,7 +49,7 @@ public class KillPlayerOnContact : MonoBehaviour
 
 		if (collisionEffect != null)
 		{
-			ObjectPoolManager.InstantiatePooled(collisionEffect, collisionPoint, new Quaternion());
+			ObjectPoolManager.InstantiatePooled(collisionEffect, collisionPoint, Quaternion.identity);
 		}
 
 		// play animation first

@@ -63,7 +63,7 @@ public class MultiHitCallout : MonoBehaviour {
           // create the award message
           if (message.awardMessage != null) {
             ObjectPoolManager.InstantiatePooled(message.awardMessage, spawnLocation.position + awardMessageOffset,
-              new Quaternion());
+              Quaternion.identity);
           }
         }
       }

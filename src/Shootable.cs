@@ -262,7 +262,7 @@ public class Shootable : MonoBehaviour
 		if(hitEffect!=null && parameters.damageType!=Health.DamageType.Explosion)
 		{
 			Vector3 location = parameters.point + parameters.direction * -hitEffectFowardOffset;
-			ObjectPoolManager.InstantiatePooled(hitEffect, location, new Quaternion());
+			ObjectPoolManager.InstantiatePooled(hitEffect, location, Quaternion.identity);
 		}
 		
 		//give it a sound

@@ -132,4 +132,26 @@ public class PickupsTests : GameplayJobsWorld
         Assert.Contains(10, paid);
         Assert.All(paid, p => Assert.Contains(p, new[] { 5, 10 }));
     }
+
+    // A bonus coin callout spawning at most five coins that fly into the wallet.
+    const string Bonus = """
+        { "objects": [ { "id": "callout", "name": "BonusCoins", "components": [ { "type": "TextMesh" },
+                           { "type": "BonusCoinsRewardCallout", "fields": { "coinValueText": { "ref": "callout" }, "maxCount": 5, "spawnOn": "CustomEvent", "interval": 0.1, "spawnObject": { "ref": "coin" } } } ] } ],
+          "prefabs": [ { "id": "coin", "name": "Coin", "components": [ { "type": "PickupBonusCoinSingle", "fields": { "autoPickup": true, "pickupEffect": { "ref": "fx" } } } ] },
+                       { "id": "fx", "name": "CoinFx", "components": [ { "type": "CoinPickedUp", "fields": { "collectNode": { "ref": "fxSprite" } } } ] },
+                       { "id": "fxSprite", "name": "Sprite", "parent": "fx", "components": [ { "type": "MeshRenderer" } ] } ] }
+        """;
+
+    [Fact]
+    public void ABonusWorthFewerCoinsThanTheCalloutSpawnsPaysItsValueOnce()
+    {
+        Spawn(Level);
+        Spawn(Bonus);
+        Engine.Frame();
+        BonusCoinsRewardCallout callout = Find<BonusCoinsRewardCallout>("BonusCoins");
+        callout.Initialise(3, false);
+        callout.Spawn(callout.transform);
+        Engine.Seconds(3f);
+        Assert.Equal(3, Wallet.GetCoins());
+    }
 }

@@ -94,4 +94,31 @@ public class ScoringTests : GameplayJobsWorld
         Engine.Seconds(3f);
         Assert.Equal("75", Text("ScoreCounter/HudScore"));
     }
+
+    [Fact]
+    public void AfterAPrecisionGameTheHudCountsTheScoreAgainInTimebombMode()
+    {
+        MissingClassesTests.MakeLevelData(8, 4);
+        GameModeManager.SetGameMode(GameModes.Precision);
+        Spawn("Hud/Counters.json", true);
+        EnterLevel(4, """{ "objects": [] }""");
+        GameModeManager.SetGameMode(GameModes.Timebomb);
+        EnterLevel(5, """{ "objects": [] }""");
+        Find<ScoreCounter>("ScoreCounter").AddScore(40);
+        Engine.Seconds(3f);
+        Assert.Equal("40", Text("ScoreCounter/HudScore"));
+    }
+
+    [Fact]
+    public void HitsTooFewForACombo_ThatTimeOut_AreNotCountedIntoTheNext()
+    {
+        Spawn("Hud/Counters.json");
+        Shootable target = Target("Bottle", Vector3.zero);
+        Engine.Frame();
+        for (int i = 0; i < 2; i++) { Shoot(target); Engine.Frame(); }
+        Engine.Seconds(2f);
+        Shoot(target);
+        Engine.Seconds(2f);
+        Assert.Equal(0, Find<ScoreCounter>("ScoreCounter").GetTotalScore());
+    }
 }

@@ -49,7 +49,7 @@ public class KillPlayerOnContact : MonoBehaviour
 
 		if (collisionEffect != null)
 		{
-			ObjectPoolManager.InstantiatePooled(collisionEffect, collisionPoint, new Quaternion());
+			ObjectPoolManager.InstantiatePooled(collisionEffect, collisionPoint, Quaternion.identity);
 		}
 
 		// play animation first
@@ -145,6 +145,8 @@ public class KillPlayerOnContact : MonoBehaviour
 		{
 			yield return null;
 		}
+		
+		yield return new WaitForSeconds(collisionResetAdditionalDelay);
 		
 		Physics.IgnoreCollision(heroCollider, ownCollider, false);
 		for (int i = 0; i < otherOwnColliders.Length; i++)

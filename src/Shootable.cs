@@ -262,7 +262,7 @@ public class Shootable : MonoBehaviour
 		if(hitEffect!=null && parameters.damageType!=Health.DamageType.Explosion)
 		{
 			Vector3 location = parameters.point + parameters.direction * -hitEffectFowardOffset;
-			ObjectPoolManager.InstantiatePooled(hitEffect, location, new Quaternion());
+			ObjectPoolManager.InstantiatePooled(hitEffect, location, Quaternion.identity);
 		}
 		
 		//give it a sound
@@ -287,6 +287,7 @@ public class Shootable : MonoBehaviour
 		if(parameters.damageType==Health.DamageType.Explosion && parameters.weaponType==PlayerGun.WeaponType.Barrel && explosionDamageDelay>0f)
 		{
 			StartCoroutine(DelaySendDamageMessage(damageParameters, parameters));
+			damageParameters = new Health.OnDamagedParameters();
 		}
 		else
 		{

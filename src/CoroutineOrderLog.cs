@@ -1,31 +1,31 @@
 /*
- * Logs markers showing coroutine order: Start prints 111111 and 222222 immediately, and AAAA
+ * Logs markers showing coroutine order: Start prints 111111 and 222222 immediately, and OuterCoroutine
  * prints 333333 after one second.
  */
 using UnityEngine;
 using System.Collections;
-public class tttttt : MonoBehaviour {
+public class CoroutineOrderLog : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		Debug.LogError("111111");
-		StartCoroutine(AAAA());
+		StartCoroutine(OuterCoroutine());
 		
 		Debug.LogError("222222");
 	}
 	
-	IEnumerator AAAA()
+	IEnumerator OuterCoroutine()
 	{
 		yield return new WaitForSeconds(1f);
 		
 		Debug.LogError("333333");
 		
-		// Waiting on BBBB holds back 55555 until after 44444, two seconds in.
-		yield return StartCoroutine(BBBB());
+		// Waiting on InnerCoroutine holds back 55555 until after 44444, two seconds in.
+		yield return StartCoroutine(InnerCoroutine());
 		
 		Debug.LogError("55555");
 	}
 	
-	IEnumerator BBBB()
+	IEnumerator InnerCoroutine()
 	{
 		yield return new WaitForSeconds(1f);
 		

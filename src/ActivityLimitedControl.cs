@@ -100,12 +100,10 @@ public class ActivityLimitedControl : MonoBehaviour
 	/// </summary>
 	public string DateDiff(System.DateTime DateTime1,System.DateTime DateTime2)
 	{
-		string dateDiff = null;
 		System.TimeSpan ts1 = new System.TimeSpan(DateTime1.Ticks);
 		System.TimeSpan ts2 = new System.TimeSpan(DateTime2.Ticks);
 		System.TimeSpan ts = ts1.Subtract(ts2).Duration();
-		dateDiff = (ts.Days*24 + ts.Hours).ToString()+"小时"+ts.Minutes.ToString()+"分钟"+ts.Seconds.ToString()+"秒";
-		return dateDiff;
+		return (ts.Days*24 + ts.Hours).ToString()+"小时"+ts.Minutes.ToString()+"分钟"+ts.Seconds.ToString()+"秒";
 	}
 	void SetTimeShow(){
 		if (weekDay == 1 || weekDay == 2) {

@@ -23,7 +23,7 @@ public class AudioVolumeControl : MonoBehaviour
 			}
 		}
 		muteMusic = mute;
-		int muted = (mute) ? (int)1 : (int)0;
+		int muted = (mute) ? 1 : 0;
 		PlayerPrefs.SetInt("MuteMusic", muted);
 	}
 
@@ -39,7 +39,7 @@ public class AudioVolumeControl : MonoBehaviour
 		{
 			AudioListener.volume = volume * VOLUME_SCALE;
 		}
-		int muted = (mute) ? (int)1 : (int)0;
+		int muted = (mute) ? 1 : 0;
 		PlayerPrefs.SetInt("MuteAllSound", muted);
 	}
 

@@ -31,7 +31,7 @@ public class Bomb : MonoBehaviour {
 		{	
 			if(explosionEffect != null) 
 			{
-				GameObject explosion = (GameObject)ObjectPoolManager.InstantiatePooled(explosionEffect, impact, Quaternion.identity);
+				GameObject explosion = ObjectPoolManager.InstantiatePooled(explosionEffect, impact, Quaternion.identity);
 				Explosion component = explosion.GetComponent<Explosion>();
 				component.weaponType = PlayerGun.WeaponType.AirStrikeBomb;
 				component.CountTowardsAccuracy = false;

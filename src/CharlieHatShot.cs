@@ -75,7 +75,7 @@ public class CharlieHatShot : Shootable
     {
         if (rigidbody == null)
         {
-            Rigidbody rigidBody = gameObject.AddComponent<Rigidbody>() as Rigidbody;
+            Rigidbody rigidBody = gameObject.AddComponent<Rigidbody>();
             rigidBody.mass = mass;
             rigidBody.isKinematic = false;
             transform.parent = charlieRoot;

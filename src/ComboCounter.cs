@@ -40,7 +40,7 @@ public class ComboCounter : MonoBehaviour
 	
 	public int ComboCount 	//Sets the combo count and slides the HUD on
 	{
-		get{return (int)comboCounter.Count;}
+		get{return comboCounter.Count;}
 		private set{
 			comboCounter.Count = value;
 			SendMessage("SlideOn");
@@ -85,7 +85,7 @@ public class ComboCounter : MonoBehaviour
 	
 	void SetDisplay()	//Show the multiplier
 	{
-		int val = (int)multiplyCounter.Count;
+		int val = multiplyCounter.Count;
 		multiplierCount.SetDigits(Mathf.Max(1, val));
 	}
 	
@@ -260,9 +260,9 @@ public class ComboCounter : MonoBehaviour
 		if(ComboActivated())
 		{
 			comboGoing = false;
-			int addition = Mathf.CeilToInt((float)comboCounter.Count)*Mathf.Max(1,(int)multiplyCounter.Count);//Total combo score
+			int addition = Mathf.CeilToInt((float)comboCounter.Count)*Mathf.Max(1,multiplyCounter.Count);//Total combo score
 			if(GameModeManager.GetScoringType() == GameModeSettings.ScoringType.Accuracy)
-				addition = (int)multiplyCounter.Count;
+				addition = multiplyCounter.Count;
 			CharlieAwards.ResetHeadShotStreak();
 			comboCounter.SetCountIgnoreText(0);	//Update the count without updating the text
 			multiplyCounter.SetCountIgnoreText(1);

@@ -71,8 +71,7 @@ public class DropItem : MonoBehaviour
 			Debug.LogWarning( gameObject.name + " " + GetType().Name + ".OnKill(): Trying to drop null object." );
 			return null;
 		}
-		GameObject go = ObjectPoolManager.InstantiatePooled( dropObject, transform.position + dropOffset, transform.rotation );
-		return go;
+		return ObjectPoolManager.InstantiatePooled( dropObject, transform.position + dropOffset, transform.rotation );
 	}
 
 	private void OnPickedUp()

@@ -77,7 +77,7 @@ public class DropPowerUp : DropItem
 				
 				if (GameModeManager.GetGameMode() == GameModes.Timebomb)
 				{
-					if ((this.powerUps[i].timeBombQuantityId == 0) && (bool) this.GetChildTransformByName(this.transform, "CharlieHat") && this.GetChildTransformByName(this.transform, "CharlieHat").gameObject.activeSelf)
+					if ((this.powerUps[i].timeBombQuantityId == 0) && this.GetChildTransformByName(this.transform, "CharlieHat") && this.GetChildTransformByName(this.transform, "CharlieHat").gameObject.activeSelf)
 					{
 						num1 = NewDate.TimeBombCoinDropProbability[4];
 					}

@@ -82,7 +82,7 @@ public class FollowRotationXYZ : MonoBehaviour
 				followObject = searchRoot.FindChildRecursive(followObjectName);
 			}
 			else {
-				GameObject go = (GameObject)GameObject.Find(followObjectName);
+				GameObject go = GameObject.Find(followObjectName);
 				if (go != null) {
 					followObject = go.transform;
 				}
@@ -182,7 +182,7 @@ public class FollowRotationXYZ : MonoBehaviour
 					followObject = searchRoot.FindChildRecursive(followObjectName);
 				}
 				else {
-					GameObject go = (GameObject)GameObject.Find(followObjectName);
+					GameObject go = GameObject.Find(followObjectName);
 					if (go != null) {
 						followObject = go.transform;
 					}

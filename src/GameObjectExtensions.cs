@@ -45,7 +45,7 @@ public static class GameObjectExtensions {
 		List<T> list = new List<T>();
 		// Only the first component of type T on each object is taken, so the array holds at most
 		// one per level, nearest first; with no match it is empty, never null.
-		T c = (T)gameObject.GetComponent<T>();
+		T c = gameObject.GetComponent<T>();
 		if(c != null) {
 			list.Add(c);
 		}

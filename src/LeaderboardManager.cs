@@ -288,8 +288,7 @@ private Dictionary<string, LeaderboardScore> playerRankings = new Dictionary<str
 	
 	string GetCurrentPlayerID()
 	{
-		string playerID = string.Empty;
-		return playerID;
+		return string.Empty;
 	}
 	
 	public void OnScoresForPlayerLoaded(List<LeaderboardScore> leaderboardScores)

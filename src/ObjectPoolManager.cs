@@ -234,7 +234,7 @@ public class ObjectPoolManager : MonoBehaviour
 		// find the bin which we drop all the pooled objects in
 		GameObject dynamicBinOfThisScene = CachedUniqueTagObjectMap.GetObject("DynamicBin");
 
-		if ((bool)dynamicBinOfThisScene)
+		if (dynamicBinOfThisScene)
 		{
 			this.dynamicBin = dynamicBinOfThisScene.transform;
 		}

@@ -364,7 +364,7 @@ public class PlayerGun : MonoBehaviour {
 	
 	public void ResetGunAmmo()
 	{
-		clipAmmoLeft.Count = (int)roundsPerClip;
+		clipAmmoLeft.Count = roundsPerClip;
 		reserveAmmoLeft.Count = (int)(roundsPerClip * clipsLeft);
 		reserveAmmoLeft.Infinity = infinateAmmo;
 		
@@ -473,8 +473,7 @@ public class PlayerGun : MonoBehaviour {
 
 	public bool ShouldFire(InputData input)
 	{
-		bool shouldFire = !input.processed && (input.phase == TouchPhase.Stationary || input.phase == TouchPhase.Moved || input.phase == TouchPhase.Began);
-		return shouldFire;
+		return !input.processed && (input.phase == TouchPhase.Stationary || input.phase == TouchPhase.Moved || input.phase == TouchPhase.Began);
 	}
 
 	private float GetWarmUpFireInterval(bool heroTimeActive)

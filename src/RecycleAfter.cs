@@ -100,7 +100,7 @@ public class RecycleAfter : MonoBehaviour {
 				}
 				
 				// the actual play time of the clip (exclude blending time)
-				float delay = (animState.length - animState.time) / (float)animState.speed;
+				float delay = (animState.length - animState.time) / animState.speed;
 				maxDelay = Mathf.Max (maxDelay, delay);
 				minDelay = Mathf.Min (minDelay, delay);
 				success = true;

@@ -258,7 +258,7 @@ public class RewardRoulette : MonoBehaviour {
 			while( sameAsLast )
 			{
 				// Random Selection
-				int rndIndex = (int)Mathf.Clamp( Random.Range( 0, rewards.Count ), 0, rewards.Count-1 );
+				int rndIndex = Mathf.Clamp( Random.Range( 0, rewards.Count ), 0, rewards.Count-1 );
 				newReward = rewards[rndIndex];
 				
 				sameAsLast = newReward == currentReward || !newReward.RewardValid();

@@ -40,7 +40,7 @@ public class SaveAndReportScore : MonoBehaviour
 				newHighscore = scoreCounter.Count;
 			}
 
-			int currentHighscore = (int)persistantLevelDataManager.GetHighscore( Application.loadedLevel, gameMode );
+			int currentHighscore = persistantLevelDataManager.GetHighscore( Application.loadedLevel, gameMode );
 			
 			if( newHighscore > currentHighscore )
 			{					

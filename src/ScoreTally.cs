@@ -372,7 +372,6 @@ public class ScoreTally : MonoBehaviour
 			levelData.SetHighscore(Application.loadedLevel, totalScore, gameMode);;
 		}
 		if(GameModeManager.GetLevelsType () == GameModeSettings.LevelsType.Standard)	{
-			int oldChapter = levelData.GetChapterIndex(Application.loadedLevel);
             levelData.UnlockLevel(Application.loadedLevel);
 		}
 		
@@ -547,7 +546,7 @@ public class ScoreTally : MonoBehaviour
 			yield return new WaitForSeconds(0.3f);
 			
 			coinsSpawned = true;
-			GameObject coinsRewardInstance = (GameObject)ObjectPoolManager.InstantiatePooled(mayhemCoinsBonus, mayhenCoinBonusSpawn.position, mayhenCoinBonusSpawn.rotation);
+			GameObject coinsRewardInstance = ObjectPoolManager.InstantiatePooled(mayhemCoinsBonus, mayhenCoinBonusSpawn.position, mayhenCoinBonusSpawn.rotation);
 			
 			BonusCoinsRewardCallout bonusCoins = coinsRewardInstance.GetComponent<BonusCoinsRewardCallout>();
 			bonusCoins.Initialise(10 * (totalScore/10000), false);

@@ -103,7 +103,7 @@ public class SharedBulletTracer : MonoBehaviour
         {
             inverseSegments = 1f;
         }
-        else inverseSegments = 1.0f / ((float)(tracerSegments));
+        else inverseSegments = 1.0f / tracerSegments;
 
         if(lineMaterial == null)
         {

@@ -151,7 +151,7 @@ public class SharedParticleEmitter : MonoBehaviour
 				// emit the shuriken particles
 				if (emitCount > 0 && this.uniformRotationDistribution && this.overrideEmitterVelocity)
 				{
-					float spacePerParticle = (1f / (float)emitCount);
+					float spacePerParticle = (1f / emitCount);
 					for (int index = 0; index < emitCount; index++)
 					{
 						Vector3 dirPerParticle = Quaternion.AngleAxis(360f * spacePerParticle * index, forward) * right;

@@ -78,7 +78,7 @@ public class SpawnObject : MonoBehaviour
 
 		// The position offset is added in world space, and the angular offset is applied after the
 		// spawn transform's rotation.
-		GameObject spawnedObject = ObjectPoolManager.InstantiatePooled( spawnObject, spawnTransform.position + spawnOffset, spawnRotation * Quaternion.Euler(spawnAngularOffset) ) as GameObject;
+		GameObject spawnedObject = ObjectPoolManager.InstantiatePooled( spawnObject, spawnTransform.position + spawnOffset, spawnRotation * Quaternion.Euler(spawnAngularOffset) );
 		if( parentToSpawnNode )
 		{
 			spawnedObject.transform.parent = spawnTransform;

@@ -125,13 +125,10 @@ public class StoreMenuItem : MonoBehaviour {
     if (newStoreItem.category == StoreItem.Category.Coins) {
       if (newStoreItem.storeItemID == "coins_3") {
         promotOff.SetActive(true);
-        var item = promotOff.GetComponentInChildren<MeshRenderer>();
       } else if (newStoreItem.storeItemID == "coins_4") {
         promotOff.SetActive(true);
-        var item = promotOff.GetComponentInChildren<MeshRenderer>();
       } else if (newStoreItem.storeItemID == "coins_5") {
         promotOff.SetActive(true);
-        var item = promotOff.GetComponentInChildren<MeshRenderer>();
       } else {
         promotOff.SetActive(false);
       }

@@ -159,7 +159,7 @@ public class LevelSaveData
 
 	public void WriteScores(ref BinaryWriter writer)
 	{
-		for(int i = 0; i < 6; ++i)
+		for(int i = 0; i < GameModeManager.GameModesCount; ++i)
 		{
 			GameModes mode = (GameModes)(i);
 

@@ -18,7 +18,7 @@ public class BonusBullets : MonoBehaviour
 
 	void Awake ()
 	{
-		InitialisationController.RegisterPostLoadMessageObject2(new System.Action(OnPostLoad));
+		InitialisationController.RegisterLatePostLoadMessageObject(new System.Action(OnPostLoad));
 		bonusBulletTime = NewDate.bonusBulletTime;
 	}
 

@@ -7,46 +7,46 @@ public class CharlieSpawner : MonoBehaviour {
 
 	private void Awake(){
 	
-		CharlieShooting chraCharlieShooting = this.GetComponent<CharlieShooting>();
-		CharlieHatActivator chraCharlieHatActivator = this.GetComponent<CharlieHatActivator>();
-		CharlieAnimation chraCharlieAnimation = this.GetComponent<CharlieAnimation>();
-		DropGun chraDropGun = this.GetComponentInChildren<DropGun>();
+		CharlieShooting spawnerShooting = this.GetComponent<CharlieShooting>();
+		CharlieHatActivator spawnerHatActivator = this.GetComponent<CharlieHatActivator>();
+		CharlieAnimation spawnerAnimation = this.GetComponent<CharlieAnimation>();
+		DropGun spawnerDropGun = this.GetComponentInChildren<DropGun>();
 		
-		CharlieShooting chCharlieShooting = this.charliePrefab.GetComponent<CharlieShooting>();
-		CharlieHatActivator chCharlieHatActivator = this.charliePrefab.GetComponent<CharlieHatActivator>();
-		CharlieAnimation chCharlieAnimation = this.charliePrefab.GetComponent<CharlieAnimation>();
-		DropGun[] chDropGun = this.charliePrefab.GetComponentsInChildren<DropGun>(true);
+		CharlieShooting prefabShooting = this.charliePrefab.GetComponent<CharlieShooting>();
+		CharlieHatActivator prefabHatActivator = this.charliePrefab.GetComponent<CharlieHatActivator>();
+		CharlieAnimation prefabAnimation = this.charliePrefab.GetComponent<CharlieAnimation>();
+		DropGun[] prefabDropGuns = this.charliePrefab.GetComponentsInChildren<DropGun>(true);
 		
-		chCharlieShooting.dangerShotPercentage = chraCharlieShooting.dangerShotPercentage;
+		prefabShooting.dangerShotPercentage = spawnerShooting.dangerShotPercentage;
 		
-		chCharlieHatActivator.extraHatDangerShotPercentage = chraCharlieHatActivator.extraHatDangerShotPercentage;
-		chCharlieHatActivator.hasHat = chraCharlieHatActivator.hasHat;
-		chCharlieHatActivator.addExtraDanger = chraCharlieHatActivator.addExtraDanger;
+		prefabHatActivator.extraHatDangerShotPercentage = spawnerHatActivator.extraHatDangerShotPercentage;
+		prefabHatActivator.hasHat = spawnerHatActivator.hasHat;
+		prefabHatActivator.addExtraDanger = spawnerHatActivator.addExtraDanger;
 	
-		chCharlieAnimation.activated = chraCharlieAnimation.activated;
-		chCharlieAnimation.deactivateAfterPopout = chraCharlieAnimation.deactivateAfterPopout;
-		chCharlieAnimation.despawnAnimation = chraCharlieAnimation.despawnAnimation;
-		chCharlieAnimation.disableBeforeSpawn = chraCharlieAnimation.disableBeforeSpawn;
-		chCharlieAnimation.idleAnimation = chraCharlieAnimation.idleAnimation;
-		chCharlieAnimation.imediatelyVisible = chraCharlieAnimation.imediatelyVisible;
-		chCharlieAnimation.maxWait = chraCharlieAnimation.maxWait;
-		chCharlieAnimation.minWait = chraCharlieAnimation.minWait;
-		chCharlieAnimation.randomSpawnDelay = chraCharlieAnimation.randomSpawnDelay;
-		chCharlieAnimation.shootAnimation = chraCharlieAnimation.shootAnimation;
-		chCharlieAnimation.spawnAnimation = chraCharlieAnimation.spawnAnimation;
-		chCharlieAnimation.spawnDelay = chraCharlieAnimation.spawnDelay;
-		chCharlieAnimation.stopAnimationsOnDespawn = chraCharlieAnimation.stopAnimationsOnDespawn;
-		chCharlieAnimation.stopSpawn = chraCharlieAnimation.stopSpawn;
+		prefabAnimation.activated = spawnerAnimation.activated;
+		prefabAnimation.deactivateAfterPopout = spawnerAnimation.deactivateAfterPopout;
+		prefabAnimation.despawnAnimation = spawnerAnimation.despawnAnimation;
+		prefabAnimation.disableBeforeSpawn = spawnerAnimation.disableBeforeSpawn;
+		prefabAnimation.idleAnimation = spawnerAnimation.idleAnimation;
+		prefabAnimation.imediatelyVisible = spawnerAnimation.imediatelyVisible;
+		prefabAnimation.maxWait = spawnerAnimation.maxWait;
+		prefabAnimation.minWait = spawnerAnimation.minWait;
+		prefabAnimation.randomSpawnDelay = spawnerAnimation.randomSpawnDelay;
+		prefabAnimation.shootAnimation = spawnerAnimation.shootAnimation;
+		prefabAnimation.spawnAnimation = spawnerAnimation.spawnAnimation;
+		prefabAnimation.spawnDelay = spawnerAnimation.spawnDelay;
+		prefabAnimation.stopAnimationsOnDespawn = spawnerAnimation.stopAnimationsOnDespawn;
+		prefabAnimation.stopSpawn = spawnerAnimation.stopSpawn;
 		
-		if (chDropGun != null) {
-			for (int i = 0; i < chDropGun.Length; i++) {
-				chDropGun[i].definateWeaponPickup = chraDropGun.definateWeaponPickup;
-				chDropGun[i].dropChance = chraDropGun.dropChance;
-				chDropGun[i].dropOffset = chraDropGun.dropOffset;
-				chDropGun[i].dropDelay = chraDropGun.dropDelay;
-				chDropGun[i].dropMachineGuns = chraDropGun.dropMachineGuns;
-				chDropGun[i].dropShotguns =	chraDropGun.dropShotguns;
-				chDropGun[i].dropBazookas = chraDropGun.dropBazookas;
+		if (prefabDropGuns != null) {
+			for (int i = 0; i < prefabDropGuns.Length; i++) {
+				prefabDropGuns[i].definateWeaponPickup = spawnerDropGun.definateWeaponPickup;
+				prefabDropGuns[i].dropChance = spawnerDropGun.dropChance;
+				prefabDropGuns[i].dropOffset = spawnerDropGun.dropOffset;
+				prefabDropGuns[i].dropDelay = spawnerDropGun.dropDelay;
+				prefabDropGuns[i].dropMachineGuns = spawnerDropGun.dropMachineGuns;
+				prefabDropGuns[i].dropShotguns =	spawnerDropGun.dropShotguns;
+				prefabDropGuns[i].dropBazookas = spawnerDropGun.dropBazookas;
 			}
 		}
 

@@ -131,7 +131,7 @@ public class ConsumableItemHUDButton : MonoBehaviour
 			audioSource = UIMenuManager.GetInstance().audio;
 		}
 		
-		InitialisationController.RegisterPostLoadMessageObject2(OnPostLoad);
+		InitialisationController.RegisterLatePostLoadMessageObject(OnPostLoad);
 
 		usePowerupOncePlatform = (Platforms.platform == Platform.WinMetro || Platforms.platform == Platform.Steam);
 	}
@@ -264,7 +264,7 @@ public class ConsumableItemHUDButton : MonoBehaviour
 
 	public void Consume(bool hudButtonTriggered)
 	{
-		if (CanUseAirStrike() && storeItem.GetQuantity() > 0 && storeItem.UseItem())
+		if (CanUseItem() && storeItem.GetQuantity() > 0 && storeItem.UseItem())
 		{
 			UseItem();
 			
@@ -335,7 +335,7 @@ public class ConsumableItemHUDButton : MonoBehaviour
 		}
 	}
 
-	public bool CanUseAirStrike()
+	public bool CanUseItem()
 	{
 		return (disableCount == 0);
 	}

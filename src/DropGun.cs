@@ -20,7 +20,7 @@ public class DropGun : DropItem
 
     private List<GameObject> filteredDropObjects = new List<GameObject>(6);
     private List<GameObject> scratchObjects = new List<GameObject>(3);
-	private List<GameObject> scratchObjects2 = new List<GameObject>(3);
+	private List<GameObject> scratchAllWeapons = new List<GameObject>(3);
 
 
     public override void Awake()
@@ -37,14 +37,14 @@ public class DropGun : DropItem
 	private void AddWeaponFromList(ref List<GameObject> finalList, GameObject[] weaponList, int currentLevel, GameObject playerCurrentGunPrefab)
 	{
 		scratchObjects.Clear();
-		scratchObjects2.Clear();
+		scratchAllWeapons.Clear();
 
 		scratchObjects.AddRange(weaponList);
-		scratchObjects2.AddRange(weaponList);
+		scratchAllWeapons.AddRange(weaponList);
 		
-		for (int i = 0; i < scratchObjects2.Count; ++i)
+		for (int i = 0; i < scratchAllWeapons.Count; ++i)
 		{
-			GameObject go = scratchObjects2[i];
+			GameObject go = scratchAllWeapons[i];
 			string storeID = go.GetComponent<PickupGun>().storeID;
 			
 			if(!Store.GetItemOwned(storeID))

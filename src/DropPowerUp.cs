@@ -42,67 +42,67 @@ public class DropPowerUp : DropItem
 		hudButton = goAirStrikeButton.GetComponent<ConsumableItemHUDButton>();
 	}
 	
-	private Transform GetChildTransformByName(Transform tr, string name)
+	private Transform GetChildTransformByName(Transform parent, string name)
 	{
-		Transform transform = null;
-		for (int i = 0; i < tr.childCount; i++)
+		Transform found = null;
+		for (int i = 0; i < parent.childCount; i++)
 		{
-			if (tr.GetChild(i).name == name)
+			if (parent.GetChild(i).name == name)
 			{
-				return tr.GetChild(i);
+				return parent.GetChild(i);
 			}
-			transform = GetChildTransformByName(tr.GetChild(i), name);
-			if (transform != null)
+			found = GetChildTransformByName(parent.GetChild(i), name);
+			if (found != null)
 			{
-				return transform;
+				return found;
 			}
 		}
-		return transform;
+		return found;
 	}
 
 
 	public override void Drop ()
 	{
 		float value = UnityEngine.Random.value;
-		float num = 0f;
+		float cumulativeChance = 0f;
 		for (int i = 0; i < this.powerUps.Length; i++)
 		{
-			if (this.powerUps[i].chance + num >= value)
+			if (this.powerUps[i].chance + cumulativeChance >= value)
 			{
-				if ((this.powerUps[i].powerUp == this.airStrike) && ((this.hudButton != null) && !this.hudButton.CanUseAirStrike()))
+				if ((this.powerUps[i].powerUp == this.airStrike) && ((this.hudButton != null) && !this.hudButton.CanUseItem()))
 				{
 					continue;
 				}
-				int num1 = 0;
+				int dropCount = 0;
 				
 				if (GameModeManager.GetGameMode() == GameModes.Timebomb)
 				{
 					if ((this.powerUps[i].timeBombQuantityId == 0) && this.GetChildTransformByName(this.transform, "CharlieHat") && this.GetChildTransformByName(this.transform, "CharlieHat").gameObject.activeSelf)
 					{
-						num1 = NewDate.TimeBombCoinDropProbability[4];
+						dropCount = NewDate.TimeBombCoinDropProbability[4];
 					}
 					else
 					{
-						num1 = NewDate.TimeBombCoinDropProbability[this.powerUps[i].timeBombQuantityId];
+						dropCount = NewDate.TimeBombCoinDropProbability[this.powerUps[i].timeBombQuantityId];
 					}
-					if (num1 > 5)
+					if (dropCount > 5)
 					{
-						Wallet.AddCoins(num1 - 5, false);
-						num1 = 5;
+						Wallet.AddCoins(dropCount - 5, false);
+						dropCount = 5;
 					}
 				}
 				else
 				{
-					num1 = this.powerUps[i].quantity;
+					dropCount = this.powerUps[i].quantity;
 				}
 
 				bool isCoin = (this.powerUps[i].powerUp == this.coin);
 				if (isCoin && this.useCoinMint)
 				{
-					num1 *= Wallet.GetCoinMintValue();
+					dropCount *= Wallet.GetCoinMintValue();
 				}
 				
-				for (int j = 0; j < num1; j++)
+				for (int j = 0; j < dropCount; j++)
 				{
 					GameObject go = this.Drop(this.powerUps[i].powerUp);
 					if(isCoin)
@@ -115,7 +115,7 @@ public class DropPowerUp : DropItem
 				}
 				break;
 			}
-			num += this.powerUps[i].chance;
+			cumulativeChance += this.powerUps[i].chance;
 		}
 	}
 

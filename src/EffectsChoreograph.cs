@@ -40,8 +40,8 @@ public class EffectsChoreograph : MonoBehaviour
 				base.enabled = false;
 				break;
 			}
-			float num = Time.time - lastTime;
-			if (!(num >= choreographedEffects[index].delay))
+			float elapsed = Time.time - lastTime;
+			if (!(elapsed >= choreographedEffects[index].delay))
 			{
 				break;
 			}

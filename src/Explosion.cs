@@ -72,10 +72,10 @@ public class Explosion : MonoBehaviour
 	{
 		defaultWeaponType = weaponType;
 		comboCounter = CachedUniqueTagObjectMap.GetObject("ComboCounter").GetComponent<ComboCounter>();
-		GameObject @object = CachedUniqueTagObjectMap.GetObject("AccuracyCounter");
-		if (@object != null)
+		GameObject accuracyCounterObject = CachedUniqueTagObjectMap.GetObject("AccuracyCounter");
+		if (accuracyCounterObject != null)
 		{
-			accuracyCounter = @object.GetComponent<AccuracyCounter>();
+			accuracyCounter = accuracyCounterObject.GetComponent<AccuracyCounter>();
 		}
 	}
 
@@ -111,37 +111,37 @@ public class Explosion : MonoBehaviour
 	{
 		colliders.Clear();
 		colliders.AddRange(Physics.OverlapSphere(base.transform.position, definateExplosionRadius, hitLayers));
-		Collider[] array = Physics.OverlapSphere(base.transform.position, explosionRadius, hitLayers);
-		foreach (Collider collider in array)
+		Collider[] outerColliders = Physics.OverlapSphere(base.transform.position, explosionRadius, hitLayers);
+		foreach (Collider collider in outerColliders)
 		{
 			if (colliders.Contains(collider))
 			{
 				continue;
 			}
-			bool flag = false;
-			Vector3 vector = collider.bounds.center - base.transform.position;
-			RaycastHit[] array2 = Physics.RaycastAll(base.transform.position + vector.normalized * definateExplosionRadius, vector.normalized, vector.magnitude, hitLayers);
-			System.Array.Sort(array2, (RaycastHit a, RaycastHit b) => a.distance.CompareTo(b.distance));
-			foreach (RaycastHit raycastHit in array2)
+			bool decided = false;
+			Vector3 toCollider = collider.bounds.center - base.transform.position;
+			RaycastHit[] hits = Physics.RaycastAll(base.transform.position + toCollider.normalized * definateExplosionRadius, toCollider.normalized, toCollider.magnitude, hitLayers);
+			System.Array.Sort(hits, (RaycastHit a, RaycastHit b) => a.distance.CompareTo(b.distance));
+			foreach (RaycastHit raycastHit in hits)
 			{
 				if (raycastHit.collider == collider)
 				{
 					colliders.Add(collider);
-					flag = true;
+					decided = true;
 					break;
 				}
 				if (raycastHit.collider.GetComponent<ExplosionBlocker>() != null)
 				{
-					flag = true;
+					decided = true;
 					break;
 				}
 				if (raycastHit.collider.attachedRigidbody == null)
 				{
-					flag = true;
+					decided = true;
 					break;
 				}
 			}
-			if (!flag)
+			if (!decided)
 			{
 				colliders.Add(collider);
 			}
@@ -149,54 +149,54 @@ public class Explosion : MonoBehaviour
 		shotObjects.Clear();
 		shootables.Clear();
 		hatsShot.Clear();
-		bool flag2 = false;
-		bool flag3 = false;
-		for (int num3 = colliders.Count - 1; num3 >= 0; num3--)
+		bool accuracyTargetHit = false;
+		bool accuracyCounted = false;
+		for (int i = colliders.Count - 1; i >= 0; i--)
 		{
-			Collider collider2 = colliders[num3];
-			Health componentInParents = collider2.gameObject.GetComponentInParents<Health>();
-			Shootable component = collider2.gameObject.GetComponent<Shootable>();
-			CharlieHatShot charlieHatShot = component as CharlieHatShot;
-			if (component == null)
+			Collider hitCollider = colliders[i];
+			Health health = hitCollider.gameObject.GetComponentInParents<Health>();
+			Shootable shootable = hitCollider.gameObject.GetComponent<Shootable>();
+			CharlieHatShot charlieHatShot = shootable as CharlieHatShot;
+			if (shootable == null)
 			{
 				continue;
 			}
-			Vector3 vector2 = component.transform.position - base.transform.position;
-			if (component.explosiveDamageMaxDistance * component.explosiveDamageMaxDistance < vector2.sqrMagnitude)
+			Vector3 offset = shootable.transform.position - base.transform.position;
+			if (shootable.explosiveDamageMaxDistance * shootable.explosiveDamageMaxDistance < offset.sqrMagnitude)
 			{
-				colliders.Remove(colliders[num3]);
+				colliders.Remove(colliders[i]);
 				continue;
 			}
-			if (component.countTowardsAccuracy && accuracyCounter != null && !accuracyCounter.enableOver100PercentAccuracy)
+			if (shootable.countTowardsAccuracy && accuracyCounter != null && !accuracyCounter.enableOver100PercentAccuracy)
 			{
-				flag2 = true;
+				accuracyTargetHit = true;
 			}
 			if (charlieHatShot != null)
 			{
 				hatsShot.Add(charlieHatShot);
 				continue;
 			}
-			shootables.Add(component);
-			if (componentInParents != null && !shotObjects.ContainsKey(componentInParents))
+			shootables.Add(shootable);
+			if (health != null && !shotObjects.ContainsKey(health))
 			{
-				shotObjects.Add(componentInParents, component);
+				shotObjects.Add(health, shootable);
 			}
-			else if (componentInParents != null && shotObjects.ContainsKey(componentInParents) && shotObjects[componentInParents].damageMultiplier < component.damageMultiplier)
+			else if (health != null && shotObjects.ContainsKey(health) && shotObjects[health].damageMultiplier < shootable.damageMultiplier)
 			{
-				shotObjects[componentInParents] = component;
+				shotObjects[health] = shootable;
 			}
 		}
 		for (int j = 0; j < shootables.Count; j++)
 		{
 			Shootable shootable = shootables[j];
-			Vector3 vector3 = shootable.transform.position - base.transform.position;
+			Vector3 offset = shootable.transform.position - base.transform.position;
 			parameters.damage = damage;
 			if (!shotObjects.ContainsValue(shootable))
 			{
 				parameters.damage = 0f;
 			}
-			parameters.direction = vector3.normalized;
-			parameters.disatance = vector3.magnitude;
+			parameters.direction = offset.normalized;
+			parameters.disatance = offset.magnitude;
 			parameters.point = shootable.transform.position;
 			parameters.countAccuracy = countTowardAccuracy && accuracyTallyType == ExplosionAccuracyTallyType.All;
 			parameters.damageType = damageType;
@@ -209,45 +209,45 @@ public class Explosion : MonoBehaviour
 			shootable.Shot(parameters);
 			if (parameters.countedAccuracy)
 			{
-				flag3 = true;
+				accuracyCounted = true;
 			}
 		}
 		for (int k = 0; k < hatsShot.Count; k++)
 		{
-			CharlieHatShot charlieHatShot2 = hatsShot[k];
-			Vector3 vector4 = charlieHatShot2.transform.position - base.transform.position;
+			CharlieHatShot hatShot = hatsShot[k];
+			Vector3 offset = hatShot.transform.position - base.transform.position;
 			parameters.damage = damage;
-			parameters.direction = vector4.normalized;
-			parameters.disatance = vector4.magnitude;
-			parameters.point = charlieHatShot2.transform.position;
+			parameters.direction = offset.normalized;
+			parameters.disatance = offset.magnitude;
+			parameters.point = hatShot.transform.position;
 			parameters.countAccuracy = countTowardAccuracy && accuracyTallyType == ExplosionAccuracyTallyType.All;
 			parameters.damageType = damageType;
 			parameters.chainReaction = chainReaction;
 			parameters.weaponType = weaponType;
 			parameters.jumping = jumping;
 			parameters.bonusBulletsActive = bonusBulletsActive;
-			charlieHatShot2.Shot(parameters);
+			hatShot.Shot(parameters);
 			if (parameters.countedAccuracy)
 			{
-				flag3 = true;
+				accuracyCounted = true;
 			}
 		}
 		expodedRigidbody.Clear();
 		for (int l = 0; l < colliders.Count; l++)
 		{
-			Collider collider3 = colliders[l];
-			if (collider3.attachedRigidbody != null && !expodedRigidbody.Contains(collider3.attachedRigidbody))
+			Collider hitCollider = colliders[l];
+			if (hitCollider.attachedRigidbody != null && !expodedRigidbody.Contains(hitCollider.attachedRigidbody))
 			{
-				expodedRigidbody.Add(collider3.attachedRigidbody);
-				collider3.attachedRigidbody.AddExplosionForce(explosionForce, base.transform.position, explosionRadius, upwardsModifier, ForceMode.Impulse);
+				expodedRigidbody.Add(hitCollider.attachedRigidbody);
+				hitCollider.attachedRigidbody.AddExplosionForce(explosionForce, base.transform.position, explosionRadius, upwardsModifier, ForceMode.Impulse);
 			}
 		}
-		if (accuracyCounter != null && flag2 && countTowardAccuracy && accuracyTallyType == ExplosionAccuracyTallyType.Once)
+		if (accuracyCounter != null && accuracyTargetHit && countTowardAccuracy && accuracyTallyType == ExplosionAccuracyTallyType.Once)
 		{
 			accuracyCounter.AddHit();
-			flag3 = true;
+			accuracyCounted = true;
 		}
-		if (countTowardAccuracy && !flag3)
+		if (countTowardAccuracy && !accuracyCounted)
 		{
 			InGameAchievementManager.ResetAchievement("ace");
 		}

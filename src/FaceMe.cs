@@ -22,14 +22,14 @@ public class FaceMe : MonoBehaviour
 
 	public void FaceTarget(bool setDistanceNow)
 	{
-		Vector3 vector = base.transform.position - target.position;
-		if (vector.magnitude > 0.1f)
+		Vector3 awayFromTarget = base.transform.position - target.position;
+		if (awayFromTarget.magnitude > 0.1f)
 		{
-			base.transform.LookAt(base.transform.position + vector);
+			base.transform.LookAt(base.transform.position + awayFromTarget);
 			if (setDistanceNow)
 			{
 				setDistanceNow = false;
-				base.transform.position = target.position + vector.normalized * setDistance;
+				base.transform.position = target.position + awayFromTarget.normalized * setDistance;
 			}
 			distance = Vector3.Distance(base.transform.position, target.position);
 		}

@@ -12,7 +12,7 @@ public class FastDigit : MonoBehaviour
 	{
 		disabledLayer = LayerMask.NameToLayer("Disabled");
 		int i = 0;
-		for (int num = digits.Length; i < num; i++)
+		for (int digitCount = digits.Length; i < digitCount; i++)
 		{
 			TextMesh textMesh = digits[i];
 			textMesh.gameObject.layer = disabledLayer;

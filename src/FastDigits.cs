@@ -77,62 +77,62 @@ public class FastDigits : MonoBehaviour
 	public void SetDigits(int displayTotal)
 	{
 		Initialise();
-		int num = displayTotal;
+		int remaining = displayTotal;
 		int i = 0;
-		for (int count = places.Count; i < count; i++)
+		for (int placeCount = places.Count; i < placeCount; i++)
 		{
-			places[i] = num % 10;
-			num /= 10;
+			places[i] = remaining % 10;
+			remaining /= 10;
 		}
 		if (alignment == DigitAlignment.Right)
 		{
-			bool flag = false;
-			for (int num2 = places.Count - 1; num2 >= 0; num2--)
+			bool showDigit = false;
+			for (int place = places.Count - 1; place >= 0; place--)
 			{
 				if (displayLeadingZeros)
 				{
-					flag = true;
+					showDigit = true;
 				}
-				if (num2 == 0)
+				if (place == 0)
 				{
-					flag = true;
+					showDigit = true;
 				}
-				if (places[num2] > 0)
+				if (places[place] > 0)
 				{
-					flag = true;
+					showDigit = true;
 				}
-				if (flag)
+				if (showDigit)
 				{
-					digits[num2].DisplayNumber = places[num2];
+					digits[place].DisplayNumber = places[place];
 				}
 				else if (!displayLeadingZeros)
 				{
-					digits[num2].Hide();
+					digits[place].Hide();
 				}
 			}
 			return;
 		}
 		int j = 0;
-		for (int count2 = places.Count; j < count2; j++)
+		for (int placeCount = places.Count; j < placeCount; j++)
 		{
 			digits[j].Hide();
 		}
-		bool flag2 = true;
-		int num3 = places.Count - 1;
+		bool skippingLeadingZeros = true;
+		int digitIndex = places.Count - 1;
 		for (int k = places.Count - 1; k >= 0; k--)
 		{
-			int num4 = places[k];
-			if (num4 == 0 && flag2)
+			int digitValue = places[k];
+			if (digitValue == 0 && skippingLeadingZeros)
 			{
 				continue;
 			}
-			flag2 = false;
-			digits[num3].DisplayNumber = places[k];
-			num3--;
+			skippingLeadingZeros = false;
+			digits[digitIndex].DisplayNumber = places[k];
+			digitIndex--;
 		}
-		if (flag2)
+		if (skippingLeadingZeros)
 		{
-			digits[num3].DisplayNumber = 0;
+			digits[digitIndex].DisplayNumber = 0;
 		}
 	}
 }

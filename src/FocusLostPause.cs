@@ -21,16 +21,16 @@ public class FocusLostPause : MonoBehaviour
 	{
 		if (!disablePauseOnFocusLost && (!Application.isEditor || !disablePauseOnFocusLostInEditor) && paused && pauseMenu != null && actionMenus != null && menuManager != null)
 		{
-			bool flag = false;
+			bool inActionMenu = false;
 			for (int i = 0; i < actionMenus.Length; i++)
 			{
 				if (menuManager.IsCurrentMenu(actionMenus[i]))
 				{
-					flag = true;
+					inActionMenu = true;
 					break;
 				}
 			}
-			if (flag)
+			if (inActionMenu)
 			{
 				menuManager.TransitionToMenu(pauseMenu, UIMenuManager.TransitionType.Forward, UIMenuManager.StackOptions.Push, UIMenuManager.TransitionOptions.TransitionBoth);
 			}

@@ -124,8 +124,8 @@ public class GetRankfromFW : MonoBehaviour {
 			
 			warning.text = "网络异常,请检查联网情况";
 		}else{
-			string isExit = System.Text.Encoding.GetEncoding("UTF-8").GetString(downloadUserName.bytes);
-			JsonData jd1 = JsonMapper.ToObject(isExit);
+			string responseText = System.Text.Encoding.GetEncoding("UTF-8").GetString(downloadUserName.bytes);
+			JsonData jd1 = JsonMapper.ToObject(responseText);
 			JsonData jd = jd1["msg"];
 			string type = jd["type"].ToString();
 			if(type == "success")
@@ -147,25 +147,25 @@ public class GetRankfromFW : MonoBehaviour {
 				if(RegisterNameNum<=3){
 					warning.text = "这个名字已经被登记了！";
 				}else{
-					WWWForm scregister2 = new WWWForm();
-					scregister2.AddField("method","createUserName"); 
-					scregister2.AddField("name",RegisterName);
-					scregister2.AddField("getName","1");
-					WWW downloadUserName2 = new WWW(Loadurl,scregister2);
-					yield return downloadUserName2;
-					if(downloadUserName2.error!=null){
+					WWWForm retryForm = new WWWForm();
+					retryForm.AddField("method","createUserName"); 
+					retryForm.AddField("name",RegisterName);
+					retryForm.AddField("getName","1");
+					WWW retryRequest = new WWW(Loadurl,retryForm);
+					yield return retryRequest;
+					if(retryRequest.error!=null){
 						warning.text = "网络异常,请检查联网情况";
 					}else{
-						string isExit2 = System.Text.Encoding.GetEncoding("UTF-8").GetString(downloadUserName2.bytes);
-						JsonData jd12 = JsonMapper.ToObject(isExit2);
-						JsonData jd2 = jd12["msg"];
-						string type2 = jd2["type"].ToString();
-						if(type2 == "success")
+						string retryResponseText = System.Text.Encoding.GetEncoding("UTF-8").GetString(retryRequest.bytes);
+						JsonData retryJson = JsonMapper.ToObject(retryResponseText);
+						JsonData retryMsg = retryJson["msg"];
+						string retryType = retryMsg["type"].ToString();
+						if(retryType == "success")
 						{
-							string name = jd2["name"].ToString();
+							string name = retryMsg["name"].ToString();
 							myname = name;
 							
-							string uid = jd2["uid"].ToString();
+							string uid = retryMsg["uid"].ToString();
 							Userid = uid;
 							PlayerPrefs.SetString("myname",myname);
 							PlayerPrefs.SetString("userid",Userid);
@@ -201,8 +201,8 @@ public class GetRankfromFW : MonoBehaviour {
 		if(download.error!=null){
 			rankwarning.text = "网络异常,请检查联网情况";
 		}else{
-			string isExit = System.Text.Encoding.GetEncoding("UTF-8").GetString(download.bytes);
-			JsonData jd1 = JsonMapper.ToObject(isExit);
+			string responseText = System.Text.Encoding.GetEncoding("UTF-8").GetString(download.bytes);
+			JsonData jd1 = JsonMapper.ToObject(responseText);
 			JsonData jd = jd1["msg"];
 			string type = jd["type"].ToString();
 			

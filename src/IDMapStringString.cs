@@ -25,10 +25,10 @@ public class IDMapStringString : MonoBehaviour {
 
 		if (achievementIDMap != null)
 		{
-			for (int count = 0; count < achievementIDMap.Length; ++count)
+			for (int i = 0; i < achievementIDMap.Length; ++i)
 			{
-				achievementGameToAchievementID.Add(achievementIDMap[count].gameId, achievementIDMap[count].mappedId);
-				achievementIDToAchievementGameID.Add(achievementIDMap[count].mappedId, achievementIDMap[count].gameId);
+				achievementGameToAchievementID.Add(achievementIDMap[i].gameId, achievementIDMap[i].mappedId);
+				achievementIDToAchievementGameID.Add(achievementIDMap[i].mappedId, achievementIDMap[i].gameId);
 			}
 		}
 	}	

@@ -3,7 +3,7 @@
  * tells registered listeners that loading is done. The first controller to wake becomes the static
  * instance and survives scene loads. A controller in a later scene hands its own list to that
  * instance, so new objects are parented under the first controller. Awake spawns the objects and
- * refreshes the tag cache; Start then runs PostLoad, which fires onPostLoad and then onPostLoad2
+ * refreshes the tag cache; Start then runs PostLoad, which fires onPostLoad and then onLatePostLoad
  * unless the scene is flagged as the spawn scene.
  */
 using System.Collections.Generic;
@@ -31,7 +31,7 @@ public class InitialisationController : MonoBehaviour
     // in the spawn scene these values will break things, so we use them sparingly.
     static bool spawnSceneActive = false;
     static event Action onPostLoad;
-    static event Action onPostLoad2;
+    static event Action onLatePostLoad;
     bool testSpawnScene = false;
     /// <summary>
     /// True once PostLoad has fired in the current scene; both Awake branches reset it, so
@@ -47,15 +47,15 @@ public class InitialisationController : MonoBehaviour
         }
     }
 
-    static public void RegisterPostLoadMessageObject2(Action postLoad) {
-        onPostLoad2 += postLoad;
+    static public void RegisterLatePostLoadMessageObject(Action postLoad) {
+        onLatePostLoad += postLoad;
         if(postLoadingCalled && !spawnSceneActive) {
             postLoad();
         }
     }
     static public void UnregisterPostLoadMessageObject(Action postLoad) {
         onPostLoad -= postLoad;
-        onPostLoad2 -= postLoad;
+        onLatePostLoad -= postLoad;
     }
 
     // Spawns undestroyed initialisationParameters and their associated prefabs, if unconfigured for the situation that we're already in.
@@ -144,13 +144,13 @@ public class InitialisationController : MonoBehaviour
 		
         postLoadingCalled = true;
 		if(onPostLoad != null) {
-			// All onPostLoad listeners run before any onPostLoad2 listener, giving a second stage
+			// All onPostLoad listeners run before any onLatePostLoad listener, giving a second stage
 			// for code that depends on the first.
 			onPostLoad();
 		}
 		
-		if(onPostLoad2 != null) {
-			onPostLoad2();
+		if(onLatePostLoad != null) {
+			onLatePostLoad();
 		}
 	}
 }

@@ -44,41 +44,41 @@ public class PersistantHeroData : MonoBehaviour
 	{
 		this.persist = false;
 		
-		GameObject go = CachedUniqueTagObjectMap.GetObject("HeroTimeButton");
-		if(go != null)
+		GameObject heroTimeButtonObject = CachedUniqueTagObjectMap.GetObject("HeroTimeButton");
+		if(heroTimeButtonObject != null)
 		{
-			HeroTime heroTime = go.GetComponent<HeroTime>();
-			ConsumableItemHUDButton heroTimeButton = go.GetComponent<ConsumableItemHUDButton>();
+			HeroTime heroTime = heroTimeButtonObject.GetComponent<HeroTime>();
+			ConsumableItemHUDButton heroTimeButton = heroTimeButtonObject.GetComponent<ConsumableItemHUDButton>();
 			
 			heroTime.ResetPowerUp();
 			heroTimeButton.ResetButton();
 		}
 		
-		GameObject go2 = CachedUniqueTagObjectMap.GetObject("AirStrikeButton");
-		if(go2 != null)
+		GameObject airStrikeButtonObject = CachedUniqueTagObjectMap.GetObject("AirStrikeButton");
+		if(airStrikeButtonObject != null)
 		{
-			AirStrike airStrike = go2.GetComponent<AirStrike>();
-			ConsumableItemHUDButton airStrikeButton = go2.GetComponent<ConsumableItemHUDButton>();
+			AirStrike airStrike = airStrikeButtonObject.GetComponent<AirStrike>();
+			ConsumableItemHUDButton airStrikeButton = airStrikeButtonObject.GetComponent<ConsumableItemHUDButton>();
 			
 			airStrike.ResetPowerUp();
 			airStrikeButton.ResetButton();
 		}
 	
-		GameObject go3 = CachedUniqueTagObjectMap.GetObject("RoboMayhemButton");
-		if(go3 != null)
+		GameObject roboMayhemButtonObject = CachedUniqueTagObjectMap.GetObject("RoboMayhemButton");
+		if(roboMayhemButtonObject != null)
 		{
-			RoboInvicibility roboInvicibility = go3.GetComponent<RoboInvicibility>();
-			ConsumableItemHUDButton roboInvicibilityButton = go3.GetComponent<ConsumableItemHUDButton>();
+			RoboInvicibility roboInvicibility = roboMayhemButtonObject.GetComponent<RoboInvicibility>();
+			ConsumableItemHUDButton roboInvicibilityButton = roboMayhemButtonObject.GetComponent<ConsumableItemHUDButton>();
 			
 			roboInvicibility.ResetPowerUp();
 			roboInvicibilityButton.ResetButton();
 		}
 		
-		GameObject go4 = CachedUniqueTagObjectMap.GetObject("SuperAmmoButton");
-		if(go4 != null)
+		GameObject superAmmoButtonObject = CachedUniqueTagObjectMap.GetObject("SuperAmmoButton");
+		if(superAmmoButtonObject != null)
 		{
-			BonusBullets bonusBullets = go4.GetComponent<BonusBullets>();
-			ConsumableItemHUDButton bonusBulletsButton = go4.GetComponent<ConsumableItemHUDButton>();
+			BonusBullets bonusBullets = superAmmoButtonObject.GetComponent<BonusBullets>();
+			ConsumableItemHUDButton bonusBulletsButton = superAmmoButtonObject.GetComponent<ConsumableItemHUDButton>();
 
 			bonusBullets.ResetPowerUp();
 			bonusBulletsButton.ResetButton();

@@ -156,7 +156,7 @@ public class SharedBulletTracer : MonoBehaviour
             }
         }
 
-        InitialisationController.RegisterPostLoadMessageObject2(OnPostLoad);
+        InitialisationController.RegisterLatePostLoadMessageObject(OnPostLoad);
     }
 
     void OnDestroy()

@@ -70,10 +70,10 @@ public class SplashLogoControl : MonoBehaviour {
 	{
 		// Scene 2 starts loading only after scene 1 has finished, because each `yield` waits for
 		// its operation.
-		AsyncOperation async = Application.LoadLevelAdditiveAsync(1);
-		yield return async;
-		AsyncOperation async2 = Application.LoadLevelAdditiveAsync(2);
-		yield return async2;
+		AsyncOperation spawnSceneLoad = Application.LoadLevelAdditiveAsync(1);
+		yield return spawnSceneLoad;
+		AsyncOperation startScreenLoad = Application.LoadLevelAdditiveAsync(2);
+		yield return startScreenLoad;
 
 		SplashScreenControl splashCtrl = Splash.GetComponent<SplashScreenControl>();
 		if (splashCtrl)

@@ -5,7 +5,7 @@ public class StaticBatch : MonoBehaviour {
     public bool activated = true;
 
     public void Awake() {
-        InitialisationController.RegisterPostLoadMessageObject2(OnPostLoad);
+        InitialisationController.RegisterLatePostLoadMessageObject(OnPostLoad);
     }
 
     public void OnDestroy() {

@@ -443,17 +443,17 @@ public class StoreItem : MonoBehaviour
                 switch (storeItemID)
                 {
                     case "tuxedo":
-                        StoreItem storeItem = Store.GetStoreItem("chicken_hat");
-                        storeItem.PurchaseSuccessful(storeItem.purchaseQuantity);
+                        StoreItem chickenHat = Store.GetStoreItem("chicken_hat");
+                        chickenHat.PurchaseSuccessful(chickenHat.purchaseQuantity);
                         break;
 
                     case "rambro":
-                        StoreItem storeItem1 = Store.GetStoreItem("headband");
-                        storeItem1.PurchaseSuccessful(storeItem1.purchaseQuantity);
+                        StoreItem headband = Store.GetStoreItem("headband");
+                        headband.PurchaseSuccessful(headband.purchaseQuantity);
                         break;
                     case "turtle":
-                        StoreItem storeItem2 = Store.GetStoreItem("turtle_hat");
-                        storeItem2.PurchaseSuccessful(storeItem2.purchaseQuantity);
+                        StoreItem turtleHat = Store.GetStoreItem("turtle_hat");
+                        turtleHat.PurchaseSuccessful(turtleHat.purchaseQuantity);
                         break;
                 }
             }
@@ -479,17 +479,17 @@ public class StoreItem : MonoBehaviour
                 switch (storeItemID)
                 {
                     case "tuxedo":
-                        StoreItem storeItem = Store.GetStoreItem("chicken_hat");
-                        storeItem.PurchaseSuccessful(storeItem.purchaseQuantity);
+                        StoreItem chickenHat = Store.GetStoreItem("chicken_hat");
+                        chickenHat.PurchaseSuccessful(chickenHat.purchaseQuantity);
                         break;
 
                     case "rambro":
-                        StoreItem storeItem1 = Store.GetStoreItem("headband");
-                        storeItem1.PurchaseSuccessful(storeItem1.purchaseQuantity);
+                        StoreItem headband = Store.GetStoreItem("headband");
+                        headband.PurchaseSuccessful(headband.purchaseQuantity);
                         break;
                     case "turtle":
-                        StoreItem storeItem2 = Store.GetStoreItem("turtle_hat");
-                        storeItem2.PurchaseSuccessful(storeItem2.purchaseQuantity);
+                        StoreItem turtleHat = Store.GetStoreItem("turtle_hat");
+                        turtleHat.PurchaseSuccessful(turtleHat.purchaseQuantity);
                         break;
                 }
             }
@@ -553,17 +553,17 @@ public class StoreItem : MonoBehaviour
                 switch (storeItemID)
                 {
                     case "tuxedo":
-                        StoreItem storeItem = Store.GetStoreItem("chicken_hat");
-                        storeItem.PurchaseSuccessful(storeItem.purchaseQuantity);
+                        StoreItem chickenHat = Store.GetStoreItem("chicken_hat");
+                        chickenHat.PurchaseSuccessful(chickenHat.purchaseQuantity);
                         break;
 
                     case "rambro":
-                        StoreItem storeItem1 = Store.GetStoreItem("headband");
-                        storeItem1.PurchaseSuccessful(storeItem1.purchaseQuantity);
+                        StoreItem headband = Store.GetStoreItem("headband");
+                        headband.PurchaseSuccessful(headband.purchaseQuantity);
                         break;
                     case "turtle":
-                        StoreItem storeItem2 = Store.GetStoreItem("turtle_hat");
-                        storeItem2.PurchaseSuccessful(storeItem2.purchaseQuantity);
+                        StoreItem turtleHat = Store.GetStoreItem("turtle_hat");
+                        turtleHat.PurchaseSuccessful(turtleHat.purchaseQuantity);
                         break;
                 }
             }
@@ -621,17 +621,17 @@ public class StoreItem : MonoBehaviour
                 switch (storeItemID)
                 {
                     case "tuxedo":
-                        StoreItem storeItem = Store.GetStoreItem("chicken_hat");
-                        storeItem.PurchaseSuccessful(storeItem.purchaseQuantity);
+                        StoreItem chickenHat = Store.GetStoreItem("chicken_hat");
+                        chickenHat.PurchaseSuccessful(chickenHat.purchaseQuantity);
                         break;
 
                     case "rambro":
-                        StoreItem storeItem1 = Store.GetStoreItem("headband");
-                        storeItem1.PurchaseSuccessful(storeItem1.purchaseQuantity);
+                        StoreItem headband = Store.GetStoreItem("headband");
+                        headband.PurchaseSuccessful(headband.purchaseQuantity);
                         break;
                     case "turtle":
-                        StoreItem storeItem2 = Store.GetStoreItem("turtle_hat");
-                        storeItem2.PurchaseSuccessful(storeItem2.purchaseQuantity);
+                        StoreItem turtleHat = Store.GetStoreItem("turtle_hat");
+                        turtleHat.PurchaseSuccessful(turtleHat.purchaseQuantity);
                         break;
                 }
             }
@@ -764,23 +764,23 @@ public class StoreItem : MonoBehaviour
                     Store.TaoZhuangNumber = 3;
                     PlayerPrefs.SetInt("TaoZhuangNumber", Store.TaoZhuangNumber);
 
-                    StoreItem storeItem = Store.GetStoreItem("chicken_hat");
-                    storeItem.gameObject.SendMessage("OnStoreItemSelected", storeItem, SendMessageOptions.DontRequireReceiver);
+                    StoreItem chickenHat = Store.GetStoreItem("chicken_hat");
+                    chickenHat.gameObject.SendMessage("OnStoreItemSelected", chickenHat, SendMessageOptions.DontRequireReceiver);
                     break;
 
                 case "rambro":
                     Store.TaoZhuangNumber = 5;
                     PlayerPrefs.SetInt("TaoZhuangNumber", Store.TaoZhuangNumber);
 
-                    StoreItem storeItem1 = Store.GetStoreItem("headband");
-                    storeItem1.gameObject.SendMessage("OnStoreItemSelected", storeItem1, SendMessageOptions.DontRequireReceiver);
+                    StoreItem headband = Store.GetStoreItem("headband");
+                    headband.gameObject.SendMessage("OnStoreItemSelected", headband, SendMessageOptions.DontRequireReceiver);
                     break;
                 case "turtle":
                     Store.TaoZhuangNumber = 4;
                     PlayerPrefs.SetInt("TaoZhuangNumber", Store.TaoZhuangNumber);
 
-                    StoreItem storeItem2 = Store.GetStoreItem("turtle_hat");
-                    storeItem2.gameObject.SendMessage("OnStoreItemSelected", storeItem2, SendMessageOptions.DontRequireReceiver);
+                    StoreItem turtleHat = Store.GetStoreItem("turtle_hat");
+                    turtleHat.gameObject.SendMessage("OnStoreItemSelected", turtleHat, SendMessageOptions.DontRequireReceiver);
                     break;
                 case "camo_desert":
                     Store.TaoZhuangNumber = 2;
@@ -1315,7 +1315,7 @@ public class StoreItem : MonoBehaviour
 
     public static void Read(StoreItem storeItem, ref System.IO.BinaryReader reader, bool mergeLoad)
     {
-        bool whileLoop = false;
+        bool quantityRead = false;
         while (true)
         {
             string readString = reader.ReadString();
@@ -1331,7 +1331,7 @@ public class StoreItem : MonoBehaviour
                                 readInt = Mathf.Max(storeItem.quantity, readInt);
                             }
                             storeItem.quantity = readInt;
-                            whileLoop = true;
+                            quantityRead = true;
                         }
                     }
                     break;
@@ -1345,7 +1345,7 @@ public class StoreItem : MonoBehaviour
                                 readInt = Mathf.Max(storeItem.quantityUsed, readInt);
                             }
                             storeItem.quantityUsed = readInt;
-                            whileLoop = true;
+                            quantityRead = true;
                         }
                     }
                     break;
@@ -1364,7 +1364,7 @@ public class StoreItem : MonoBehaviour
                     break;
                 case ID_STORE_ITEM_END:
                     {
-                        if (storeItem != null && whileLoop)
+                        if (storeItem != null && quantityRead)
                         {
                             if (storeItem.quantity < storeItem.quantityUsed)
                             {

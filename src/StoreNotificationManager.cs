@@ -7,7 +7,7 @@ public class StoreNotificationManager : MonoBehaviour
 	private List<StoreItem> storeItems = new List<StoreItem>(100);
 	private List<StoreItem> gunItems = new List<StoreItem>(20);
 	private List<StoreItem> scratchItems = new List<StoreItem>(10);
-	private List<StoreItem> scratchItems2 = new List<StoreItem>(10);
+	private List<StoreItem> scratchRealWorldItems = new List<StoreItem>(10);
 	
 	private static StoreNotificationManager instance; 
 	
@@ -134,7 +134,7 @@ public class StoreNotificationManager : MonoBehaviour
 			return;
 		}
 		scratchItems.Clear();
-		scratchItems2.Clear();
+		scratchRealWorldItems.Clear();
 		if (scratchItems.Count == 0)
 		{
 			for(int i = 0; i < items.Count; ++i)
@@ -151,14 +151,14 @@ public class StoreNotificationManager : MonoBehaviour
 				}
 				else if (items[i].currencyType == StoreItem.CurrencyType.RealWorld && displayIAPItems)
 				{
-					scratchItems2.Add(items[i]);
+					scratchRealWorldItems.Add(items[i]);
 				}
 			}
 		}
 		
-		if (scratchItems2.Count > 0  && scratchItems.Count == 0 && UnityEngine.Random.value < 0.2f)
+		if (scratchRealWorldItems.Count > 0  && scratchItems.Count == 0 && UnityEngine.Random.value < 0.2f)
 		{
-			scratchItems.AddRange(scratchItems2);
+			scratchItems.AddRange(scratchRealWorldItems);
 		}
 		
 		if (scratchItems.Count > 0)

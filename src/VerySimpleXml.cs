@@ -33,9 +33,9 @@ public class VerySimpleXml
 
 	public static string NodeValue(string line, string nodeName)
 	{
-		string text = VerySimpleXml.StartNode(nodeName);
-		string str = VerySimpleXml.EndNode(nodeName);
-		int num = line.IndexOf(text) + text.Length;
-		return line.Substring(num, line.IndexOf(str) - num);
+		string startTag = VerySimpleXml.StartNode(nodeName);
+		string endTag = VerySimpleXml.EndNode(nodeName);
+		int valueStart = line.IndexOf(startTag) + startTag.Length;
+		return line.Substring(valueStart, line.IndexOf(endTag) - valueStart);
 	}
 }

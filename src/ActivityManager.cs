@@ -15,18 +15,18 @@ public class ActivityManager : MonoBehaviour
 	public static DateTime serverTime = new DateTime (2000, 1, 1, 1, 1, 1);
 	private IEnumerator GetSvrTime()
 	{
-		WWWForm time = new WWWForm();
-		time.AddField("method", "getSvrTime");
-		WWW Timedata = new WWW(Loadurl,time);
-		yield return Timedata;
-		if (Timedata.error != null)
+		WWWForm form = new WWWForm();
+		form.AddField("method", "getSvrTime");
+		WWW request = new WWW(Loadurl,form);
+		yield return request;
+		if (request.error != null)
 		{
 		}
 		else
 		{
-			string Message = Encoding.GetEncoding("UTF-8").GetString (Timedata.bytes);
-			JsonData timedate = JsonMapper.ToObject(Message);
-			TimeMessage = "" + timedate["svrtime"] + "";
+			string Message = Encoding.GetEncoding("UTF-8").GetString (request.bytes);
+			JsonData json = JsonMapper.ToObject(Message);
+			TimeMessage = "" + json["svrtime"] + "";
 			SvrTime(TimeMessage);
 		}
 	}

@@ -23,7 +23,7 @@ public class AirStrike : MonoBehaviour
 	private float dropPositionX;
 	private float dropStepX;
 	private int droppedCount;
-	private Transform playerPosition;
+	private Transform playerTransform;
 	
 	private float dropTimer;
 	private float timer;
@@ -49,7 +49,7 @@ public class AirStrike : MonoBehaviour
 		
 		if( player != null )
 		{
-			playerPosition = player.transform;
+			playerTransform = player.transform;
 		}
 	}
 	
@@ -90,7 +90,7 @@ public class AirStrike : MonoBehaviour
 
 		activeCharlies = CharlieSet.GetActiveCharlies();
 		
-		initialPlayerPosition = playerPosition.position;
+		initialPlayerPosition = playerTransform.position;
 		
 		min = max = initialPlayerPosition + new Vector3(10,0,20);
 		
@@ -141,9 +141,9 @@ public class AirStrike : MonoBehaviour
 	{
 		Vector3 dropPosition = Vector3.zero;
 
-		dropPosition.x = playerPosition.position.x - initialPlayerPosition.x + dropPositionXOffset + dropPositionX + UnityEngine.Random.Range(-halfMinScatter.x, halfMinScatter.x);
+		dropPosition.x = playerTransform.position.x - initialPlayerPosition.x + dropPositionXOffset + dropPositionX + UnityEngine.Random.Range(-halfMinScatter.x, halfMinScatter.x);
 		dropPosition.z = UnityEngine.Random.Range(min.z, max.z) + UnityEngine.Random.Range(-halfMinScatter.z, halfMinScatter.z);
-		dropPosition.y = dropHeight + playerPosition.position.y;
+		dropPosition.y = dropHeight + playerTransform.position.y;
 
 		GameObject bomb = ObjectPoolManager.InstantiatePooled(bombPrefab, dropPosition, Quaternion.identity);
 		bomb.rigidbody.velocity = initialVelocity;

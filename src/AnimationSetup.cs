@@ -24,7 +24,7 @@ public class AnimationSetup : MonoBehaviour
 	/// Orders entries by clip name; UpdateAttributes only keeps entries whose clip is non-null, so
 	/// Clip.name is set here.
 	/// </summary>
-	static System.Comparison<AnimationAttributes> cs = (attributes1, attrubutes2) => attributes1.Clip.name.CompareTo(attrubutes2.Clip.name);
+	static System.Comparison<AnimationAttributes> compareByClipName = (attributes1, attrubutes2) => attributes1.Clip.name.CompareTo(attrubutes2.Clip.name);
 	
 	bool[] inspectorSettings = new bool[] { false, true, false, false, false, false, false, false, false, true, true, false, };
 	
@@ -92,7 +92,7 @@ public class AnimationSetup : MonoBehaviour
 			
 		}
 		
-		newAttributes.Sort(cs);
+		newAttributes.Sort(compareByClipName);
 		
 		animationAttributes = newAttributes.ToArray();	
 	} 

@@ -255,11 +255,11 @@ public class ChopperDropOff : MonoBehaviour
 
 			HudHandling.curWeapon = null;//进入任务关后             初始武器愤怒为NULL
 
-			HudHandling hh = null;
+			HudHandling hudHandling = null;
 			UIMenu hud = UIMenuManager.GetInstance ().GetMenu ("HUD");
 			GameObject hudobj = hud.gameObject;
 			if (hudobj != null)
-				hh = hudobj.GetComponent<HudHandling> ();
+				hudHandling = hudobj.GetComponent<HudHandling> ();
 			
 			GuideFirstController.CoverTimes = 0;
 			GetRankfromFW.killnums = 0;
@@ -296,11 +296,11 @@ public class ChopperDropOff : MonoBehaviour
 				{
 					
 					case 9: //沙漠9关内
-						hh.ShowDlg(1, 1, chapterIndex, levelIndex, playCount, false);
+						hudHandling.ShowDlg(1, 1, chapterIndex, levelIndex, playCount, false);
 						
 						break;
 					case 13:
-						hh.ShowDlg(2, 1, chapterIndex, levelIndex, playCount, false);
+						hudHandling.ShowDlg(2, 1, chapterIndex, levelIndex, playCount, false);
 						
 						break;
 				}

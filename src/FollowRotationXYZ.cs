@@ -123,35 +123,35 @@ public class FollowRotationXYZ : MonoBehaviour
 		}
 		
 		// Starting from the target's own angles keeps the value of every axis whose flag is off.
-		Vector3 position = target.rotation.eulerAngles;
+		Vector3 angles = target.rotation.eulerAngles;
 		if (x) {
-			float newPos = followObject.rotation.eulerAngles.x;
+			float newAngle = followObject.rotation.eulerAngles.x;
 			if (useOffset) {
 				// The sum may pass 360, e.g. 350 + 20 = 370, which gives the same rotation as 10.
-				newPos += offset.x;
+				newAngle += offset.x;
 			}
-			position.x = newPos;
+			angles.x = newAngle;
 		}
 		if (y) {
-			float newPos = followObject.rotation.eulerAngles.y;
+			float newAngle = followObject.rotation.eulerAngles.y;
 			if (useOffset) {
-				newPos += offset.y;
+				newAngle += offset.y;
 			}
-			position.y = newPos;
+			angles.y = newAngle;
 		}
 		if (z) {
-			float newPos = followObject.rotation.eulerAngles.z;
+			float newAngle = followObject.rotation.eulerAngles.z;
 			if (useOffset) {
-				newPos += offset.z;
+				newAngle += offset.z;
 			}
-			position.z = newPos;
+			angles.z = newAngle;
 		}
 	
 			
 			// Writing eulerAngles builds a fresh world rotation, replacing the target's previous
 			// rotation completely.
 			Quaternion rot = Quaternion.identity;
-			rot.eulerAngles = position;
+			rot.eulerAngles = angles;
 			target.rotation = rot;
 		
 	}
@@ -193,31 +193,31 @@ public class FollowRotationXYZ : MonoBehaviour
 				return;
 			}	
 			
-			Vector3 position = target.rotation.eulerAngles;
+			Vector3 angles = target.rotation.eulerAngles;
 			if (x) {
-				float newPos = followObject.rotation.eulerAngles.x;
+				float newAngle = followObject.rotation.eulerAngles.x;
 				if (useOffset) {
-					newPos += offset.x;
+					newAngle += offset.x;
 				}
-				position.x = newPos;
+				angles.x = newAngle;
 			}
 			if (y) {
-				float newPos = followObject.rotation.eulerAngles.y;
+				float newAngle = followObject.rotation.eulerAngles.y;
 				if (useOffset) {
-					newPos += offset.y;
+					newAngle += offset.y;
 				}
-				position.y = newPos;
+				angles.y = newAngle;
 			}
 			if (z) {
-				float newPos = followObject.rotation.eulerAngles.z;
+				float newAngle = followObject.rotation.eulerAngles.z;
 				if (useOffset) {
-					newPos += offset.z;
+					newAngle += offset.z;
 				}
-				position.z = newPos;
+				angles.z = newAngle;
 			}
 				
 			Quaternion rot = Quaternion.identity;
-			rot.eulerAngles = position;
+			rot.eulerAngles = angles;
 			target.rotation = rot;
 		}
 	}

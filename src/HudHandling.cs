@@ -345,10 +345,10 @@ public class HudHandling : MonoBehaviour
 		UIMenu menu = UIMenuManager.GetInstance().GetMenu("StoreWeapons");
 		if (menu != null)
 		{
-			StoreMenu pausemenu = (StoreMenu)menu.gameObject.GetComponent("StoreMenu");
-			if (pausemenu != null)
+			StoreMenu storeMenu = (StoreMenu)menu.gameObject.GetComponent("StoreMenu");
+			if (storeMenu != null)
 			{
-				pausemenu.SetFocusOnItem (recommendItem);
+				storeMenu.SetFocusOnItem (recommendItem);
 			}
 		}
 	}

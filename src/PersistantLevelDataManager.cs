@@ -607,8 +607,8 @@ public class PersistantLevelDataManager : MonoBehaviour
 		for (int i = 0; i < scores.Length; i ++)
 			scores[i] = new LevelSaveData();
 		
-		GameModeManager gameMode = GetComponent<GameModeManager>();
-		gameMode.Awake();
+		GameModeManager gameModeManager = GetComponent<GameModeManager>();
+		gameModeManager.Awake();
 		
 		ResetLevelData();
 		

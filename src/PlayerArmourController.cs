@@ -188,21 +188,21 @@ public class PlayerArmourController : MonoBehaviour
 		GameObject equippedKevlar = Equipment.GetEquippedPrefab(Equipment.EquipmentType.Kevlar);
 		if(equippedKevlar != null)
 		{
-			EquipmentKevlar equipedKevlarForNaked = equippedKevlar.GetComponent<EquipmentKevlar>();
+			EquipmentKevlar newKevlar = equippedKevlar.GetComponent<EquipmentKevlar>();
 			
-			equipedKevlar.Copy(equipedKevlarForNaked);
+			equipedKevlar.Copy(newKevlar);
 
 			if(RoboKevlarActive())
 			{
-				SwapKevlarVisual(equipedKevlarForNaked.roboKevlar);
+				SwapKevlarVisual(newKevlar.roboKevlar);
 			}
 			else if(HasKevlar())
 			{
-				SwapKevlarVisual(equipedKevlarForNaked.dressed);
+				SwapKevlarVisual(newKevlar.dressed);
 			}
 			else
 			{
-				SwapKevlarVisual(equipedKevlarForNaked.naked);
+				SwapKevlarVisual(newKevlar.naked);
 			}
 		}
 		
@@ -278,8 +278,8 @@ public class PlayerArmourController : MonoBehaviour
 		
 		if(!RoboKevlarActive()) 
 		{		
-			Helmet startingHelmetComponent = helmet.GetComponent<Helmet>();
-			Transform helmetAttachNode = FindHelmetAttachNode(startingHelmetComponent.attachNodeName);
+			Helmet helmetComponent = helmet.GetComponent<Helmet>();
+			Transform helmetAttachNode = FindHelmetAttachNode(helmetComponent.attachNodeName);
 			currentHelmet = Instantiate(helmet, helmetAttachNode.position, helmetAttachNode.rotation) as GameObject;
 			currentHelmet.transform.parent = helmetAttachNode;
 			currentHelmet.SendMessage("PutOn");
@@ -429,9 +429,9 @@ public class PlayerArmourController : MonoBehaviour
 
 			if(equippedKevlar != null)
 			{
-				EquipmentKevlar equipedKevlarForNaked = equippedKevlar.GetComponent<EquipmentKevlar>();
+				EquipmentKevlar newKevlar = equippedKevlar.GetComponent<EquipmentKevlar>();
 				
-				equipedKevlar.Copy(equipedKevlarForNaked);
+				equipedKevlar.Copy(newKevlar);
 
 				if(roboKevlarActive)
 				{

@@ -36,7 +36,7 @@ public class PlayerGun : MonoBehaviour {
 	public float coolDownTime;
 	public bool reloadAfterCoolDown;
 	private float warmUp;
-	private int warmingUp;
+	private int lastWarmUpFrame;
 
 	private StatCounter reserveAmmoLeft;
 	private StatCounter clipAmmoLeft;
@@ -255,19 +255,19 @@ public class PlayerGun : MonoBehaviour {
 			currentMuzzleFlash.animation.Sample();
 			currentMuzzleFlash.animation.Stop();
 		}
-		var clipAmmoLeftObject = CachedUniqueTagObjectMap.GetObject("AmmoReserveCounter");
-		if (clipAmmoLeftObject != null)
+		var reserveAmmoLeftObject = CachedUniqueTagObjectMap.GetObject("AmmoReserveCounter");
+		if (reserveAmmoLeftObject != null)
 		{
-			reserveAmmoLeft = clipAmmoLeftObject.GetComponent<StatCounter>();
+			reserveAmmoLeft = reserveAmmoLeftObject.GetComponent<StatCounter>();
 		}
 		else
 		{
 			reserveAmmoLeft = gameObject.AddComponent<StatCounter>();
 		}
-		var reserveAmmoLeftObject = CachedUniqueTagObjectMap.GetObject("AmmoClipCounter");
-		if (reserveAmmoLeftObject != null)
+		var clipAmmoLeftObject = CachedUniqueTagObjectMap.GetObject("AmmoClipCounter");
+		if (clipAmmoLeftObject != null)
 		{
-			clipAmmoLeft = reserveAmmoLeftObject.GetComponent<StatCounter>();
+			clipAmmoLeft = clipAmmoLeftObject.GetComponent<StatCounter>();
 		}
 		else
 		{
@@ -328,7 +328,7 @@ public class PlayerGun : MonoBehaviour {
 			animation[cachedWarmUpAnimationName].speed = warmUp;
 		}
 		
-		warmingUp = Time.frameCount;
+		lastWarmUpFrame = Time.frameCount;
 	}
 	
 	public void CoolDown()
@@ -632,7 +632,7 @@ public class PlayerGun : MonoBehaviour {
 	
 	private bool WarmingUp()
 	{
-		return Time.frameCount - warmingUp <= 1;
+		return Time.frameCount - lastWarmUpFrame <= 1;
 	}
 	
 	private bool MuzzleFlashAnimationPlaying()

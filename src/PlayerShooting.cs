@@ -160,9 +160,9 @@ public class PlayerShooting : MonoBehaviour
 
     private bool IsOnScreen()
     {
-        Vector3 screenPos1 = cam.WorldToViewportPoint(gunAttachNode.position);
+        Vector3 gunViewportPos = cam.WorldToViewportPoint(gunAttachNode.position);
         // Behind us.
-        if (screenPos1.x < 0 || screenPos1.x > 1 || screenPos1.y < 0 || screenPos1.y > 1 || screenPos1.z < 0)
+        if (gunViewportPos.x < 0 || gunViewportPos.x > 1 || gunViewportPos.y < 0 || gunViewportPos.y > 1 || gunViewportPos.z < 0)
         {
             return false;
         }
@@ -192,10 +192,10 @@ public class PlayerShooting : MonoBehaviour
     private GameObject currentGunPrefab;
 	public void InitialiseGun(GameObject newGun)
 	{
-        bool oldActiveState = false;
+        bool wasHidden = false;
         if (currentGun != null)
         {
-            oldActiveState = !currentGun.gameObject.activeInHierarchy;
+            wasHidden = !currentGun.gameObject.activeInHierarchy;
             Destroy(currentGun.gameObject);
         }
 
@@ -221,7 +221,7 @@ public class PlayerShooting : MonoBehaviour
         {
             StartBonusBulletEffects();
         }
-        if (oldActiveState)
+        if (wasHidden)
         {
             HideGun();
         }
@@ -448,7 +448,7 @@ public class PlayerShooting : MonoBehaviour
             return;
         }
 
-        RaycastHit furthestCharlieHit = charlieHitsList[0];
+        RaycastHit mostAlignedCharlieHit = charlieHitsList[0];
         float highestRegularity = float.MinValue;
 
         for (int i = 0; i < charlieHitsList.Count; ++i)
@@ -458,34 +458,34 @@ public class PlayerShooting : MonoBehaviour
             if (regularity > highestRegularity)
             {
                 highestRegularity = regularity;
-                furthestCharlieHit = charlieHit;
+                mostAlignedCharlieHit = charlieHit;
             }
         }
 
-        bestGuessDistance = furthestCharlieHit.distance;
+        bestGuessDistance = mostAlignedCharlieHit.distance;
 
-        Ray newShootRay = new Ray(ray.origin, (furthestCharlieHit.point - ray.origin).normalized);
-        RaycastHit[] pSlotShootableHits = Physics.RaycastAll(newShootRay, length, playerShootableLayers.value);
-        System.Array.Sort(pSlotShootableHits,
+        Ray newShootRay = new Ray(ray.origin, (mostAlignedCharlieHit.point - ray.origin).normalized);
+        RaycastHit[] alignedShootableHits = Physics.RaycastAll(newShootRay, length, playerShootableLayers.value);
+        System.Array.Sort(alignedShootableHits,
                 (RaycastHit hit1, RaycastHit hit2) =>
                     {
                         return hit1.distance.CompareTo(hit2.distance);
                     });
-        if (pSlotShootableHits.Length > 0)
+        if (alignedShootableHits.Length > 0)
         {
-            bestGuessDistance = pSlotShootableHits[0].distance;
+            bestGuessDistance = alignedShootableHits[0].distance;
         }
-        if (pSlotShootableHits.Length > 0 && (pSlotShootableHits[0].collider != furthestCharlieHit.collider))
+        if (alignedShootableHits.Length > 0 && (alignedShootableHits[0].collider != mostAlignedCharlieHit.collider))
         {
-            pSlotShootableHits = Physics.RaycastAll(ray, float.PositiveInfinity, playerShootableLayers.value);
-            System.Array.Sort(pSlotShootableHits,
+            alignedShootableHits = Physics.RaycastAll(ray, float.PositiveInfinity, playerShootableLayers.value);
+            System.Array.Sort(alignedShootableHits,
                 (RaycastHit hit1, RaycastHit hit2) =>
                 {
                     return hit1.distance.CompareTo(hit2.distance);
                 });
         }
 
-        rayHitsList.AddRange(pSlotShootableHits);
+        rayHitsList.AddRange(alignedShootableHits);
     }
 
     RaycastHit[] rayHits;
@@ -806,10 +806,10 @@ public class PlayerShooting : MonoBehaviour
     private void Aim(Vector3 aimAtScreenLocation)
     {
         CancelInvoke("AutoReload");
-        Vector3 screenPos = cam.ScreenToViewportPoint(aimAtScreenLocation);
-        Vector3 screenPos1 = cam.WorldToViewportPoint(gunAttachNode.position);
-        yawTarget = screenPos.x - screenPos1.x + 0.5f;
-        pitchTarget = screenPos.y - screenPos1.y + 0.5f;
+        Vector3 aimViewportPos = cam.ScreenToViewportPoint(aimAtScreenLocation);
+        Vector3 gunViewportPos = cam.WorldToViewportPoint(gunAttachNode.position);
+        yawTarget = aimViewportPos.x - gunViewportPos.x + 0.5f;
+        pitchTarget = aimViewportPos.y - gunViewportPos.y + 0.5f;
 
 		float aimingTime = aimTime;
         float animationAimTime = 0f;

@@ -211,9 +211,9 @@ public class RecycleObject : MonoBehaviour
 
 				if (state.enabled && state.speed > 0.0f)
 				{
-					float DONTKILLITYET = (state.length - state.time) / state.speed;
-					longest = Mathf.Max(longest, DONTKILLITYET);
-					shortest = Mathf.Min(shortest, DONTKILLITYET);
+					float timeLeft = (state.length - state.time) / state.speed;
+					longest = Mathf.Max(longest, timeLeft);
+					shortest = Mathf.Min(shortest, timeLeft);
 					hasStop = true;
 				}
 			}

@@ -7,9 +7,9 @@ public class SaveAndReportScore : MonoBehaviour
 	
 	public void Start()
 	{
-		ScoreCounter scoreCounterGO = CachedUniqueTagObjectMap.GetObject( "ScoreCounter" ).GetComponent<ScoreCounter>();
-		scoreCounter = scoreCounterGO.scoreCounter;
-		accuracyCounter = scoreCounterGO.accuracyCounter;
+		ScoreCounter scoreCounterSource = CachedUniqueTagObjectMap.GetObject( "ScoreCounter" ).GetComponent<ScoreCounter>();
+		scoreCounter = scoreCounterSource.scoreCounter;
+		accuracyCounter = scoreCounterSource.accuracyCounter;
 	}
 	
 	public void SaveAndReportScoreForNonMedalModes()

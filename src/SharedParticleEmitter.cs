@@ -133,7 +133,7 @@ public class SharedParticleEmitter : MonoBehaviour
 				float origMinSize = this.emitter.minSize;
 				float origMaxSize = this.emitter.maxSize;
 				float distanceModifier = 1.0f;
-				Vector3 right = Vector3.up;
+				Vector3 up = Vector3.up;
 				Vector3 forward = Vector3.forward;
 				
 				// get the size to be scale up the particles to make them appear the size they are specified in screenspace
@@ -142,7 +142,7 @@ public class SharedParticleEmitter : MonoBehaviour
 					distanceModifier = Vector3.Distance(mainCamera.transform.position, this.transform.position);
 					this.emitter.minSize = origMinSize * distanceModifier;
 					this.emitter.maxSize = origMaxSize * distanceModifier;
-					right = mainCamera.transform.up;
+					up = mainCamera.transform.up;
 					forward = mainCamera.transform.forward;
 				}
 				
@@ -154,7 +154,7 @@ public class SharedParticleEmitter : MonoBehaviour
 					float spacePerParticle = (1f / emitCount);
 					for (int index = 0; index < emitCount; index++)
 					{
-						Vector3 dirPerParticle = Quaternion.AngleAxis(360f * spacePerParticle * index, forward) * right;
+						Vector3 dirPerParticle = Quaternion.AngleAxis(360f * spacePerParticle * index, forward) * up;
 						
 						Vector3 vel = dirPerParticle * Random.Range(this.minSpawnVelocity, this.maxSpawnVelocity) * distanceModifier;
 						

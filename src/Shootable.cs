@@ -120,8 +120,8 @@ public class Shootable : MonoBehaviour
 
             defaultLayer = this.gameObject.layer;
 
-            int [] d = LayerMaskUtility.MaskToIndcies(delayedLayer);
-            if(d != null && d.Length>0)
+            int [] delayedLayerIndices = LayerMaskUtility.MaskToIndcies(delayedLayer);
+            if(delayedLayerIndices != null && delayedLayerIndices.Length>0)
             {
                 shootableDelayedLayer = LayerMaskUtility.MaskToIndcies(delayedLayer)[0];
             }

@@ -434,9 +434,9 @@ public class Store : MonoBehaviour
                 ulong tempCRC = 0;
                 bool hasValidCRC = CRCCheckManager.CheckCRCValid(ref reader, bytes , ref tempCRC);
 
-                bool canIncCount = (hasValidCRC && loadedCRC != tempCRC);
+                bool isNewData = (hasValidCRC && loadedCRC != tempCRC);
 
-                if (canIncCount)
+                if (isNewData)
                 {
                     loadedCRC = tempCRC;
 

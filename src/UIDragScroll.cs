@@ -80,27 +80,27 @@ public class UIDragScroll : MonoBehaviour
             Vector3 visibleHigh = upperVisibleArea;
             if (viewPortRelavtiveLimits)
             {
-                Vector3 VincBottomLeft = new Vector3(0.0f, 0.0f, transform.position.z - viewPortCam.transform.position.z);
-                Vector3 VincBottomRight = new Vector3(1.0f, 0.0f, transform.position.z - viewPortCam.transform.position.z);
-                Vector3 VincTopRight = new Vector3(1.0f, 1.0f, transform.position.z - viewPortCam.transform.position.z);
+                Vector3 viewportBottomLeft = new Vector3(0.0f, 0.0f, transform.position.z - viewPortCam.transform.position.z);
+                Vector3 viewportBottomRight = new Vector3(1.0f, 0.0f, transform.position.z - viewPortCam.transform.position.z);
+                Vector3 viewportTopRight = new Vector3(1.0f, 1.0f, transform.position.z - viewPortCam.transform.position.z);
                 
-                Vector3 VincTopLeft = new Vector3(0.0f, 1.0f, transform.position.z - viewPortCam.transform.position.z);
+                Vector3 viewportTopLeft = new Vector3(0.0f, 1.0f, transform.position.z - viewPortCam.transform.position.z);
                 Vector3 localPos;
                 
                 //if in ortho we have to do it this way
-                localPos = viewPortCam.ViewportToWorldPoint(VincBottomLeft) - transform.position;
+                localPos = viewPortCam.ViewportToWorldPoint(viewportBottomLeft) - transform.position;
                 visibleHigh = localPos;
                 visibleLow = localPos;
                 
-                localPos = viewPortCam.ViewportToWorldPoint(VincBottomRight) - transform.position;
+                localPos = viewPortCam.ViewportToWorldPoint(viewportBottomRight) - transform.position;
                 visibleHigh = Vector3.Max(visibleHigh, localPos);
                 visibleLow = Vector3.Min(visibleLow, localPos);
                 
-                localPos = viewPortCam.ViewportToWorldPoint(VincTopRight) - transform.position;
+                localPos = viewPortCam.ViewportToWorldPoint(viewportTopRight) - transform.position;
                 visibleHigh = Vector3.Max(visibleHigh, localPos);
                 visibleLow = Vector3.Min(visibleLow, localPos);
                 
-                localPos = viewPortCam.ViewportToWorldPoint(VincTopLeft) - transform.position;
+                localPos = viewPortCam.ViewportToWorldPoint(viewportTopLeft) - transform.position;
                 visibleHigh = Vector3.Max(visibleHigh, localPos);
                 visibleLow = Vector3.Min(visibleLow, localPos);
                 
@@ -342,9 +342,9 @@ public class UIDragScroll : MonoBehaviour
         // fixed position to position move support
         if (lastInput != null && lastInput.valid && scrollCam != null)
         {
-            Vector3 tlocalPoint = lastInput.worldPoint;
-            Vector3 localPoint = inputData.worldPoint;
-            Vector3 worldDelta =  localPoint - tlocalPoint;
+            Vector3 lastWorldPoint = lastInput.worldPoint;
+            Vector3 worldPoint = inputData.worldPoint;
+            Vector3 worldDelta =  worldPoint - lastWorldPoint;
             localTravel = transform.worldToLocalMatrix * worldDelta;
             localTravel.x *= scrollAxis.x;
             localTravel.y *= scrollAxis.y;

@@ -52,14 +52,14 @@ public class UpdateData : MonoBehaviour{
         else
         {
             //　没有utf8的编码会出现乱码
-            string isExit = Encoding.GetEncoding("UTF-8").GetString(download.bytes);
+            string responseText = Encoding.GetEncoding("UTF-8").GetString(download.bytes);
 
-            JsonData jd1 = JsonMapper.ToObject(isExit);
+            JsonData response = JsonMapper.ToObject(responseText);
 
-            JsonData jd = jd1["msg"];
+            JsonData msg = response["msg"];
 
 
-            string type = jd["type"].ToString();
+            string type = msg["type"].ToString();
         
 
             if (type == "success")

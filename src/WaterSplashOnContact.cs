@@ -101,10 +101,10 @@ public class WaterSplashOnContact : MonoBehaviour
 				// With no effect assigned, this returns before the timer updates, so the check
 				// repeats on every later call.
 				if (null == effectToSpawn) return;
-				Vector3 dir = otherCollider.transform.position;
+				Vector3 splashPosition = otherCollider.transform.position;
 				// The effect is placed under the collider at the water's surface height.
-				dir.y = transform.position.y;
-				ObjectPoolManager.InstantiatePooled(effectToSpawn, dir, Quaternion.identity);
+				splashPosition.y = transform.position.y;
+				ObjectPoolManager.InstantiatePooled(effectToSpawn, splashPosition, Quaternion.identity);
 				
 				//Then update the time
 				canSpawnListTimer[otherCollider] = Time.time;

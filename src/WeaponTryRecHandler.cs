@@ -167,22 +167,22 @@ public class WeaponTryRecHandler : MonoBehaviour {
 		int index = 0;
 		
 		//生成1-99之间的随机数
-		int rdm = Random.Range (1, 100);
+		int roll = Random.Range (1, 100);
 		
-		int kk = 0;
+		int cumulative = 0;
 		// Walks the cumulative probabilities until the sum reaches the roll in 1–99. With entries
 		// 50, 30, 20, a roll of 60 passes 50 and stops at 80, giving index 1. If no sum reaches
 		// the roll, index 0 is returned.
 		for (int j = 0; j < NewDate.ActivityRandomWeaponProbability.Length; j ++)
 		{
-			kk += NewDate.ActivityRandomWeaponProbability [j];
-			if (rdm <= kk)
+			cumulative += NewDate.ActivityRandomWeaponProbability [j];
+			if (roll <= cumulative)
 			{
 				index = j;
 				break;
 			}
 		}
-		Debug.Log("rd: " + rdm + "   index:  " + index);
+		Debug.Log("rd: " + roll + "   index:  " + index);
 		return index;
 	}
 }

@@ -45,10 +45,10 @@ static class Program
                 Engine.Frame();
                 break;
             case "touch":
-                Vector2 q = new Vector2(F(w[2]), F(w[3]));
-                Input.SetMousePosition(q);
-                if (w[1] == "down") { Input.SetMouseButton(0, true); Input.TouchDown(0, q); }
-                else if (w[1] == "move") Input.TouchMove(0, q);
+                Vector2 point = new Vector2(F(w[2]), F(w[3]));
+                Input.SetMousePosition(point);
+                if (w[1] == "down") { Input.SetMouseButton(0, true); Input.TouchDown(0, point); }
+                else if (w[1] == "move") Input.TouchMove(0, point);
                 else { Input.SetMouseButton(0, false); Input.TouchUp(0); }
                 Engine.Frame();
                 break;

@@ -31,14 +31,14 @@ namespace UnityEngine
 
         static MethodInfo Pick(MethodInfo[] methods, object arg, bool withArg)
         {
-            MethodInfo none = null;
+            MethodInfo parameterless = null;
             foreach (MethodInfo m in methods)
             {
                 ParameterInfo[] ps = m.GetParameters();
-                if (ps.Length == 0) none = m;
+                if (ps.Length == 0) parameterless = m;
                 else if (withArg && (arg == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(arg))) return m;
             }
-            if (none != null) return none;
+            if (parameterless != null) return parameterless;
             return methods.Length > 0 && withArg ? methods[0] : null;
         }
 

@@ -138,9 +138,9 @@ namespace UnityEngine
                 return c == null ? new AnimationCurve() : new AnimationCurve(c.keys) { preWrapMode = c.preWrapMode, postWrapMode = c.postWrapMode };
             }
             if (!UserSerializable(t) || depth >= MaxDepth) return v;
-            object copy = New(t), from2 = v ?? copy;
+            object copy = New(t), source = v ?? copy;
             foreach (FieldInfo f in Fields(t))
-                if (Serialisable(f.FieldType)) f.SetValue(copy, Copy(f.GetValue(from2), f.FieldType, map, depth + 1));
+                if (Serialisable(f.FieldType)) f.SetValue(copy, Copy(f.GetValue(source), f.FieldType, map, depth + 1));
             return copy;
         }
     }

@@ -1,7 +1,7 @@
 /*
- * Holds static frame-timing values read across the game. DeltaRealtimeUpdater writes deltaRealtime
- * and its capped form each frame, and this class also keeps reciprocals of Unity's scaled and
- * fixed time steps so callers can multiply instead of divide.
+ * Holds static frame-timing values read across the game. DeltaRealtimeUpdater writes deltaRealtime,
+ * its capped form and the reciprocals of Unity's scaled and fixed time steps each frame, so callers
+ * can multiply instead of divide.
  */
 using UnityEngine;
 

@@ -1,7 +1,7 @@
 /*
  * Writes DeltaRealtime.deltaRealtime each frame from Time.realtimeSinceStartup, so the value
- * ignores Time.timeScale. Level loads and re-enabling force one zero delta, which keeps the stall
- * of loading out of the value.
+ * ignores Time.timeScale, and the reciprocals of the scaled and fixed time steps. Level loads and
+ * re-enabling force one zero delta, which keeps the stall of loading out of the value.
  */
 using UnityEngine;
 
@@ -46,6 +46,9 @@ public class DeltaRealtimeUpdater : MonoBehaviour
 
     void Update()
     {
+		// The reciprocals of the scaled and fixed time steps, float.MaxValue while a step is zero.
+		DeltaRealtime.inverseDeltaTime = Mathf.Abs(Time.deltaTime) > float.Epsilon ? 1.0f / Time.deltaTime : float.MaxValue;
+		DeltaRealtime.inverseFixedDeltaTime = Mathf.Abs(Time.fixedDeltaTime) > float.Epsilon ? 1.0f / Time.fixedDeltaTime : float.MaxValue;
 		
 		// If the clock reads earlier than lastTime, the frame is skipped and lastTime is kept, so
 		// no negative delta is published.

@@ -639,10 +639,7 @@ public class Invoker
         { typeof(string) },
         { typeof(float) },
         { typeof(Vector2) },
-        { typeof(Vector3) },
-        { typeof(Vector4) },
-        { typeof(Color) },
-        { typeof(LayerMask) }
+        { typeof(Vector4) }
     };
 
     private bool initialised = false;

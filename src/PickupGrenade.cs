@@ -32,7 +32,7 @@ public class PickupGrenade : PickupItem
 	}
 	
 	//---------------------------------------------------------------
-	public override void PickedUp()
+	public override void PickedUp( GameObject effect1, GameObject effect2 )
 	{
 		// can only have one grenade at a time
 		if( playerMovement.State != PlayerMovement.MovementState.Cover )
@@ -46,7 +46,7 @@ public class PickupGrenade : PickupItem
 			return;
 		}
 		
-		base.PickedUp();
+		base.PickedUp( effect1, effect2 );
 	}
 	
 	//---------------------------------------------------------------

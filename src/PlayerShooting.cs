@@ -554,7 +554,7 @@ public class PlayerShooting : MonoBehaviour
             Ray[] shotRays = currentGun.GetShotRays(aimRay, cam, spread, spreadFactor);
             for (int shotIndex = 0; shotIndex < shotRays.Length; ++shotIndex)
             {
-                accuracyCounter.AddShot();
+                if (accuracyCounter != null) accuracyCounter.AddShot();
 
                 rayHitsList.Clear();
 				GetRayHitsList(ref rayHitsList, ref bestGuessDistance, shotRays[shotIndex], float.PositiveInfinity, autoAimRadius, activeSpread, powerWeapon);
@@ -630,7 +630,7 @@ public class PlayerShooting : MonoBehaviour
 
                 for (int shotIndex = 0; shotIndex < shotRays.Length; ++shotIndex)
                 {
-                    accuracyCounter.AddShot();
+                    if (accuracyCounter != null) accuracyCounter.AddShot();
 
                     switch (shootingAs)
                     {

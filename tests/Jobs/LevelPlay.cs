@@ -30,10 +30,11 @@ public abstract class LevelWorld : TestWorld
         Object.DontDestroyOnLoad(boot);
     }
 
-    /// <summary>Loads the level with more objects, prefabs and assets of the same file form, and runs its first frame.</summary>
-    protected void Load(string objects = "", string prefabs = "", string assets = "")
+    /// <summary>Loads the level with more objects, prefabs and assets of the same file form, less the text cut, and runs its first frame.</summary>
+    protected void Load(string objects = "", string prefabs = "", string assets = "", string cut = null)
     {
         string level = File.ReadAllText(Path.Combine(fixtures, "Level.json"))
+            .Replace(cut ?? "/*no cut*/", "")
             .Replace("/*objects*/", objects.Length > 0 ? "," + objects : "")
             .Replace("/*prefabs*/", prefabs.Length > 0 ? "," + prefabs : "")
             .Replace("/*assets*/", assets.Length > 0 ? "," + assets : "");

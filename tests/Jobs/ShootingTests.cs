@@ -115,6 +115,34 @@ public class ShootingTests : LevelWorld
     }
 
     [Fact]
+    public void AGrenadePickupAtTheScreensEdgeIsRefusedOnTheRunAndTakenInCover()
+    {
+        Load("""
+            { "name": "Cover", "position": [6, 1, 0], "components": [ { "type": "BoxCollider", "fields": { "isTrigger": true, "size": [1, 3, 4] } },
+                                                                       { "type": "Cover", "fields": { "coverAnimations": { "ref": "coverSet" } } } ] },
+            { "name": "EdgeGrenade", "position": [40, 1, 2], "components": [ { "type": "PickupGrenade", "fields": { "autoScreenEdgePickup": true } } ] }
+            """);
+        PlayersGrenade grenade = hero.GetComponent<PlayersGrenade>();
+        Engine.Frame();
+        Assert.Equal(PlayerMovement.MovementState.Run, Movement.State);
+        Assert.False(grenade.IsHoldingGrenade());
+        Engine.Seconds(2.5f);                          // in cover
+        Assert.True(grenade.IsHoldingGrenade());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ALevelWithoutAnAccuracyCounterStillShoots()
+    {
+        Load(Crate, cut: "\"tag\": \"AccuracyCounter\", ");
+        Assert.Null(GameObject.FindWithTag("AccuracyCounter"));
+        GameObject crate = GameObject.Find("Crate");
+        Tap(OnScreen(crate.transform.position));
+        Assert.Equal(10f, crate.GetComponent<Health>().HealthPoints);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void EachShotDrawsATracerFromTheMuzzleToWhereItHitThatFadesAway()
     {
         Load(Crate);
